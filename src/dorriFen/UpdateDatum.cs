@@ -1,0 +1,95 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+
+namespace dorriFen
+{
+    /// <summary>
+    /// Fetches the datum reference table from the web service, keeping a versioned copy of the
+    /// table it replaces.
+    /// </summary>
+    public class UpdateDatum : Webupdate
+    {
+        public UpdateDatum()
+        {
+            EPSGtable.DatumSource ss = new EPSGtable.DatumSource();
+            // The version of the table on disk is read once here and is what the server record is
+            // compared against.
+            currentVersion = ss.get_file_version();
+        }
+
+        public void WebAppUpdateStart()
+        {
+            updateAvailable = false;
+            documentName = "Datum";
+            documentExt = "csv";
+            WebUpdateStartChecking();
+        }
+
+        public override void WebDownloadFileStart()
+        {
+            // The download address is the documents endpoint plus the record id, e.g.
+            // documents/42/download.
+            string url = MyLocatorUri + "documents/";
+            string trans = (string)documentRecord["id"];
+            string remoteUri = url + trans + "/download";
+
+            EPSGtable.DatumSource ss = new EPSGtable.DatumSource();
+            filePath = ss.filePath;
+            
+            // Save old version.
+            if (File.Exists(filePath))
+            {
+                try
+                {
+                    FileInfo fi = new FileInfo(filePath);
+                    string ext = fi.Extension;
+                    // Strips the extension so the version tag goes before it, e.g. datum.csv with
+                    // version 3 becomes datum_v3.csv.
+                    string FileNameOnly = fi.FullName.Remove(fi.FullName.Length - ext.Length);
+                    // An existing backup of the same version is overwritten; a failed backup is
+                    // ignored and does not stop the download.
+                    File.Copy(filePath, FileNameOnly + "_v" + currentVersion.ToString() + ext , true);
+                }
+                catch (Exception)
+                {
+                }
+            }
+
+            // Directly overwrite current version
+            webClient.DownloadFileAsync(new Uri(remoteUri), filePath);
+        }
+
+        public override void WebDownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
+        {
+            bool success = false;
+            if (e.Error == null)
+            {
+                success = ValidateDownloadFile();
+            }
+
+            if (success)
+            {
+                WebUpdateComplete("Saving complete");
+            }
+            else
+            {
+                // The download went straight onto the live file, so a failed or invalid download
+                // leaves no usable table and the file is removed.
+                File.Delete(filePath);
+                WebUpdateFailed("Saving failed");
+            }
+        }
+
+        public override void webCompleteTimer_Elapsed(object sender, EventArgs e)
+        {
+            webCompleteTimer.Enabled = false;
+            inProgress = false;
+        }
+
+        public override void WebUpdateAvailable()
+        {
+            WebDownloadFileStart();
+        }
+    }
+}

@@ -1,0 +1,91 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+
+namespace dorriFen
+{
+    /// <summary>
+    /// Fetches the GeoTIFF reference table; same flow as the datum update, writing directly over
+    /// the live file.
+    /// </summary>
+    public class UpdateGeoTiff : Webupdate
+    {
+        public UpdateGeoTiff()
+        {
+            EPSGtable.GeoTiffTable ss = new EPSGtable.GeoTiffTable();
+            currentVersion = ss.get_file_version();
+        }
+
+        public void WebAppUpdateStart()
+        {
+            updateAvailable = false;
+            documentName = "GeoTiff";
+            documentExt = "csv";
+            WebUpdateStartChecking();
+        }
+
+        public override void WebDownloadFileStart()
+        {
+            string url = MyLocatorUri + "documents/";
+            string trans = (string)documentRecord["id"];
+            string remoteUri = url + trans + "/download";
+            
+            EPSGtable.GeoTiffTable ss = new EPSGtable.GeoTiffTable();
+            // The target path comes from the table class so the download lands where the table is
+            // read from.
+            filePath = ss.filePath;
+            
+            // Save old version.
+            if (File.Exists(filePath))
+            {
+                try
+                {
+                    FileInfo fi = new FileInfo(filePath);
+                    string ext = fi.Extension;
+                    string FileNameOnly = fi.FullName.Remove(fi.FullName.Length - ext.Length);
+                    // Backup keeps the old table as name_vN.ext for the version read at
+                    // construction; copy failures are ignored.
+                    File.Copy(filePath, FileNameOnly + "_v" + currentVersion.ToString() + ext , true);
+                }
+                catch (Exception)
+                {
+                }
+            }
+
+            // Directly overwrite current version
+            webClient.DownloadFileAsync(new Uri(remoteUri), filePath);
+        }
+
+        public override void WebDownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
+        {
+            bool success = false;
+            if (e.Error == null)
+            {
+                success = ValidateDownloadFile();
+            }
+
+            if (success)
+            {
+                WebUpdateComplete("Saving complete");
+            }
+            else
+            {
+                // The live file was the download target, so on failure it is deleted rather than
+                // left half written.
+                File.Delete(filePath);
+                WebUpdateFailed("Saving failed");
+            }
+        }
+
+        public override void webCompleteTimer_Elapsed(object sender, EventArgs e)
+        {
+            webCompleteTimer.Enabled = false;
+            inProgress = false;
+        }
+
+        public override void WebUpdateAvailable()
+        {
+            WebDownloadFileStart();
+        }
+    }
+}
