@@ -376,3 +376,19 @@ public enum Warning
     [ProtoEnum(Name = "WARNING_OVERLOAD")]
     WarningOverload = 4,
 }
+
+/// <summary>
+/// Supervisor lockout of one configuration page, as TabBase maps it to SupervisorLock 0..2.
+/// </summary>
+[ProtoContract]
+public enum ConfigLockout
+{
+    [ProtoEnum(Name = "CFG_LOCKOUT_UNKNOWN")]
+    CfgLockoutUnknown = 0,
+    [ProtoEnum(Name = "CFG_LOCKOUT_UNLOCKED")]
+    CfgLockoutUnlocked = 1,
+    [ProtoEnum(Name = "CFG_LOCKOUT_LEVEL1")]
+    CfgLockoutLevel1 = 2,
+    [ProtoEnum(Name = "CFG_LOCKOUT_LEVEL2")]
+    CfgLockoutLevel2 = 3,
+}

@@ -1,8 +1,6 @@
 using System.IO;
 using System.Windows;
 using usbGenericHidCommunications;
-using ProjNet.CoordinateSystems.Transformations;
-using ProjNet.CoordinateSystems;
 
 namespace dorriFen
 {

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using dorriFen.protobuf;
 
 
 namespace dorriFen

@@ -4,10 +4,6 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
-using dorriFen.Download;
-using dorriFen.Helpers;
-using dorriFen.Models;
-using dorriFen.vLoc3.Classes;
 
 namespace dorriFen
 {

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
-using dorriFen.protobuf;
 using System.Windows.Input;
 using System.Windows;
 
@@ -126,7 +125,7 @@ namespace dorriFen
 				AppManager.CallatoDeviceInstance.outputBuffer[i++] = (byte)DownloadTarget;
 				AppManager.CallatoDeviceInstance.outputBuffer[i++] = 0;
 			}//opcode V5
-			byte result = AppManager.CallatoDeviceInstance.HidUniversalCommand(cmdTable.command("REQ_READ_PAGE_LOCK"), 3000);
+			uint result = AppManager.CallatoDeviceInstance.HidUniversalCommand(cmdTable.command("REQ_READ_PAGE_LOCK"), 3000);
 			if (result == cmdTable.response("REQ_READ_PAGE_LOCK"))
 			{ 
 				// Lock bits are stored inverted in bits 1..2, so erased flash (0xff) reads as
@@ -241,7 +240,7 @@ namespace dorriFen
           AppManager.CallatoDeviceInstance.outputBuffer[i++] = (byte)(locatorTargetAddres >> 16);
           AppManager.CallatoDeviceInstance.outputBuffer[i++] = (byte)(locatorTargetAddres >> 24);
         }//opcode V5
-        byte result = AppManager.CallatoDeviceInstance.HidUniversalCommand(cmdTable.command("REQ_READ_32B"), 3000);
+        uint result = AppManager.CallatoDeviceInstance.HidUniversalCommand(cmdTable.command("REQ_READ_32B"), 3000);
         if (result == cmdTable.response("REQ_READ_32B"))
         {
           // The page counts as configured when the first word read back is not erased 0xffff.

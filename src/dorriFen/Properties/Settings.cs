@@ -1,0 +1,25 @@
+using System.Configuration;
+
+namespace dorriFen.Properties
+{
+    /// <summary>
+    /// The user's settings, kept between runs by the framework's local settings provider.
+    /// </summary>
+    internal sealed class Settings : ApplicationSettingsBase
+    {
+        private static readonly Settings defaultInstance = (Settings)Synchronized(new Settings());
+
+        public static Settings Default
+        {
+            get { return defaultInstance; }
+        }
+
+        [UserScopedSetting]
+        [DefaultSettingValue("0")]
+        public int DisplayLanguage
+        {
+            get { return (int)this["DisplayLanguage"]; }
+            set { this["DisplayLanguage"] = value; }
+        }
+    }
+}
