@@ -1,9 +1,11 @@
 using System;
 using System.ComponentModel;
+using System.Text;
 using System.Windows;
 using System.Windows.Input;
 using ApplicationLogger;
 using USBLibrary;
+using usbGenericHidCommunications;
 
 namespace dorriFen
 {
@@ -24,6 +26,26 @@ namespace dorriFen
 
         /// <summary>The bootloader of the attached transmitter, or null.</summary>
         public HIDBootloader txBootloader;
+
+        /// <summary>Firmware version of the attached locator; null when unknown.</summary>
+        public Version txtLDR;
+
+        /// <summary>Serial number of the attached locator.</summary>
+        public string txtSerial;
+
+        /// <summary>Locator clock less the PC's UTC clock, read by GetLocatorRTC.</summary>
+        public TimeSpan rtcDelta;
+
+        /// <summary>While true the tabs are disabled and the wait cursor shows.</summary>
+        public bool PanelLoading
+        {
+            get { return !mainTabControl.IsEnabled; }
+            set
+            {
+                mainTabControl.IsEnabled = !value;
+                Cursor = value ? Cursors.Wait : null;
+            }
+        }
 
         private readonly string baseTitle;
 
@@ -56,20 +78,139 @@ namespace dorriFen
         }
 
         #region USB
-        /// <summary>A locator arrived or left: connect or disconnect the locator object.</summary>
+        /// <summary>
+        /// A locator arrived or left. On arrival the locator object is connected, then its
+        /// version, serial number, variant, protobuf support and clock are read.
+        /// </summary>
         private void LocatorUsbEvent()
         {
-            if (AppManager.CallatoDeviceInstance.isDeviceAttached)
+            usbCallatoDevice device = AppManager.CallatoDeviceInstance;
+            if (device.isDeviceAttached)
             {
-                AppManager.locatorInstance.Connect((ProductID)AppManager.CallatoDeviceInstance.productId);
-                AppLogger.LogInfo("Locator attached: " + AppManager.CallatoDeviceInstance.devicePath);
+                AppManager.locatorInstance.Connect((ProductID)device.productId);
+                AppLogger.LogInfo("Locator attached: " + device.devicePath);
+                GetLocatorVersion();
+                if (device.HidUniversalCommand(cmdTable.command("REQ_READ_SERIALNO"), 3000) == cmdTable.response("REQ_READ_SERIALNO"))
+                    txtSerial = ReplyText();
+                if (device.HidUniversalCommand(cmdTable.command("REQ_READ_VARIANT_TYPE"), 3000) == cmdTable.response("REQ_READ_VARIANT_TYPE"))
+                    AppManager.locatorInstance.Variant = (LocatorVariant)device.inputBuffer[3];
+                if (device.HidUniversalCommand(cmdTable.command("REQ_GET_CFG_PB_STATUS"), 3000) == cmdTable.response("REQ_GET_CFG_PB_STATUS"))
+                    AppManager.protocolBufferConfig.SetLocatorPBstatus(BitConverter.ToUInt32(device.inputBuffer, 3));
+                GetLocatorRTC();
+                statusText.Text = AppManager.locatorInstance.VariantName + "  " + txtSerial + "  " + txtLDR;
             }
             else
             {
                 AppManager.locatorInstance.Disconnect();
                 AppLogger.LogInfo("Locator removed");
+                txtLDR = null;
+                txtSerial = null;
+                statusText.Text = Properties.Resources.NotAttached;
             }
-            statusText.Text = AppManager.CallatoDeviceInstance.isDeviceAttached ? AppManager.locatorInstance.Value.ToString() : Properties.Resources.NotAttached;
+        }
+
+        /// <summary>The NUL-terminated ASCII text of the last reply, from byte 3.</summary>
+        private static string ReplyText()
+        {
+            byte[] reply = AppManager.CallatoDeviceInstance.inputBuffer;
+            return Encoding.ASCII.GetString(reply, 3, reply.Length - 3).Split('\0')[0];
+        }
+
+        /// <summary>Reads the locator's firmware version into txtLDR (null when it can't be read).</summary>
+        public void GetLocatorVersion()
+        {
+            Version version = null;
+            if (AppManager.CallatoDeviceInstance.HidUniversalCommand(cmdTable.command("REQ_SOFTWARE_VER"), 3000) == cmdTable.response("REQ_SOFTWARE_VER"))
+                Version.TryParse(ReplyText(), out version);
+            txtLDR = version;
+        }
+
+        /// <summary>Reads the locator's clock (Unix seconds, bytes 3 to 6) into rtcDelta.</summary>
+        public void GetLocatorRTC()
+        {
+            if (AppManager.CallatoDeviceInstance.HidUniversalCommand(cmdTable.command("REQ_GET_RTC"), 3000) == cmdTable.response("REQ_GET_RTC"))
+            {
+                DateTime locatorTime = new DateTime(1970, 1, 1).AddSeconds(BitConverter.ToUInt32(AppManager.CallatoDeviceInstance.inputBuffer, 3));
+                rtcDelta = locatorTime - DateTime.UtcNow;
+            }
+        }
+
+        /// <summary>Writes a new serial number (ASCII, NUL-terminated, from byte 3) to the locator.</summary>
+        public void SetSerialNumber(string serial)
+        {
+            byte[] output = AppManager.CallatoDeviceInstance.outputBuffer;
+            Array.Clear(output, 3, output.Length - 3);
+            byte[] text = Encoding.ASCII.GetBytes(serial);
+            Array.Copy(text, 0, output, 3, Math.Min(text.Length, output.Length - 4));
+            if (AppManager.CallatoDeviceInstance.HidUniversalCommand(cmdTable.command("REQ_WRITE_SERIALNO"), 3000) == cmdTable.response("REQ_WRITE_SERIALNO"))
+                MessageBox.Show(Properties.Resources.SerialNumberUpdated, Properties.Resources.Serial);
+            else
+                MessageBox.Show(Properties.Resources.ErrorCheckConnection, Properties.Resources.Serial);
+        }
+
+        /// <summary>
+        /// Writes one configuration page to the locator, unless the locator holds that page under
+        /// a supervisor lock above this key's level.
+        /// </summary>
+        public void DownloadPage(TabBase page)
+        {
+            if (page.IsLocatorLocked(dongleLevel))
+            {
+                MessageBox.Show("This page is locked on the locator.", page.DownloadTarget.ToString());
+                return;
+            }
+            bool asPB = page.LocatorSupportsPBformat();
+            page.PackData(asPB);
+            if (!asPB)
+                page.PackLockStatus();
+            Downloader downloader = StartTransfer(page, null);
+            downloader.Download(page.dataArray, page.DownloadTarget);
+        }
+
+        /// <summary>
+        /// Reads one configuration page from the locator into the page's dataArray and unpacks
+        /// it; a page the locator has never been configured with is cleared instead.
+        /// </summary>
+        public void UploadPage(TabBase page)
+        {
+            if (!page.LocatorPageIsConfigured())
+            {
+                page.ClearPage();
+                return;
+            }
+            Downloader downloader = StartTransfer(page, () =>
+            {
+                if (!page.LocatorSupportsPBformat())
+                    page.UnpackLockStatus();
+                page.UnpackData();
+                page.dataLoaded = true;
+            });
+            downloader.Upload(page.dataArray, page.DownloadTarget);
+        }
+
+        /// <summary>A Downloader that shows its progress on progBar and reports its end.</summary>
+        private Downloader StartTransfer(TabBase page, Action done)
+        {
+            Downloader downloader = new Downloader();
+            int total = page.dataArray.Length;
+            PanelLoading = true;
+            downloader.ProgressChanged += (s, e) =>
+            {
+                if (e.UserState is int bytes)
+                    progBar.Value = Math.Min(100, bytes * 100 / total);
+                else
+                    statusText.Text = e.UserState as string;
+            };
+            downloader.RunWorkerCompleted += (s, e) =>
+            {
+                PanelLoading = false;
+                progBar.Value = 0;
+                bool ok = e.Error == null && (bool)e.Result;
+                statusText.Text = ok ? Properties.Resources.DownloadComplete : Properties.Resources.ErrorCheckConnection;
+                if (ok)
+                    done?.Invoke();
+            };
+            return downloader;
         }
 
         /// <summary>A transmitter arrived or left: build its bootloader and start its query.</summary>
