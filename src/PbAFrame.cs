@@ -1,3 +1,5 @@
+using MyLocator3;
+
 /// <summary>
 /// A-frame fault-finding record. It has the same header tags 1 to 4 as the other records, and its
 /// enum types are shared with PbLog.

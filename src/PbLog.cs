@@ -1,3 +1,5 @@
+using MyLocator3;
+
 /// <summary>
 /// Survey reading record. Header tags 1 to 4 match PbST and PbAFrame. Enum fields with no value set
 /// read as their zero, "unknown" member.

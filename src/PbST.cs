@@ -1,3 +1,5 @@
+using MyLocator3;
+
 /// <summary>
 /// Self-test record. The header fields (tags 1 to 4) share the same numbers and types as PbLog and
 /// PbAFrame, so a reader can use them to tell records apart before handling the payload.

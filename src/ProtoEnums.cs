@@ -392,3 +392,248 @@ public enum ConfigLockout
     [ProtoEnum(Name = "CFG_LOCKOUT_LEVEL2")]
     CfgLockoutLevel2 = 3,
 }
+
+/// <summary>
+/// The field types of the messages below. Only the members the program names are listed; other
+/// values are cast from their numbers.
+/// </summary>
+[ProtoContract]
+public enum GpsFix
+{
+    [ProtoEnum(Name = "GPS_FIX_UNKNOWN")]
+    GpsFixUnknown = 0,
+    [ProtoEnum(Name = "GPS_FIX_NONE")]
+    GpsFixNone = 1,
+    [ProtoEnum(Name = "GPS_FIX_GPS_SPS_VALID")]
+    GpsFixGpsSpsValid = 2,
+    [ProtoEnum(Name = "GPS_FIX_DGPS_SPS_VALID")]
+    GpsFixDgpsSpsValid = 3,
+    [ProtoEnum(Name = "GPS_FIX_GPS_PPS_VALID")]
+    GpsFixGpsPpsValid = 4,
+    [ProtoEnum(Name = "GPS_FIX_RTK")]
+    GpsFixRtk = 5,
+    [ProtoEnum(Name = "GPS_FIX_FLOAT_RTK")]
+    GpsFixFloatRtk = 6,
+    [ProtoEnum(Name = "GPS_FIX_ESTIMATED_DEAD_RECKONING")]
+    GpsFixEstimatedDeadReckoning = 7,
+    [ProtoEnum(Name = "GPS_FIX_MANUAL_INPUT")]
+    GpsFixManualInput = 8,
+    [ProtoEnum(Name = "GPS_FIX_SIMULATOR")]
+    GpsFixSimulator = 9,
+}
+
+[ProtoContract]
+public enum Antenna
+{
+    [ProtoEnum(Name = "ANTENNA_UNKNOWN")]
+    AntennaUnknown = 0,
+    [ProtoEnum(Name = "ANTENNA_LITZ")]
+    AntennaLitz = 1,
+    [ProtoEnum(Name = "ANTENNA_ENAMELLED")]
+    AntennaEnamelled = 2,
+    [ProtoEnum(Name = "ANTENNA_LF1")]
+    AntennaLf1 = 3,
+    [ProtoEnum(Name = "ANTENNA_RFH1")]
+    AntennaRfh1 = 4,
+    [ProtoEnum(Name = "ANTENNA_LF2")]
+    AntennaLf2 = 5,
+}
+
+[ProtoContract]
+public enum Antenna9800
+{
+    [ProtoEnum(Name = "ANTENNA_9800_UNKNOWN")]
+    Antenna9800Unknown = 0,
+    [ProtoEnum(Name = "ANTENNA_9800_LITZ")]
+    Antenna9800Litz = 1,
+    [ProtoEnum(Name = "ANTENNA_9800_ENAMELLED")]
+    Antenna9800Enamelled = 2,
+    [ProtoEnum(Name = "ANTENNA_9800_LITZ_REV6B")]
+    Antenna9800LitzRev6b = 3,
+}
+
+[ProtoContract]
+public enum AttributeType
+{
+    [ProtoEnum(Name = "ATTRIBUTE_UNKNOWN")]
+    AttributeUnknown = 0,
+    [ProtoEnum(Name = "ATTRIBUTE_LIST")]
+    AttributeList = 1,
+    [ProtoEnum(Name = "ATTRIBUTE_TEXT")]
+    AttributeText = 2,
+}
+
+[ProtoContract]
+public enum CellRats
+{
+    [ProtoEnum(Name = "CELL_RATS_UNKNOWN")]
+    CellRatsUnknown = 0,
+    [ProtoEnum(Name = "CELL_RATS_GSM")]
+    CellRatsGsm = 1,
+    [ProtoEnum(Name = "CELL_RATS_GSM_UMTS")]
+    CellRatsGsmUmts = 2,
+    [ProtoEnum(Name = "CELL_RATS_UMTS")]
+    CellRatsUmts = 3,
+    [ProtoEnum(Name = "CELL_RATS_LTE")]
+    CellRatsLte = 4,
+    [ProtoEnum(Name = "CELL_RATS_GSM_UMTS_LTE")]
+    CellRatsGsmUmtsLte = 5,
+    [ProtoEnum(Name = "CELL_RATS_GSM_LTE")]
+    CellRatsGsmLte = 6,
+    [ProtoEnum(Name = "CELL_RATS_UMTS_LTE")]
+    CellRatsUmtsLte = 7,
+}
+
+[ProtoContract]
+public enum ActiveSound
+{
+    [ProtoEnum(Name = "ACTIVE_SOUND_UNKNOWN")]
+    ActiveSoundUnknown = 0,
+}
+
+[ProtoContract]
+public enum AutoFeatures
+{
+    [ProtoEnum(Name = "AUTO_FEATURES_UNKNOWN")]
+    AutoFeaturesUnknown = 0,
+}
+
+[ProtoContract]
+public enum Backlight
+{
+    [ProtoEnum(Name = "BACKLIGHT_UNKNOWN")]
+    BacklightUnknown = 0,
+}
+
+[ProtoContract]
+public enum BuildType
+{
+    [ProtoEnum(Name = "BUILD_TYPE_UNKNOWN")]
+    BuildTypeUnknown = 0,
+}
+
+[ProtoContract]
+public enum CamLineF
+{
+    [ProtoEnum(Name = "CAM_LINE_F_UNKNOWN")]
+    CamLineFUnknown = 0,
+}
+
+[ProtoContract]
+public enum CellAuth
+{
+    [ProtoEnum(Name = "CELL_AUTH_UNKNOWN")]
+    CellAuthUnknown = 0,
+}
+
+[ProtoContract]
+public enum CellIp
+{
+    [ProtoEnum(Name = "CELL_IP_UNKNOWN")]
+    CellIpUnknown = 0,
+}
+
+[ProtoContract]
+public enum ClassicMode
+{
+    [ProtoEnum(Name = "CLASSIC_MODE_UNKNOWN")]
+    ClassicModeUnknown = 0,
+}
+
+[ProtoContract]
+public enum CloudData
+{
+    [ProtoEnum(Name = "CLOUD_DATA_UNKNOWN")]
+    CloudDataUnknown = 0,
+}
+
+[ProtoContract]
+public enum ConfigGenerator
+{
+    [ProtoEnum(Name = "CONFIG_GENERATOR_UNKNOWN")]
+    ConfigGeneratorUnknown = 0,
+}
+
+[ProtoContract]
+public enum ConfigItem
+{
+    [ProtoEnum(Name = "CONFIG_ITEM_UNKNOWN")]
+    ConfigItemUnknown = 0,
+}
+
+[ProtoContract]
+public enum ContInfo
+{
+    [ProtoEnum(Name = "CONT_INFO_UNKNOWN")]
+    ContInfoUnknown = 0,
+}
+
+[ProtoContract]
+public enum CoordFormat
+{
+    [ProtoEnum(Name = "COORD_FORMAT_UNKNOWN")]
+    CoordFormatUnknown = 0,
+}
+
+[ProtoContract]
+public enum DistanceUnit
+{
+    [ProtoEnum(Name = "DISTANCE_UNIT_UNKNOWN")]
+    DistanceUnitUnknown = 0,
+}
+
+[ProtoContract]
+public enum DMCurrent
+{
+    [ProtoEnum(Name = "DM_CURRENT_UNKNOWN")]
+    DmCurrentUnknown = 0,
+}
+
+[ProtoContract]
+public enum DMFrequency
+{
+    [ProtoEnum(Name = "DM_FREQUENCY_UNKNOWN")]
+    DmFrequencyUnknown = 0,
+}
+
+[ProtoContract]
+public enum DMSimultaneous
+{
+    [ProtoEnum(Name = "DM_SIMULTANEOUS_UNKNOWN")]
+    DmSimultaneousUnknown = 0,
+}
+
+[ProtoContract]
+public enum DMWarning
+{
+    [ProtoEnum(Name = "DM_WARNING_UNKNOWN")]
+    DmWarningUnknown = 0,
+}
+
+[ProtoContract]
+public enum ErrorCode
+{
+    [ProtoEnum(Name = "ERROR_CODE_UNKNOWN")]
+    ErrorCodeUnknown = 0,
+}
+
+[ProtoContract]
+public enum GnssDevice
+{
+    [ProtoEnum(Name = "GNSS_DEVICE_UNKNOWN")]
+    GnssDeviceUnknown = 0,
+}
+
+[ProtoContract]
+public enum GpsSrc
+{
+    [ProtoEnum(Name = "GPS_SRC_UNKNOWN")]
+    GpsSrcUnknown = 0,
+}
+
+[ProtoContract]
+public enum Language
+{
+    [ProtoEnum(Name = "LANGUAGE_UNKNOWN")]
+    LanguageUnknown = 0,
+}

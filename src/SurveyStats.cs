@@ -1,4 +1,5 @@
 using ProtoBuf;
+using MyLocator3;
 
 /// <summary>
 /// Totals for one survey log: elapsed time, logged distance, distance logged with events, and

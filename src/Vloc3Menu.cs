@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using ProtoBuf;
+using MyLocator3;
+using dorriFen.protobuf;
+using MyLocator3.instrument_setup.submenus;
 
 /// <summary>
 /// Settings for the marker menu entry: whether it is shown, which marker is the default, and which

@@ -1,3 +1,5 @@
+using MyLocator3;
+
 #pragma warning disable CS1591, CS0612, CS3021, IDE1006
 
 /// <summary>

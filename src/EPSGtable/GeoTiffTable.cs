@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Data;
 using ApplicationLogger;
+using dorriFen;
 
 namespace EPSGtable
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Text;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Media;
@@ -26,10 +25,10 @@ namespace GPSConvert
         /// configured source WKT, otherwise the WKID is looked up in the datum table. If no WKT is
         /// found, WGS84 is returned.
         /// </summary>
-        public GeoAPI.CoordinateSystems.ICoordinateSystem getSourceCs(uint wkid, ExportOptions options)
+        public ProjNet.CoordinateSystems.CoordinateSystem getSourceCs(uint wkid, ExportOptions options)
         {
             string wkt = null;
-            GeoAPI.CoordinateSystems.ICoordinateSystem sourceCS = ProjNet.CoordinateSystems.GeographicCoordinateSystem.WGS84;
+            ProjNet.CoordinateSystems.CoordinateSystem sourceCS = ProjNet.CoordinateSystems.GeographicCoordinateSystem.WGS84;
 
             // The override ignores whatever datum the instrument logged.
             if (options.advanced.datum_fmt == DatalogDatumFormat.OverrideAlways)
@@ -88,10 +87,10 @@ namespace GPSConvert
                     // The array order is longitude then latitude, which is x then y, the order the
                     // transforms take.
                     double[] pointIn = new double[] { gpsLog.longitude, gpsLog.latitude };
-                    GeoAPI.CoordinateSystems.ICoordinateSystem sourceCS = getSourceCs(gpsLog.datumWkid, options);
+                    ProjNet.CoordinateSystems.CoordinateSystem sourceCS = getSourceCs(gpsLog.datumWkid, options);
                     if (useLatLong)
                     {
-                        GeoAPI.CoordinateSystems.IGeographicCoordinateSystem targetCS = ProjNet.Converters.WellKnownText.CoordinateSystemWktReader.Parse(options.basic.wkt, Encoding.UTF8) as GeoAPI.CoordinateSystems.IGeographicCoordinateSystem;
+                        ProjNet.CoordinateSystems.GeographicCoordinateSystem targetCS = ProjNet.IO.CoordinateSystems.CoordinateSystemWktReader.Parse(options.basic.wkt) as ProjNet.CoordinateSystems.GeographicCoordinateSystem;
                         double[] pointOut = transformPoint(sourceCS, targetCS, pointIn, options.advanced.cdnOnline);
                         // pointOut is x,y, so index 1 is latitude and is written first to keep the
                         // latitude-then-longitude column order.
@@ -100,7 +99,7 @@ namespace GPSConvert
                     }
                     else
                     {
-                        GeoAPI.CoordinateSystems.IProjectedCoordinateSystem targetCS = ProjNet.Converters.WellKnownText.CoordinateSystemWktReader.Parse(options.basic.wkt, Encoding.UTF8) as GeoAPI.CoordinateSystems.IProjectedCoordinateSystem;
+                        ProjNet.CoordinateSystems.ProjectedCoordinateSystem targetCS = ProjNet.IO.CoordinateSystems.CoordinateSystemWktReader.Parse(options.basic.wkt) as ProjNet.CoordinateSystems.ProjectedCoordinateSystem;
                         double[] pointOut = transformPoint(sourceCS, targetCS, pointIn, options.advanced.cdnOnline);
                         // Projected output is written northing (y) then easting (x), the same
                         // column order as the UTM branch.
@@ -111,7 +110,7 @@ namespace GPSConvert
                         csv.WriteField(targetCS.AuthorityCode.ToString());
                     }
                 }
-                else if (options.basic.coords_fmt == DatalogCoordsFormat.CoordsGeog)
+                else if (options.basic.coords_fmt == DatalogCoordsFormat.CoordsLatLong)
                 {
                     csv.WriteField(options.exportLatLong(gpsLog.latitude, true));
                     csv.WriteField(options.exportLatLong(gpsLog.longitude, false));
@@ -175,10 +174,10 @@ namespace GPSConvert
                 if (options.basic.WKID_selected)
                 {
                     double[] pointIn = new double[] { gpsLog.longitude, gpsLog.latitude };
-                    GeoAPI.CoordinateSystems.ICoordinateSystem sourceCS = getSourceCs(gpsLog.datumWkid, options);
+                    ProjNet.CoordinateSystems.CoordinateSystem sourceCS = getSourceCs(gpsLog.datumWkid, options);
                     if (useLatLong)
                     {
-                        GeoAPI.CoordinateSystems.IGeographicCoordinateSystem targetCS = ProjNet.Converters.WellKnownText.CoordinateSystemWktReader.Parse(options.basic.wkt, Encoding.UTF8) as GeoAPI.CoordinateSystems.IGeographicCoordinateSystem;
+                        ProjNet.CoordinateSystems.GeographicCoordinateSystem targetCS = ProjNet.IO.CoordinateSystems.CoordinateSystemWktReader.Parse(options.basic.wkt) as ProjNet.CoordinateSystems.GeographicCoordinateSystem;
                         double[] pointOut = transformPoint(sourceCS, targetCS, pointIn, options.advanced.cdnOnline);
                         // Longitude is written before latitude here, the reverse of writeGps.
                         csv.WriteField(options.exportLatLong(pointOut[0], false));
@@ -186,7 +185,7 @@ namespace GPSConvert
                     }
                     else
                     {
-                        GeoAPI.CoordinateSystems.IProjectedCoordinateSystem targetCS = ProjNet.Converters.WellKnownText.CoordinateSystemWktReader.Parse(options.basic.wkt, Encoding.UTF8) as GeoAPI.CoordinateSystems.IProjectedCoordinateSystem;
+                        ProjNet.CoordinateSystems.ProjectedCoordinateSystem targetCS = ProjNet.IO.CoordinateSystems.CoordinateSystemWktReader.Parse(options.basic.wkt) as ProjNet.CoordinateSystems.ProjectedCoordinateSystem;
                         double[] pointOut = transformPoint(sourceCS, targetCS, pointIn, options.advanced.cdnOnline);
                         // Only easting and northing are written, with no authority code column, so
                         // the invalid case needs just two blanks.
@@ -194,7 +193,7 @@ namespace GPSConvert
                         csv.WriteField(Displacement.convertLength(pointOut[1]).ToString(Displacement.exportTrlResolution, ci));
                     }
                 }
-                else if (options.basic.coords_fmt == DatalogCoordsFormat.CoordsGeog)
+                else if (options.basic.coords_fmt == DatalogCoordsFormat.CoordsLatLong)
                 {
                     csv.WriteField(options.exportLatLong(gpsLog.longitude, false));
                     csv.WriteField(options.exportLatLong(gpsLog.latitude, true));
@@ -248,10 +247,10 @@ namespace GPSConvert
                 if (options.basic.WKID_selected)
                 {
                     double[] pointIn = new double[] { gpsLog.longitude, gpsLog.latitude };
-                    GeoAPI.CoordinateSystems.ICoordinateSystem sourceCS = getSourceCs(gpsLog.datumWkid, options);
+                    ProjNet.CoordinateSystems.CoordinateSystem sourceCS = getSourceCs(gpsLog.datumWkid, options);
                     if (useLatLong)
                     {
-                        GeoAPI.CoordinateSystems.IGeographicCoordinateSystem targetCS = ProjNet.Converters.WellKnownText.CoordinateSystemWktReader.Parse(options.basic.wkt, Encoding.UTF8) as GeoAPI.CoordinateSystems.IGeographicCoordinateSystem;
+                        ProjNet.CoordinateSystems.GeographicCoordinateSystem targetCS = ProjNet.IO.CoordinateSystems.CoordinateSystemWktReader.Parse(options.basic.wkt) as ProjNet.CoordinateSystems.GeographicCoordinateSystem;
                         double[] pointOut = transformPoint(sourceCS, targetCS, pointIn, options.advanced.cdnOnline);
                         // Format 0 is numeric lat/long, so the cell is typed Number; any other
                         // format produces text and has to be typed String.
@@ -269,7 +268,7 @@ namespace GPSConvert
                     }
                     else
                     {
-                        GeoAPI.CoordinateSystems.IProjectedCoordinateSystem targetCS = ProjNet.Converters.WellKnownText.CoordinateSystemWktReader.Parse(options.basic.wkt, Encoding.UTF8) as GeoAPI.CoordinateSystems.IProjectedCoordinateSystem;
+                        ProjNet.CoordinateSystems.ProjectedCoordinateSystem targetCS = ProjNet.IO.CoordinateSystems.CoordinateSystemWktReader.Parse(options.basic.wkt) as ProjNet.CoordinateSystems.ProjectedCoordinateSystem;
                         double[] pointOut = transformPoint(sourceCS, targetCS, pointIn, options.advanced.cdnOnline);
                         row.Append(new DocumentFormat.OpenXml.Spreadsheet.Cell()
                     	{
@@ -289,7 +288,7 @@ namespace GPSConvert
                         });
                     }
                 }
-                else if (options.basic.coords_fmt == DatalogCoordsFormat.CoordsGeog)
+                else if (options.basic.coords_fmt == DatalogCoordsFormat.CoordsLatLong)
                 {
                     DocumentFormat.OpenXml.Spreadsheet.CellValues cvs = options.more.lat_long_fmt == 0 ? DocumentFormat.OpenXml.Spreadsheet.CellValues.Number : DocumentFormat.OpenXml.Spreadsheet.CellValues.String;
                     row.Append(new DocumentFormat.OpenXml.Spreadsheet.Cell()
@@ -383,7 +382,7 @@ namespace GPSConvert
         /// Points in EPSG 2065, 5513–5514 or 27700 go through SharpProj, which can use PROJ grid
         /// files. All other target systems use ProjNet.
         /// </summary>
-        public double[] transformPoint(GeoAPI.CoordinateSystems.ICoordinateSystem sourceCS, GeoAPI.CoordinateSystems.ICoordinateSystem targetCS,
+        public double[] transformPoint(ProjNet.CoordinateSystems.CoordinateSystem sourceCS, ProjNet.CoordinateSystems.CoordinateSystem targetCS,
                                         double[] fromPoint, bool online)
 		{
             double[] toPoint;

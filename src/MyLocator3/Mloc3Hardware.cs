@@ -1,4 +1,5 @@
 using ProtoBuf;
+using dorriFen.protobuf;
 #pragma warning disable CA2225
 
 namespace MyLocator3;

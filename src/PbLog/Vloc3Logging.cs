@@ -3,10 +3,9 @@ using System.Collections.Generic;
 using System.ComponentModel;
 
 using ProtoBuf;
+using MyLocator3;
 
-using PbLogView3;
-
-namespace PbLog
+namespace dorriFen.protobuf
 {
 	#region FEATURE LOGGING ...
 

@@ -2,8 +2,6 @@ using CsvHelper;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Spreadsheet;
 using GPSConvert;
-using Log;
-using NamedValue;
 using System;
 using System.Globalization;
 using System.Linq;
@@ -138,7 +136,7 @@ namespace dorriFen
             header.Append(new Cell() { CellValue = new CellValue(String.Format("Time({0})", timeRef)), DataType = new EnumValue<CellValues>(CellValues.String) }); ;
             // Lat/long headings are used either when LatLong is chosen or when a selected WKID is
             // geographic.
-            if (options.basic.coords_fmt == DatalogCoordsFormat.LatLong || (options.basic.WKID_selected && options.basic.isGCS))
+            if (options.basic.coords_fmt == DatalogCoordsFormat.CoordsLatLong || (options.basic.WKID_selected && options.basic.isGCS))
             {
                 header.Append(new Cell() { CellValue = new CellValue("Latitude"), DataType = new EnumValue<CellValues>(CellValues.String) }); ;
                 header.Append(new Cell() { CellValue = new CellValue("Longitude"), DataType = new EnumValue<CellValues>(CellValues.String) }); ;
@@ -184,7 +182,7 @@ namespace dorriFen
             string header = "Log Number,";
 
             header += String.Format("Time({0}),", timeRef);
-            if(options.basic.coords_fmt == DatalogCoordsFormat.LatLong || (options.basic.WKID_selected && options.basic.isGCS))
+            if(options.basic.coords_fmt == DatalogCoordsFormat.CoordsLatLong || (options.basic.WKID_selected && options.basic.isGCS))
             {
                 header += "Latitude,Longitude,";
             }

@@ -1,3 +1,5 @@
+using MyLocator3;
+using ProtoBuf.gen;
 namespace dorriFen
 {
     static class ConvertPb

@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Spreadsheet;
 using CsvHelper;
+using MyLocator3;
 
 
 namespace dorriFen

@@ -1,11 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Newtonsoft.Json.Linq;
-using EGIS.ShapeFileLib;
-using DocumentFormat.OpenXml.Wordprocessing;
-using System.Collections.Concurrent;
-using System.Device.Location;
-using ProjNet;
+using MyLocator3;
 
 namespace dorriFen
 {

@@ -9,6 +9,7 @@ using CsvHelper;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Spreadsheet;
 using System.Globalization;
+using MyLocator3;
 
 namespace dorriFen
 {

@@ -6,6 +6,7 @@ using System.Globalization;
 using System.Xml.Serialization;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Spreadsheet;
+using MyLocator3;
 
 namespace dorriFen
 {

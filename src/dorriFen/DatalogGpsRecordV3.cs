@@ -6,10 +6,7 @@ using System.Globalization;
 using CsvHelper;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Spreadsheet;
-using LibVLoc;
-using ProjNet.CoordinateSystems;
-using ProjNet.CoordinateSystems.Transformations;
-using static dorriFen.DatalogFileReader;
+using MyLocator3;
 
 namespace dorriFen
 {

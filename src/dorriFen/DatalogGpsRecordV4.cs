@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 using System.Globalization;
 using CsvHelper;
 using DocumentFormat.OpenXml.Spreadsheet;
+using MyLocator3;
 
 namespace dorriFen
 {

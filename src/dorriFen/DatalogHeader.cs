@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Text;
-using System.Windows.Forms;
 using System.Data;
 using System.Globalization;
 using CsvHelper;

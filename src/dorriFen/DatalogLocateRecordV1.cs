@@ -6,6 +6,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using CsvHelper;
 using DocumentFormat.OpenXml;
+using MyLocator3;
 
 namespace dorriFen
 {

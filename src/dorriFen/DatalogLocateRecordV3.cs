@@ -6,6 +6,7 @@ using System.Linq;
 using System.Globalization;
 using CsvHelper;
 using DocumentFormat.OpenXml.Spreadsheet;
+using MyLocator3;
 
 namespace dorriFen
 {

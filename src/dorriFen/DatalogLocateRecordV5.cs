@@ -5,6 +5,7 @@ using System.Globalization;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Spreadsheet;
 using System.Collections.Generic;
+using MyLocator3;
 
 namespace dorriFen
 {

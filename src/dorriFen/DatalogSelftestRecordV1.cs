@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Runtime.InteropServices;
 using CsvHelper;
 using DocumentFormat.OpenXml.Spreadsheet;
+using MyLocator3;
 
 namespace dorriFen
 {

@@ -4,6 +4,8 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Runtime.InteropServices;
+using ProtoBuf.gen;
+using MyLocator3;
 
 namespace dorriFen
 {

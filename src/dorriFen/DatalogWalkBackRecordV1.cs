@@ -7,6 +7,7 @@ using System.Windows;
 using System.Globalization;
 using CsvHelper;
 using DocumentFormat.OpenXml.Spreadsheet;
+using MyLocator3;
 
 namespace dorriFen
 {

@@ -6,6 +6,7 @@ using CsvHelper;
 using System.Globalization;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Spreadsheet;
+using MyLocator3;
 
 namespace dorriFen
 {

@@ -6,6 +6,7 @@ using DocumentFormat.OpenXml.Spreadsheet;
 using System.Windows;
 using System.Globalization;
 using CsvHelper;
+using MyLocator3;
 
 namespace dorriFen
 {

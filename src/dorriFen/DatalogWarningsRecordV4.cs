@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using static dorriFen.DatalogWarningRecords;
 using CsvHelper;
 using System.Globalization;
 using DocumentFormat.OpenXml.Spreadsheet;
 using DocumentFormat.OpenXml;
+using MyLocator3;
 
 namespace dorriFen
 {

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using SharpKml.Engine;
 using CsvHelper;
 using DocumentFormat.OpenXml.Spreadsheet;
 using System.Globalization;
 using DocumentFormat.OpenXml;
 using System.IO.Packaging;
-using UrlBase64;
 using GPSConvert;
 
 namespace dorriFen
@@ -191,7 +189,7 @@ namespace dorriFen
             // Geographic coordinates are used either when the GCS format is chosen or when a
             // selected WKID is geographic; every other case gives projected northing/easting plus
             // one extra column.
-            if (options.basic.coords_fmt == DatalogCoordsFormat.CoordsGCS || (options.basic.WKID_selected && options.basic.isGCS))
+            if (options.basic.coords_fmt == DatalogCoordsFormat.CoordsLatLong || (options.basic.WKID_selected && options.basic.isGCS))
             {
                 header += "Latitude,Longitude,";
             }
@@ -213,7 +211,7 @@ namespace dorriFen
             }
             header += String.Format("Altitude({0}),", units);
             header += String.Format("Inc.Distance({0}),Accum.Distance({0}),", units);
-            if (options.more.current_fmt == CurrentFormat.Amps)
+            if (options.more.current_fmt == DatalogCurrentFormat.Amps)
             {
                 header += "DM Current(A),DM Direction,DM Frequency,";
                 header += "Current(A),";
@@ -239,7 +237,7 @@ namespace dorriFen
             Row headers = new Row();
             headers.Append(new Cell() { CellValue = new CellValue("Log Number"), DataType = CellValues.String });
             headers.Append(new Cell() { CellValue = new CellValue(String.Format("Time({0})", timeRef)), DataType = CellValues.String });
-            if (options.basic.coords_fmt == DatalogCoordsFormat.CoordsGCS || (options.basic.WKID_selected && options.basic.isGCS))
+            if (options.basic.coords_fmt == DatalogCoordsFormat.CoordsLatLong || (options.basic.WKID_selected && options.basic.isGCS))
             {
                 headers.Append(new Cell() { CellValue = new CellValue("Latitude"), DataType = CellValues.String });
                 headers.Append(new Cell() { CellValue = new CellValue("Longitude"), DataType = CellValues.String });
@@ -263,7 +261,7 @@ namespace dorriFen
             headers.Append(new Cell() { CellValue = new CellValue(String.Format("Altitude({0})", units)), DataType = CellValues.String });
             headers.Append(new Cell() { CellValue = new CellValue(String.Format("Inc.Distance({0})", units)), DataType = CellValues.String });
             headers.Append(new Cell() { CellValue = new CellValue(String.Format("Accum.Distance({0})", units)), DataType = CellValues.String });
-            if (options.more.current_fmt == CurrentFormat.Amps)
+            if (options.more.current_fmt == DatalogCurrentFormat.Amps)
             {
                 headers.Append(new Cell() { CellValue = new CellValue("DM Current(A)"), DataType = CellValues.String });
             }
@@ -274,7 +272,7 @@ namespace dorriFen
             headers.Append(new Cell() { CellValue = new CellValue("DM Direction"), DataType = CellValues.String });
             headers.Append(new Cell() { CellValue = new CellValue("DM Frequency"), DataType = CellValues.String });
 
-            if (options.more.current_fmt == CurrentFormat.Amps)
+            if (options.more.current_fmt == DatalogCurrentFormat.Amps)
             {
                 headers.Append(new Cell() { CellValue = new CellValue("Current(A)"), DataType = CellValues.String });
             }

@@ -185,7 +185,7 @@ namespace dorriFen
 
             switch (more.lat_long_fmt)
             {
-                case DatalogLatLongFormat.DecimalDegrees:
+                case DatalogLatLongFormat.DD:
                     return decimalDegrees.ToString("F7", f);
                 case DatalogLatLongFormat.DM:
                 case DatalogLatLongFormat.DMS:

@@ -1,8 +1,6 @@
 namespace dorriFen
 {
-    using static dorriFen.CdnDownload;
     using static dorriFen.GTI;
-    using static dorriFen.DatalogHeaderV7;
 
     /// <summary>
     /// These settings control how heights are referenced and which geoid grid is used for the

@@ -1,7 +1,5 @@
 namespace dorriFen
 {
-    using static dorriFen.DatalogHeaderV7;
-
     /// <summary>
     /// These are the user's basic export choices: coordinate system, coordinate format and date
     /// format.

@@ -1,7 +1,5 @@
 namespace dorriFen
 {
-    using static dorriFen.DatalogHeaderV7;
-
     /// <summary>
     /// These settings choose the units for current, the lat/long notation and angles on export.
     /// </summary>

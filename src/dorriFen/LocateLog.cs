@@ -5,7 +5,6 @@ using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Office2010.PowerPoint;
 using DocumentFormat.OpenXml.Spreadsheet;
 using GPSConvert;
-using OpticalJetEngLib;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -303,13 +302,13 @@ namespace dorriFen {
 
             string altitudeString = "Altitude";
             altitudeString += s;
-            if (options.advanced.heightOf_fmt == DatalogTiltAntennaFormat.GNSSAntenna) {
+            if (options.advanced.heightOf_fmt == DatalogHeightOfFormat.GnssAntenna) {
                 altitudeString += "GNSS Antenna";
             } else {
                 altitudeString += "Locator Foot";
             }
             altitudeString += s;
-            if (options.advanced.height_fmt == DatalogHeightOrientation.Geoid) {
+            if (options.advanced.height_fmt == DatalogHeightFormat.AboveGeoid) {
                 altitudeString += "Geoid";
             } else {
                 altitudeString += "Ellipsoid";
@@ -353,7 +352,7 @@ namespace dorriFen {
             headerText += string.Format("Time({0}),",timeRef);
             // A geographic coordinate system picked by WKID gives lat/lon even when the format is
             // set to a grid format.
-            if ((options.basic.coords_fmt == DatalogCoordsFormat.LatLon) || ((options.basic.WKID_selected) && (options.basic.isGCS))) {
+            if ((options.basic.coords_fmt == DatalogCoordsFormat.CoordsLatLong) || ((options.basic.WKID_selected) && (options.basic.isGCS))) {
                 headerText += "Latitude,Longitude,";
             } else {
                 headerText += string.Format("Northing({0}),Easting({0}),", units);
@@ -833,7 +832,7 @@ namespace dorriFen {
             });
             // Same rule as the CSV header: a geographic WKID forces the Latitude and Longitude
             // columns.
-            if ((options.basic.coords_fmt == DatalogCoordsFormat.LatLon) || ((options.basic.WKID_selected) && (options.basic.isGCS))) {
+            if ((options.basic.coords_fmt == DatalogCoordsFormat.CoordsLatLong) || ((options.basic.WKID_selected) && (options.basic.isGCS))) {
                 row.Append(new OpenXmlElement[] { // Latitude
                     new Cell() {// Latitude
                         CellValue = new CellValue("Latitude"),

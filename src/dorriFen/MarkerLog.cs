@@ -78,7 +78,7 @@ namespace dorriFen
         {
             DataLogDate dataLogDate = new DataLogDate(options.basic.date_fmt);
             DateTime dt = this.locatorDateTime;
-            LocatorModel locatorModel = AppManager.locatorInstance;
+            Locator locatorModel = AppManager.locatorInstance;
             bool rtkVer = locatorModel.IsRTKVariant;
             CultureInfo dk = new CultureInfo("en-us", true);
             GPSConvert.GPSConverter gPSConverter = new GPSConvert.GPSConverter();
@@ -172,7 +172,7 @@ namespace dorriFen
             theText += String.Format("Time({0}),", timeRef);
             // Geographic output, either the XY format or a selected geographic WKID, gives
             // Latitude/Longitude and no third coordinate column.
-            if (options.basic.coords_fmt == DatalogCoordsFormat.CoordsXY || (options.basic.WKID_selected && options.basic.isGCS))
+            if (options.basic.coords_fmt == DatalogCoordsFormat.CoordsLatLong || (options.basic.WKID_selected && options.basic.isGCS))
             {
                 theText += "Latitude,Longitude,";
             }
@@ -226,7 +226,7 @@ namespace dorriFen
                      );
                 // Same geographic test as GetHeaderText, so the CSV and spreadsheet headers agree
                 // for these options.
-                if (options.basic.coords_fmt == DatalogCoordsFormat.CoordsXY || (options.basic.WKID_selected && options.basic.isGCS))
+                if (options.basic.coords_fmt == DatalogCoordsFormat.CoordsLatLong || (options.basic.WKID_selected && options.basic.isGCS))
                 {
                     thisRow.Append
                         (

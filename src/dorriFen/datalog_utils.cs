@@ -39,14 +39,14 @@ namespace dorriFen
         } // constructor
 
         /// <summary>
-        /// Formats only the date part; any format that is neither EurDate nor UsDate falls back to
+        /// Formats only the date part; any format that is neither UkDate nor UsDate falls back to
         /// year-first order. The "/" in the pattern is the culture's date separator, so the output
         /// can differ by locale.
         /// </summary>
         public string getDateStr(DateTime dateTime)
         {
             string strDate;
-            if (dateFormat == DatalogDateFormat.EurDate)
+            if (dateFormat == DatalogDateFormat.UkDate)
             {
                 strDate = dateTime.ToString("dd/MM/yyyy");
             }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Runtime.InteropServices;
 using DocumentFormat.OpenXml.Spreadsheet;
-using pb;
+using MyLocator3;
 
 namespace dorriFen
 {

@@ -1,4 +1,5 @@
 using ProtoBuf;
+using MyLocator3;
 
 namespace ProtoBuf.gen
 {

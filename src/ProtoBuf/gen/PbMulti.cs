@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using ProtoBuf;
+using MyLocator3;
 
 namespace ProtoBuf.gen
 {

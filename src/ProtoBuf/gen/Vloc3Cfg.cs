@@ -1,4 +1,5 @@
 using ProtoBuf;
+using dorriFen.protobuf;
 
 namespace ProtoBuf.gen
 {

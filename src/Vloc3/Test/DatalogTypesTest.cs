@@ -1,6 +1,4 @@
 using Microsoft.VisualStudio.TestTools.UnitTesting;
-using EGIS.ShapeFileLib;
-using LibVLoc;
 using dorriFen;
 
 namespace Vloc3.Test

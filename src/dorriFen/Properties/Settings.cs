@@ -21,5 +21,13 @@ namespace dorriFen.Properties
             get { return (int)this["DisplayLanguage"]; }
             set { this["DisplayLanguage"] = value; }
         }
+
+        [UserScopedSetting]
+        [DefaultSettingValue("0")]
+        public int distanceUnits
+        {
+            get { return (int)this["distanceUnits"]; }
+            set { this["distanceUnits"] = value; }
+        }
     }
 }
