@@ -12,6 +12,23 @@ namespace GeoTiffCOG
     public class GeoTiff
     {
         private readonly string path;
+        private static readonly Tiff.TiffExtendProc parentExtender;
+
+        /// <summary>
+        /// LibTiff.NET does not know the two GeoTIFF georeferencing tags; they are made known here.
+        /// </summary>
+        static GeoTiff()
+        {
+            parentExtender = Tiff.SetTagExtender(tif =>
+            {
+                tif.MergeFieldInfo(new[]
+                {
+                    new TiffFieldInfo(TiffTag.GEOTIFF_MODELPIXELSCALETAG, -1, -1, TiffType.DOUBLE, FieldBit.Custom, false, true, "ModelPixelScale"),
+                    new TiffFieldInfo(TiffTag.GEOTIFF_MODELTIEPOINTTAG, -1, -1, TiffType.DOUBLE, FieldBit.Custom, false, true, "ModelTiepoint"),
+                }, 2);
+                parentExtender?.Invoke(tif);
+            });
+        }
 
         public GeoTiff(string path)
         {
