@@ -78,6 +78,31 @@ namespace MyLocator3.Tests
             Assert.IsTrue(buffer.Take(512).All(b => b == 0xff));
         }
 
+        [TestMethod]
+        public void DatalogSectors_HoldTheirRecordCrc_UnlessDamagedOrErased()
+        {
+            // Two records: header size word (the first with its no-cloud bit set), data, then the
+            // CRC-32 of everything before it.
+            byte[] flash = new byte[2 * 512];
+            new Random(2).NextBytes(flash);
+            const int size = 52 + 28 + 4;
+            for (int at = 0; at < flash.Length; at += 512)
+            {
+                BitConverter.GetBytes((uint)size | (at == 0 ? 0x400u : 0)).CopyTo(flash, at);
+                BitConverter.GetBytes(AppManager.crcInstance.update_crc(0, flash, size - 4, at)).CopyTo(flash, at + size - 4);
+            }
+            flash[512 + 60] ^= 1;
+            string path = Path.GetTempFileName();
+            File.WriteAllBytes(path, flash);
+            locator.LoadDatalog(path);
+
+            byte[] buffer = new byte[128 * 512];
+            Assert.IsTrue(Run(d => d.Upload(buffer, 0, 3)));
+            Assert.IsTrue(DatalogHeader.CrcValid(buffer, 0));
+            Assert.IsFalse(DatalogHeader.CrcValid(buffer, 512), "a damaged record passed");
+            Assert.IsFalse(DatalogHeader.CrcValid(buffer, 1024), "an erased sector passed");
+        }
+
         private static LdrImage LdrFile(int length)
         {
             string path = Path.GetTempFileName();

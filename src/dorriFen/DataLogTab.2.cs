@@ -18,31 +18,17 @@ using System.Windows.Controls.Primitives;
 using System.Runtime.InteropServices.ComTypes;
 using System.Windows.Media.Animation;
 
-using UniversalHidLibrary;
 using System.Timers;     // for timer, so we don't interfere with Wpf's Timer
-using static dorriFen.BaseStationTab.BaseStationFilesTable;
 using static dorriFen.DataLogTab;
-using static dorriFen.GpsParamTab.GpsInfTable;
 
 using System.Xml;           // klm
 using System.Xml.Serialization;     // klm
-using System.Device.Location;
 
 // following for ini file
 using System.Runtime.Versioning;
-using ProjNET.CoordinateSystems.Transformations;
-using ProjNET.Converters;
-using ProjNET.Converters.WellKnownText;
-using ProjNET.CoordinateSystems;
 using System.Windows.Markup;
-using Newtonsoft.Json;
-using dorriFen.Survey.Model;
-using Xceed.Wpf.Toolkit.Primitives;
-using dorriFen.Map;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
-using static dorriFen.PdfWriter;
-using vComCreate;
 
 
 

@@ -3,14 +3,9 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
 using MyLocator3;
-using MyLocatorDownloader;
 using UTMconverter;
 using netDxf;
 using PointD = EGIS.ShapeFileLib.PointD;
-using dorriFen.Data;
-using brataTix01.Classes;
-using static dorriFen.PdfCreator;
-using static dorriFen.PanToolControl;
 
 namespace dorriFen
 {
@@ -358,7 +353,7 @@ namespace dorriFen
 
             // In degree-based output one drawing unit is a whole degree. A height of 1 would cover
             // about a hundred kilometres, so labels shrink to 0.00001, roughly a metre.
-            if (expOptions.basic.coords_fmt == LocFolderVars.coord_fmt_e.FMT_DDD || expOptions.basic.isGCS)
+            if (expOptions.basic.coords_fmt == DatalogCoordsFormat.CoordsLatLong || expOptions.basic.isGCS)
             {
                 textHeight = 0.00001;
             }

@@ -12,7 +12,6 @@ using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using SharpKml.Dom;
 using dorriFen.Properties;
-using dorriFen.Windows;
 using ColorStyle = SharpKml.Dom.ColorStyle;
 using Point = SharpKml.Dom.Point;
 using Style = SharpKml.Dom.Style;
@@ -22,41 +21,15 @@ namespace dorriFen
 {
     public partial class DataLogTab : TabBase, INotifyPropertyChanged
     {
-        /// <summary>
-        /// The sector buffer filled by getLogs. It is read at multiples of bytesPerSector.
-        /// </summary>
-        public override byte[] dataArray { get; set; }
-        public DatalogDateFormat DateFormat { get; set; }
-
-        public DatalogDistanceUnits DistanceUnits { get; set; }
-
-        /// <summary>
-        /// One log record occupies one 512-byte sector in dataArray.
-        /// </summary>
-        const int bytesPerSector = 512;
-        const int maxLogsInBuffer = 128;
-
         // KML Format
         private bool newLocateLogFound = false;
         private bool newAFrameLogFound = false;
         private bool newMarkerLogFound = false;
         private bool newDmLogFound = false;
         private bool newGpsLogFound = false;
+        private bool newFeatureLogFound = false;
 
-        private DatalogHeader header;
 
-        private DatalogLocateRecordV1 LocateRecordV1;
-        private DatalogLocateRecordV2 LocateRecordV2;
-        private DatalogLocateRecordV3 LocateRecordV3;
-        private DatalogLocateRecordV4 LocateRecordV4;
-        private DatalogLocateRecordV5 LocateRecordV5;
-
-        private DatalogAFrameRecordV1 AFrameRecordV1;
-        private DatalogAFrameRecordV2 AFrameRecordV2;
-        private DatalogMarkerRecordV1 MarkerRecordV1;
-        private DatalogMarkerRecordV2 MarkerRecordV2;
-        private DatalogDmRecordV1 DmRecordV1;
-        private DatalogDmRecordV2 DmRecordV2;
 
         /// <summary>
         /// Writes the logs from index start onward to fileName as a KML document and returns count,

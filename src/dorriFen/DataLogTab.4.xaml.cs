@@ -10,7 +10,6 @@ using SharpKml.Base;
 using SharpKml.Dom;
 using SharpKml.Engine;
 
-using Xceed.Wpf.Toolkit;
 
 
 namespace dorriFen

@@ -17,16 +17,11 @@ namespace dorriFen
 {
     public partial class DataLogTab : TabBase, INotifyPropertyChanged
     {
-        public override byte[] dataArray { get; set; }
 
-        private DatalogHeader header;
 
-        private const int bytesPerSector = 512;
-        private const int maxLogsInBuffer = 128;
 
         private bool saveToCloud;
 
-        private bool timeIsUTC { get; set; }
 
         private DatalogDateFormat dateFormat;
 
@@ -37,6 +32,7 @@ namespace dorriFen
         private string datalogFilename;
 
         private DataTable SRID_table;
+        private DataTable datum_table;
 
         private DataTable geotiff_table;
 
@@ -45,8 +41,6 @@ namespace dorriFen
         private int logOldest;
         private int logNewest;
 
-        public DatalogDateFormat DateFormat { get; set; }
-        public DatalogDistanceUnits DistanceUnits { get; set; }
         public DatalogCoordsFormat CoordsFormat { get; set; }
 
         public DatalogHeightFormat HeightFormat { get; set; }
@@ -238,7 +232,7 @@ namespace dorriFen
 
                 // Default file name
                 string filename = DateTime.Now.ToString("yyyy-MM-dd") + "-"
-                                    + new string(this.header.serialNumber, 0, Array.IndexOf(this.header.serialNumber, '\0')); // S/N without 0-pad
+                                    + new string(this.header.serialNumber ?? new char[0]).Split('\0')[0]; // S/N without 0-pad
 
                 // Default (last) file name
                 dlg.FileName = (datalogFilename == null) ? filename : datalogFilename;
@@ -398,9 +392,6 @@ namespace dorriFen
                         // Save to binary file format type
                         using (BinaryWriter bw = new BinaryWriter(datalogFile.Create()))
                         {
-                            // The reported count is the requested count, not the number of logs
-                            // actually read.
-                            logsFound = logs_requested;
                             // Reads in batches of up to maxLogsInBuffer. For example, 300
                             // requested logs run three passes, with logs_requested at 300, 172 and
                             // 44. The subtraction assumes getLogs never returns more than
@@ -408,6 +399,7 @@ namespace dorriFen
                             do
                             {
                                 int num_logs = getLogs(startIndex, logs_requested);
+                                logsFound += num_logs;
                                 for (int i = 0; i < num_logs; ++i)
                                 {
                                     // Each log occupies exactly one 512-byte sector in dataArray.
@@ -436,12 +428,12 @@ namespace dorriFen
                     if (pngBytes == null || pngBytes.Length == 0)
                     {
                         string diagMsg = string.Format(Properties.Resources.NumberOfLogs + " {0}", logsFound);
-                        string logtypeMsg = String.Format(Properties.Resources.LogType + " " + logTypes[cboxLogType.SelectedIndex]);
+                        string logtypeMsg = String.Format(Properties.Resources.LogType + " " + cboxLogType.Text);
                         MessageBox.Show(diagMsg, logtypeMsg, MessageBoxButton.OK, MessageBoxImage.Information);
                     }
                     else
                     {
-                        DatalogMapDlg datalogMapDlg = new DatalogMapDlg(logsFound, logTypes[(int)cboxLogType.SelectedIndex], pngBytes);
+                        DatalogMapDlg datalogMapDlg = new DatalogMapDlg(logsFound, cboxLogType.Text, pngBytes);
 
                         datalogMapDlg.ShowDialog();
                     }
@@ -518,7 +510,7 @@ namespace dorriFen
                 CoordsFormat = (DatalogCoordsFormat)((uint)cbox_crs.SelectedIndex);
                 // The WKID label and picker are enabled only when the WKID coordinate format is
                 // selected.
-                if (coordsFormat == DatalogCoordsFormat.CoordsWKID)
+                if (CoordsFormat == DatalogCoordsFormat.CoordsWKID)
                 {
                     label_wkid_code.IsEnabled = true;
                     btnWKID.IsEnabled = true;
@@ -603,6 +595,7 @@ namespace dorriFen
 
         private void cboxGeoTiff_Loaded(object sender, RoutedEventArgs e)
         {
+            if (cbox_geoid.SelectedIndex >= 0)
                         setGeoTiffToolTip();
         }
 
@@ -773,7 +766,8 @@ namespace dorriFen
 
         private void btnWKID_Loaded(object sender, RoutedEventArgs e)
         {
-            setEpsgToolTip();
+            if (wkidSelectedIndex >= 0)
+                setEpsgToolTip();
         }
 
         private void setEpsgToolTip()

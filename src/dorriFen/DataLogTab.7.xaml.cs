@@ -1,12 +1,6 @@
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
-using EGIS.ShapeFileLib;
-using GeoAPI.CoordinateSystems;
-using Magellan;
-using Magellan.Datalog;
 using Microsoft.Win32;
-using SharpKml.Base;
-using SharpKml.Engine;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -17,10 +11,6 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
-using dorriFen.DocCloud;
-using dorriFen.Properties;
-using static dorriFen.DocCloud.AuthorizationClient;
-using static dorriFen.DocCloud.LocatorSystemClient;
 
 namespace dorriFen
 {
@@ -36,19 +26,19 @@ namespace dorriFen
         /// LOG_ALL_TYPES and LOG_NUMBER_OF_TYPES come after the seven real types, so LogTypesList
         /// holds only seven names and must not be indexed with those two values.
         /// </summary>
-        public enum LogTypeItem { LOG_LOCATE = 0, LOG_A_FRAME, LOG_MARKER, LOG_DM, LOG_SELFTEST, LOG_WARNINGS, LOG_DFT, LOG_ALL_TYPES, LOG_NUMBER_OF_TYPES }
+        public enum LogTypeItem { LOG_LOCATE = 0, LOG_A_FRAME, LOG_MARKER, LOG_DM, LOG_SELFTEST, LOG_WARNINGS, LOG_DFT, LOG_ALL_TYPES, LOG_NUMBER_OF_TYPES, LogTypeAllLogs = LOG_ALL_TYPES }
         private static List<string> LogTypesList = new List<string>(new string[] { "Locate", "A-Frame", "Marker", "Defect Mapper", "Self-Test", "Warnings", "D.F.T." });
 
-        private static string[] distanceTypes = new string[] { Resources.Metres, Resources.Feet, Resources.USFeet };
+        private static string[] distanceTypes = new string[] { Properties.Resources.Metres, Properties.Resources.Feet, Properties.Resources.USFeet };
         private static string[] dateTypes = new string[] { "DD/MM/YYYY", "MM/DD/YYYY", "YYYY/MM/DD" };
-        private static string[] timeTypes = new string[] { Resources.UTCTime, Resources.LocalTime };
-        private static string[] crsTypes = new string[] { Resources.None, "UTM", Resources.WKID, "UTM (DE)" };
-        private static string[] heightTypes = new string[] { Resources.AboveGeoid, Resources.AboveEllipsoid };
-        private static string[] heightOfTypes = new string[] { Resources.GNSSAntenna, Resources.LocatorFoot };
-        private static string[] datumTypes = new string[] { Resources.DefaultIfMissing, Resources.OverrideAlways };
-        private static string[] currentTypes = new string[] { Resources.Amps, Resources.Milliamps };
-        private static string[] latLongTypes = new string[] { Resources.DecimalDegrees, Resources.Degrees + "," + Resources.Minutes, Resources.Degrees + "," + Resources.Minutes + "," + Resources.Seconds };
-        private static string[] angularTypes = new string[] { Resources.Radians, Resources.Degrees, Resources.Gradians };
+        private static string[] timeTypes = new string[] { Properties.Resources.UTCTime, Properties.Resources.LocalTime };
+        private static string[] crsTypes = new string[] { Properties.Resources.None, "UTM", Properties.Resources.WKID, "UTM (DE)" };
+        private static string[] heightTypes = new string[] { Properties.Resources.AboveGeoid, Properties.Resources.AboveEllipsoid };
+        private static string[] heightOfTypes = new string[] { Properties.Resources.GNSSAntenna, Properties.Resources.LocatorFoot };
+        private static string[] datumTypes = new string[] { Properties.Resources.DefaultIfMissing, Properties.Resources.OverrideAlways };
+        private static string[] currentTypes = new string[] { Properties.Resources.Amps, Properties.Resources.Milliamps };
+        private static string[] latLongTypes = new string[] { Properties.Resources.DecimalDegrees, Properties.Resources.Degrees + "," + Properties.Resources.Minutes, Properties.Resources.Degrees + "," + Properties.Resources.Minutes + "," + Properties.Resources.Seconds };
+        private static string[] angularTypes = new string[] { Properties.Resources.Radians, Properties.Resources.Degrees, Properties.Resources.Gradians };
 
         private class AuthResponseHelper
         {
@@ -70,13 +60,10 @@ namespace dorriFen
             int firstLogNumber = start;
             int numberOfLogs = count;
             int logsFound = 0;
-            LocateLog locate = new Magellan.Datalog.LocateLog();
+            LocateLog locate = new LocateLog();
             AFrameLog aframe = new AFrameLog();
             MarkerLog marker = new MarkerLog();
-            DefectMapperLog dm = new Magellan.Datalog.DefectMapperLog();
-            // Sentinel handed to calcDistances; the out-of-area warning below is driven by
-            // exportOptions.advanced.countOutOfBounds.
-            double OutsideGeoTIFFArea = -9999.0;
+            DefectMapperLog dm = new DefectMapperLog();
             DocumentFormat.OpenXml.Spreadsheet.Row rowHeader;
             datalogMapping mapping = new datalogMapping();
 
@@ -131,7 +118,7 @@ namespace dorriFen
                         // Only locate and marker records get distances, each measured from the
                         // reading before it. gpsPrevious takes a deep copy so that the next call's
                         // change to gpsReading through ref leaves it untouched.
-                        CoordinateHelper.calcDistances(gpsPrevious, ref gpsReading, lg.gpsLog, OutsideGeoTIFFArea);
+                        calcDistances(gpsPrevious, ref gpsReading, ref lg.gpsLog);
                         gpsPrevious = gpsReading.DeepCopy();
                         Row row = lg.WriteLogXls(logNumber++, uniqueList, exportOptions);
                         sheetData.AppendChild(row);
@@ -145,7 +132,7 @@ namespace dorriFen
                     // Marker rows get no running number, unlike locate rows.
                     foreach (MarkerLog mk in markerList)
                     {
-                        CoordinateHelper.calcDistances(gpsPrevious, ref gpsReading, mk.gpsLog, OutsideGeoTIFFArea);
+                        calcDistances(gpsPrevious, ref gpsReading, ref mk.gpsLog);
                         gpsPrevious = gpsReading.DeepCopy();
                         Row row = mk.WriteLogXls(exportOptions);
                         sheetData.AppendChild(row);
@@ -235,7 +222,7 @@ namespace dorriFen
             // writers.
             if (exportOptions.advanced.countOutOfBounds > 0)
             {
-                MessageBox.Show(Resources.SomePointsAreOutsideOfGeoTIFFArea, Resources.DatalogWarning, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(Properties.Resources.SomePointsAreOutsideOfGeoTIFFArea, Properties.Resources.DatalogWarning, MessageBoxButton.OK, MessageBoxImage.Warning);
             }
             mapping.logsFound = logsFound;
             return mapping;

@@ -1,8 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using EGIS.ShapeFileLib;
-using dorriFen.Properties;
+using MyLocator3;
 
 namespace dorriFen
 {
@@ -32,13 +31,13 @@ namespace dorriFen
             switch (DistanceUnits)
             {
                 default:
-                case DatalogDistanceUnits.Meters:
+                case DatalogDistanceUnits.metres:
                     distanceScale = 100;
                     break;
-                case DatalogDistanceUnits.Feet:
+                case DatalogDistanceUnits.ukFeet:
                     distanceScale = 10;
                     break;
-                case DatalogDistanceUnits.UsSurveyFoot:
+                case DatalogDistanceUnits.usFeet:
                     distanceScale = 10;
                     break;
             }
@@ -384,7 +383,7 @@ namespace dorriFen
                 {
                     // No exception is raised for this case, so the catch block's message is not
                     // shown as well.
-                    MessageBox.Show(Resources.ErrorUploadingToCloudServer, Resources.AuthenticationError, MessageBoxButton.OK, MessageBoxImage.Warning);
+                    MessageBox.Show(Properties.Resources.ErrorUploadingToCloudServer, Properties.Resources.AuthenticationError, MessageBoxButton.OK, MessageBoxImage.Warning);
 
                 }
             }
@@ -397,7 +396,7 @@ namespace dorriFen
                 // Any exception, including a failure inside an awaited server call, ends the whole
                 // upload. The UI busy state is cleared here because the per-pass reset after the
                 // loop is skipped.
-                MessageBox.Show(Resources.ErrorUploadingToCloudServer, Resources.CloudUploadError, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(Properties.Resources.ErrorUploadingToCloudServer, Properties.Resources.CloudUploadError, MessageBoxButton.OK, MessageBoxImage.Warning);
 
             }
 

@@ -4,7 +4,6 @@
     using System.Windows;
     using System.Windows.Controls;
     using CsvHelper;
-    using vLogFileLib;
 
     namespace dorriFen
     {
@@ -47,6 +46,11 @@
             GPS_reading gpsReading;
 
             bool[] headerDone;
+
+            LocateLog locateLog;
+            AFrameLog aframeLog;
+            MarkerLog markerLog;
+            DefectMapperLog dmLog;
 
             IList<LocateLog> locateList;
             IList<AFrameLog> aframeList;

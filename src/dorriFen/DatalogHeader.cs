@@ -217,6 +217,19 @@ namespace dorriFen
             
             return cells;
         }
+
+        /// <summary>
+        /// True when the log sector at index holds its CRC: the header's size counts the used
+        /// bytes of the sector, the last 4 of which are the CRC-32 (little-endian) of the bytes
+        /// before them. An erased sector (size 0x3FF) fails.
+        /// </summary>
+        public static bool CrcValid(byte[] ba, int index)
+        {
+            int size = (int)(BitConverter.ToUInt32(ba, index) & 0x3FF);
+            if (size < 4 || size > 512)
+                return false;
+            return BitConverter.ToUInt32(ba, index + size - 4) == AppManager.crcInstance.update_crc(0, ba, size - 4, index);
+        }
     }
 
     sealed class DatalogHeaderSize
