@@ -1,5 +1,4 @@
 using System;
-using System.Device.Location;
 using System.IO;
 using System.Diagnostics;
 using System.Windows;
@@ -8,7 +7,6 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.Windows.Navigation;
 using System.Net;
-using static dorriFen.adi16uiFile;
 
 namespace dorriFen
 {
@@ -144,10 +142,10 @@ namespace dorriFen
 
         private void download_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
-            downloadFinished();
+            downloadFinished(e.Error == null && (bool)e.Result);
         }
 
-        private void downloadFinished()
+        private void downloadFinished(bool downloaded)
         {
             // finishUp touches the progress bar, cursor and buttons, so it must run on the
             // dispatcher thread. Calls arriving from another thread are queued there instead.
@@ -156,21 +154,27 @@ namespace dorriFen
                 Application.Current.Dispatcher.BeginInvoke(
                         (Action)delegate
                         {
-                            finishUp();
+                            finishUp(downloaded);
                         }
                     );
                 return;
             }
-            finishUp();
+            finishUp(downloaded);
         }
 
-        private void finishUp()
+        private void finishUp(bool downloaded)
         {
             (Application.Current.MainWindow as MainWindow).progBar.IsIndeterminate = false;
             (Application.Current.MainWindow as MainWindow).progBar.Value = 0;
             Mouse.OverrideCursor = null;
             enableButtons(true);
             Busy = false;
+            // Only a download that went through is reported complete; a failed transfer says so.
+            if (!downloaded)
+            {
+                MessageBox.Show(dorriFen.Properties.Resources.ErrorCheckConnection, dorriFen.Properties.Resources.FileError, MessageBoxButton.OK, MessageBoxImage.Warning);
+                return;
+            }
             MessageBox.Show(dorriFen.Properties.Resources.RebootLocator,
                         dorriFen.Properties.Resources.DownloadComplete,
                         MessageBoxButton.OK,
@@ -320,7 +324,7 @@ namespace dorriFen
             else
             {
                 MessageBox.Show(dorriFen.Properties.Resources.FileMayBeCorrupted, dorriFen.Properties.Resources.FileError, MessageBoxButton.OK, MessageBoxImage.Asterisk, MessageBoxResult.OK);
-                downloadFinished();
+                downloadFinished(false);
             }
         }
 

@@ -456,6 +456,14 @@ namespace dorriFen
         vLoc3RTK6000,
     }
 
+    /// <summary>
+    /// Firmware images named by their VariantNames index; VAR_23AC is the camera locator's image.
+    /// </summary>
+    public enum var_t
+    {
+        VAR_23AC = LocatorVariant.vLocCam,
+    }
+
     public enum DatalogCoordsFormat : uint
     {
         CoordsLatLong = 0x00,

@@ -61,14 +61,19 @@ namespace dorriFen
         public override void WebDownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
             bool success = false;
+            string livePath = filePath;
             if (e.Error == null)
             {
-                // The copy happens before validation, so a table that fails validation has already
-                // replaced the live one and is then deleted below.
-                File.Copy(tempFilename, filePath, true);
-                File.Delete(tempFilename);
+                // The download is validated where it landed; only a good table replaces the live one.
+                filePath = tempFilename;
                 success = ValidateDownloadFile();
+                filePath = livePath;
+                if (success)
+                {
+                    File.Copy(tempFilename, filePath, true);
+                }
             }
+            File.Delete(tempFilename);
 
             if (success)
             {
@@ -76,9 +81,6 @@ namespace dorriFen
             }
             else
             {
-                // Runs on a transfer error too, so the live table is deleted even though the
-                // temporary download never replaced it.
-                File.Delete(filePath);
                 WebUpdateFailed("Saving failed");
             }
         }

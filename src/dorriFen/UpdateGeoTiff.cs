@@ -52,17 +52,26 @@ namespace dorriFen
                 }
             }
 
-            // Directly overwrite current version
-            webClient.DownloadFileAsync(new Uri(remoteUri), filePath);
+            // The download goes beside the live file, which is replaced only once it validates.
+            webClient.DownloadFileAsync(new Uri(remoteUri), filePath + ".tmp");
         }
 
         public override void WebDownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
             bool success = false;
+            string livePath = filePath;
             if (e.Error == null)
             {
+                // The download is validated where it landed; only a good table replaces the live one.
+                filePath = filePath + ".tmp";
                 success = ValidateDownloadFile();
+                filePath = livePath;
+                if (success)
+                {
+                    File.Copy(filePath + ".tmp", filePath, true);
+                }
             }
+            File.Delete(filePath + ".tmp");
 
             if (success)
             {
@@ -70,9 +79,6 @@ namespace dorriFen
             }
             else
             {
-                // The live file was the download target, so on failure it is deleted rather than
-                // left half written.
-                File.Delete(filePath);
                 WebUpdateFailed("Saving failed");
             }
         }

@@ -1,7 +1,5 @@
 using System.Security.Permissions;
 using Microsoft.Win32.SafeHandles;
-using Vectors;
-using GenericHidCommInterface;
 
 namespace dorriFen
 {

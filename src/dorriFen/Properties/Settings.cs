@@ -29,5 +29,37 @@ namespace dorriFen.Properties
             get { return (int)this["distanceUnits"]; }
             set { this["distanceUnits"] = value; }
         }
+
+        [UserScopedSetting]
+        [DefaultSettingValue("")]
+        public string browseDirDownload
+        {
+            get { return (string)this["browseDirDownload"]; }
+            set { this["browseDirDownload"] = value; }
+        }
+
+        [UserScopedSetting]
+        [DefaultSettingValue("False")]
+        public bool autoLoadConfig
+        {
+            get { return (bool)this["autoLoadConfig"]; }
+            set { this["autoLoadConfig"] = value; }
+        }
+
+        [UserScopedSetting]
+        [DefaultSettingValue("")]
+        public string browseDirTransmitter
+        {
+            get { return (string)this["browseDirTransmitter"]; }
+            set { this["browseDirTransmitter"] = value; }
+        }
+
+        [UserScopedSetting]
+        [DefaultSettingValue("")]
+        public string browseDirUpdateApp
+        {
+            get { return (string)this["browseDirUpdateApp"]; }
+            set { this["browseDirUpdateApp"] = value; }
+        }
     }
 }

@@ -2,7 +2,9 @@ using System;
 using System.ComponentModel;
 using System.Text;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Threading;
 using ApplicationLogger;
 using USBLibrary;
 using usbGenericHidCommunications;
@@ -49,19 +51,46 @@ namespace dorriFen
 
         private readonly string baseTitle;
 
+        /// <summary>The download and update tab, the transmitter tab and the test tab.</summary>
+        public DownloadTab dlTab;
+        public TransmitterTab txTab;
+        private TestTabControlTab testTab;
+
         public MainWindow()
         {
             superKeyPressedAtStartup = Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift);
             languages = new Language();
             InitializeComponent();
             baseTitle = Title;
+            dlTab = new DownloadTab();
+            txTab = new TransmitterTab();
+            testTab = new TestTabControlTab();
+            AddTab(dlTab, Properties.Resources.UpdateFromDisc);
+            AddTab(txTab, Properties.Resources.TxControl);
+            AddTab(testTab, Properties.Resources.Diagnostics);
             AppLogger.SetConfiguration(true, null, false);
+        }
+
+        /// <summary>Shows a tab when this key's level is high enough to use it.</summary>
+        private void AddTab(TabBase tab, string title)
+        {
+            if (dongleLevel < tab.SecurityLevelEdit)
+                return;
+            StackPanel header = new StackPanel { Orientation = Orientation.Horizontal };
+            header.Children.Add(new Image { Source = tab.TabIcon(dongleLevel), Width = 24, Height = 24 });
+            header.Children.Add(new TextBlock { Text = title, Margin = new Thickness(4, 0, 0, 0), VerticalAlignment = VerticalAlignment.Center });
+            mainTabControl.Items.Add(new TabItem { Header = header, Content = tab });
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
+            dlTab.appUpdate.WebAppUpdateStart();
+            DispatcherTimer screenTimer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(1) };
+            screenTimer.Tick += (s, a) => UpdateScreenState();
+            screenTimer.Start();
             AppManager.CallatoDeviceInstance.usbEvent += (s, a) => Dispatcher.Invoke(LocatorUsbEvent);
             AppManager.TxDeviceInstance.usbEvent += (s, a) => Dispatcher.Invoke(TransmitterUsbEvent);
+            TransmitterUsbEvent();
             AppManager.CallatoDeviceInstance.findTargetDevice();
             AppManager.TxDeviceInstance.findTargetDevice();
         }
@@ -69,6 +98,37 @@ namespace dorriFen
         private void Window_Closing(object sender, CancelEventArgs e)
         {
             Properties.Settings.Default.Save();
+        }
+
+        /// <summary>Shows the update buttons when the update checks have found something, and the server state.</summary>
+        private void UpdateScreenState()
+        {
+            dlTab.btnUpdate_loc.Visibility = dlTab.label_update_loc.Visibility = dlTab.ldrUpdate.updateAvailable && !dlTab.IsBusy ? Visibility.Visible : Visibility.Hidden;
+            dlTab.label_update_loc.Content = Properties.Resources.NewVersion + ": " + dlTab.ldrUpdate.versionDescription;
+            dlTab.btnUpdate_app.Visibility = dlTab.label_update_app.Visibility = dlTab.appUpdate.updateAvailable ? Visibility.Visible : Visibility.Hidden;
+            dlTab.label_update_app.Content = Properties.Resources.NewVersion + ": " + dlTab.appUpdate.versionDescription;
+            dlTab.label_server.Content = dlTab.appUpdate.serverOnline ? Properties.Resources.ServerOnline : Properties.Resources.ServerOffline;
+        }
+
+        private void Settings_Click(object sender, RoutedEventArgs e)
+        {
+            SettingsDlg dlg = new SettingsDlg(dongleLevel, txtSerial) { Owner = this };
+            if (dlg.ShowDialog() == true && dlg.Serial != txtSerial && AppManager.CallatoDeviceInstance.isDeviceAttached)
+            {
+                txtSerial = dlg.Serial;
+                dlTab.serialBox.Text = txtSerial;
+                SetSerialNumber(txtSerial);
+            }
+        }
+
+        private void UpdateUbx_Click(object sender, RoutedEventArgs e)
+        {
+            new UpdateUbxDlg { Owner = this }.ShowDialog();
+        }
+
+        private void Information_Click(object sender, RoutedEventArgs e)
+        {
+            new Information2Dlg { Owner = this }.ShowDialog();
         }
 
         /// <summary>Shows the unsaved state: the title carries a '*' while changes are unsaved.</summary>
@@ -98,6 +158,13 @@ namespace dorriFen
                     AppManager.protocolBufferConfig.SetLocatorPBstatus(BitConverter.ToUInt32(device.inputBuffer, 3));
                 GetLocatorRTC();
                 statusText.Text = AppManager.locatorInstance.VariantName + "  " + txtSerial + "  " + txtLDR;
+                dlTab.browseAvailable = true;
+                dlTab.label_title_variant.Content = AppManager.locatorInstance.VariantName;
+                dlTab.label_version_loc.Content = Properties.Resources.Version + " " + txtLDR;
+                dlTab.serialBox.Text = txtSerial;
+                dlTab.stackpanelLoadConfig.IsEnabled = AppManager.locatorInstance.IsConfigurable;
+                dlTab.enableButtons(true);
+                dlTab.ldrUpdate.WebLdrUpdateStart();
             }
             else
             {
@@ -106,6 +173,10 @@ namespace dorriFen
                 txtLDR = null;
                 txtSerial = null;
                 statusText.Text = Properties.Resources.NotAttached;
+                dlTab.browseAvailable = false;
+                dlTab.label_title_variant.Content = dlTab.label_version_loc.Content = dlTab.serialBox.Text = null;
+                dlTab.ldrUpdate.updateAvailable = false;
+                dlTab.enableButtons(true);
             }
         }
 
@@ -132,6 +203,7 @@ namespace dorriFen
             {
                 DateTime locatorTime = new DateTime(1970, 1, 1).AddSeconds(BitConverter.ToUInt32(AppManager.CallatoDeviceInstance.inputBuffer, 3));
                 rtcDelta = locatorTime - DateTime.UtcNow;
+                dlTab.rtcDelta = rtcDelta;
             }
         }
 
@@ -213,18 +285,24 @@ namespace dorriFen
             return downloader;
         }
 
-        /// <summary>A transmitter arrived or left: build its bootloader and start its query.</summary>
+        /// <summary>A transmitter arrived or left: build its bootloader, start its query and give it to the transmitter tab.</summary>
         private void TransmitterUsbEvent()
         {
             if (AppManager.TxDeviceInstance.isDeviceAttached)
             {
                 txBootloader = new HIDBootloader(AppManager.TxDeviceInstance.devicePath);
                 txBootloader.DeviceAttached();
+                txTab._hidboot = txBootloader;
+                txTab.transmitterOnDockpanel.Visibility = txTab.lblTxSerial.Visibility = Visibility.Visible;
+                txTab.transmitterOffDockpanel.Visibility = Visibility.Collapsed;
             }
-            else if (txBootloader != null)
+            else
             {
-                txBootloader.DeviceRemoved();
+                txBootloader?.DeviceRemoved();
                 txBootloader = null;
+                txTab._hidboot = null;
+                txTab.transmitterOnDockpanel.Visibility = txTab.lblTxSerial.Visibility = Visibility.Collapsed;
+                txTab.transmitterOffDockpanel.Visibility = Visibility.Visible;
             }
         }
         #endregion
