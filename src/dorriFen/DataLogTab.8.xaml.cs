@@ -24,6 +24,10 @@ namespace dorriFen
     {
         public event PropertyChangedEventHandler PropertyChanged;
 
+        public UpdateEpsg epsgUpdate;
+        public UpdateDatum datumUpdate;
+        public UpdateGeoTiff geotiffUpdate;
+
         /// <summary>Record types whose event count and event can be peeked without a full parse.</summary>
         private static readonly Dictionary<logFiles_record_e, (Func<byte[], int, uint> count, Func<byte[], int, logFiles_event_e> type)> peekers =
             new Dictionary<logFiles_record_e, (Func<byte[], int, uint>, Func<byte[], int, logFiles_event_e>)>
@@ -65,6 +69,7 @@ namespace dorriFen
         public DataLogTab()
         {
             InitializeComponent();
+            SecurityLevelEdit = 0;
             dataArray = new byte[maxLogsInBuffer * bytesPerSector];
             headerDone = new bool[33];
             locateList = new List<LocateLog>();
@@ -114,6 +119,14 @@ namespace dorriFen
 
             loadAdvancedOptions();
             loadExportMoreOptions();
+
+            // The SRID, datum and GeoTIFF tables are brought up to date from the update server.
+            epsgUpdate = new UpdateEpsg();
+            epsgUpdate.WebAppUpdateStart();
+            datumUpdate = new UpdateDatum();
+            datumUpdate.WebAppUpdateStart();
+            geotiffUpdate = new UpdateGeoTiff();
+            geotiffUpdate.WebAppUpdateStart();
         }
 
         /// <summary>Shows the saved height, datum and geoid choices and takes them into the export options.</summary>

@@ -103,9 +103,6 @@ namespace dorriFen
 
 		string localGeoTiffFilename;
 
-		public UpdateEpsg epsgUpdate;
-		public UpdateDatum datumUpdate;
-		public UpdateGeoTiff geotiffUpdate;
 
 		GPS_reading gpsPrevious = new GPS_reading();
 		GPS_reading gpsReading = new GPS_reading();
