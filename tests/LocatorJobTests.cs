@@ -31,7 +31,8 @@ namespace MyLocator3.Tests
                 AppManager.CallatoDeviceInstance.Detach();
         }
 
-        private static bool Run(Action<Downloader> start)
+        /// <summary>Runs one Downloader job and waits for its end; true when it succeeded.</summary>
+        internal static bool Run(Action<Downloader> start)
         {
             Downloader downloader = new Downloader();
             bool result = false;

@@ -10,14 +10,12 @@ using System.Windows.Media.Imaging;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
 using System.Data;
-using Xceed.Wpf.Toolkit.Primitives;
-using Xceed.Wpf.Toolkit.Core.Converters;
-using Xceed.Wpf.Toolkit.Core.Input;
 using dorriFen.protobuf;
+using ProtoBuf.gen;
 
 namespace dorriFen
 {
-	public partial class CloudSettingsTab : CfgTabBase
+	public partial class CloudSettingsTab : CfgTabBase, INotifyPropertyChanged
 	{
 		/// <summary>
 		/// Width of each string slot in the byte layout and of each string read from a device

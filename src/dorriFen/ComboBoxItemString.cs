@@ -83,11 +83,13 @@ namespace dorriFen
                 // Runs only when this list contains Locator.VariantNames[1].
                 if (Array.IndexOf(_valueArray, Locator.VariantNames[1]) != -1)
                 {
-                    int variant = 1;
-                    // A value missing from the filtered list falls back to variant 1; indexing
-                    // AllValues keeps hidden entries from shifting the number.
-                    if (Array.IndexOf(FilteredValues, value) != -1)
-                        variant = Array.IndexOf(AllValues, value);  //tell the variant the real number not the displayed
+                    // Indexing AllValues keeps hidden entries from shifting the number, so a variant
+                    // read from a locator keeps its number even when the mask hides it from the
+                    // list; only a value missing from the list (none selected) falls back to
+                    // variant 1.
+                    int variant = Array.IndexOf(AllValues, value);  //tell the variant the real number not the displayed
+                    if (variant < 0)
+                        variant = 1;
                     //set the variant
                     AppManager.configInstance.Variant = (LocatorVariant)variant;
                 }

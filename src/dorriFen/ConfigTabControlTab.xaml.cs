@@ -189,38 +189,7 @@ namespace dorriFen
 
             // If the page that was open is now filtered out, the setter still falls back to the
             // first visible tab. With no tabs at all, the selection stays empty.
-            SelectedForm = tab2show;
-        }
-        private TabBase SelectedForm             // index on hi-level form array
-        {
-            get
-            {
-                TabBase ret = null;
-                if (tabControl1.Items.Count > 0)
-                {
-                    int formSelection = Array.IndexOf(TabArray, tabControl1.SelectedItem as TabItem);
-                    if (formSelection >= 0)
-                    {
-                        ret = this.FormArray[formSelection];
-                    }
-                }
-                return ret;
-            }
-            set
-            {
-                if (value != null)
-                {
-                    int indx = Array.IndexOf(FormArray, value);
-                    if (indx >= 0)
-                    {
-                        TabArray[indx].IsSelected = true;
-                    }
-                    if (tabControl1.SelectedIndex < 0)
-                    {
-                        tabControl1.SelectedIndex = 0;
-                    }
-                }
-            }
+            SelectedCfgForm = tab2show;
         }
         private void TabControl_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
@@ -230,7 +199,7 @@ namespace dorriFen
             {
                 if ((sender as TabControl).Items.Count > 0)
                 {
-                    if (SelectedForm == profileFreqTab)
+                    if (SelectedCfgForm == profileFreqTab)
                     {
                         profileFreqTab.Itemlist.Refresh();  // in case new items added
                     }
@@ -242,9 +211,9 @@ namespace dorriFen
         private void tabControl1_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             int dongleLevel = (Application.Current.MainWindow as MainWindow).dongleLevel;
-            // SelectedForm can be null when no tab is selected. The double-click setter on each
+            // SelectedCfgForm can be null when no tab is selected. The double-click setter on each
             // TabItem normally guarantees one is.
-            int curLockCount = SelectedForm.SupervisorLock;
+            int curLockCount = SelectedCfgForm.SupervisorLock;
             // A negative lock count is never cycled, and level-0 keys cannot change locks.
             if (dongleLevel > 0 && curLockCount >= 0)
             {
@@ -252,7 +221,7 @@ namespace dorriFen
                 // The lock cycles 0 → 1 → 2 → 0, capped by the key level. For example, a level-1
                 // key toggles between 0 and 1. A level-3 key still wraps after 2.
                 if ((curLockCount > dongleLevel) || (curLockCount > maxLockCount)) curLockCount = 0;
-                SelectedForm.SupervisorLock = curLockCount;
+                SelectedCfgForm.SupervisorLock = curLockCount;
                 // The lock is part of the saved configuration, so changing it marks the file as
                 // modified.
                 AppManager.FileDirty = true;
@@ -260,6 +229,27 @@ namespace dorriFen
                 // page stays visible until UpdateCfgTabs runs.
                 UpdateLockIcons(dongleLevel);
             }
+        }
+        /// <summary>
+        /// All pages in one image for Downloader.Download(ConfigImage), which writes them in one
+        /// transfer (DOWNLOAD_TARGET.AllConfig): every page that holds the locator's data, that
+        /// this key may write and that the locator does not hold locked above the key, packed as
+        /// MainWindow.DownloadPage packs a single page.
+        /// </summary>
+        public ConfigImage BuildConfigImage(int dongleLevel)
+        {
+            ConfigImage image = new ConfigImage();
+            foreach (TabBase page in FormArray)
+            {
+                if (!page.dataLoaded || dongleLevel < page.SecurityLevelWrite || page.IsLocatorLocked(dongleLevel))
+                    continue;
+                bool asPB = page.LocatorSupportsPBformat();
+                page.PackData(asPB);
+                if (!asPB)
+                    page.PackLockStatus();
+                image.Add(page);
+            }
+            return image;
         }
         public void UpdateLockIcons(int dongleLevel)
         {

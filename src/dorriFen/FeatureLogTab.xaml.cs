@@ -17,6 +17,8 @@ using dorriFen.protobuf;
 using dorriFen.Properties;
 using ProtoBuf;
 using dorriFen;
+using ProtoBuf.gen;
+using Attribute = dorriFen.protobuf.Attribute;
 
 
 namespace dorriFen
@@ -146,6 +148,8 @@ namespace dorriFen
                 // The edited list replaces the current one but is not packed here; that happens on
                 // download or save.
                 featureDefinitions = editor.get_editedFeatureDefinitions();
+                // Edited definitions are packed on download even when none were loaded before.
+                validXmlData = true;
 
                 tb.Text = string.Format("\nEdited OK");
                 showSummary();
@@ -897,12 +901,8 @@ namespace dorriFen
         {
             ClearAllItems();
 
-            // check if data corrupt
-            if ((dataArray[0] & 0x01) != 0)
-            {
-                return;
-            }
-
+            // The protobuf config word (0x3FFF) leaves bit 0 set, so it is tested before the
+            // legacy page's bit 0.
             var configWord = dorriFen.protobuf.ProtobufSerializer.GetConfigWord(dataArray);
             if (dorriFen.protobuf.ProtobufSerializer.IsProtobufConfig(configWord) && dorriFen.protobuf.ProtobufSerializer.IsConfigured(configWord) && configWord != 0)
             {
@@ -911,6 +911,12 @@ namespace dorriFen
             }
             else
             {
+                // check if data corrupt
+                if ((dataArray[0] & 0x01) != 0)
+                {
+                    return;
+                }
+
                 // Bytes 6..9 hold the byte offset where the string pool starts, which is the end
                 // of the feature records. Bytes 10..11 hold the feature count.
                 UInt32 stringSizes = dataArray[6] + ((uint)dataArray[7] << 8) + ((uint)dataArray[8] << 16) + ((uint)dataArray[9] << 24);

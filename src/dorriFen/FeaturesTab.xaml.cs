@@ -8,6 +8,7 @@ using System.Windows.Controls;
 using System.Collections.ObjectModel;
 using System.Windows.Media.Imaging;
 using dorriFen.protobuf;
+using ProtoBuf.gen;
 
 namespace dorriFen
 {

@@ -1,5 +1,4 @@
 using Microsoft.Win32;
-using NetGeographic;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -8,6 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using dorriFen.protobuf;
+using ProtoBuf.gen;
 
 namespace dorriFen
 {

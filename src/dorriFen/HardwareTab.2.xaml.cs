@@ -8,6 +8,7 @@ using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using System.Windows.Media.Media3D;
 using dorriFen.protobuf;
+using MyLocator3;
 
 namespace dorriFen
 {
@@ -64,11 +65,11 @@ namespace dorriFen
             new HardwareItem(new string[] {
                     Properties.Resources.BaseProduct,
                     Locator.VariantNames[(int)LocatorVariant.vLocPro3],
-                    Locator.VariantNames[(int)LocatorVariant.vLoc3ML],
+                    Locator.VariantNames[(int)LocatorVariant.vLocML3],
                     Locator.VariantNames[(int)LocatorVariant.vLocDM3],
                     Locator.VariantNames[(int)LocatorVariant.vLoc9800],
                     Locator.VariantNames[(int)LocatorVariant.vLoc5000],
-                    Locator.VariantNames[(int)LocatorVariant.vLoc3Cam],
+                    Locator.VariantNames[(int)LocatorVariant.vLocCam],
                     Locator.VariantNames[(int)LocatorVariant.vLocRTKPro],
                     Locator.VariantNames[(int)LocatorVariant.vLoc3RTKML],
                     Locator.VariantNames[(int)LocatorVariant.vLoc3RTKDM],

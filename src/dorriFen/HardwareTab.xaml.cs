@@ -1,5 +1,3 @@
-using dorriFen.protobuf;
-
 namespace dorriFen
 {
     /// <summary>

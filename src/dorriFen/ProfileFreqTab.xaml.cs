@@ -8,6 +8,7 @@ using System.Windows.Media.Imaging;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using dorriFen.protobuf;
+using ProtoBuf.gen;
 
 namespace dorriFen
 {
@@ -56,6 +57,7 @@ namespace dorriFen
             imageLocked2 = new BitmapImage(new Uri("pack://application:,,,/MyLocator3;component/Images/icons8-Grid 2-32R.png"));
             SecurityLevelEdit = 0;
             SecurityLevelWrite = 0;
+            ConfigArea = ProtocolBufferConfig.ConfigAreaType.FrequencyProfile;
         }
 
         public ObservableCollection<FrequencyTabItem> valueOptions
@@ -142,13 +144,13 @@ namespace dorriFen
 
         public void FromPB(Vloc3FrequenciesCfg pb)
         {
-            if (pb != null)
+            if (pb != null && pb.UserFreqProfile != null)
             {
-                var count = valueOptions.Count;
+                // The profile can hold fewer frequencies than the table when the table has grown
+                // since the profile was written; the rows past its end keep their values.
+                var count = Math.Min(valueOptions.Count, pb.UserFreqProfile.Frequencies.Count);
                 for (int i = 0; i < count; i++)
                 {
-                    // Assumes the message holds at least as many frequencies as valueOptions;
-                    // fewer raises an index error.
                     var enabled = pb.UserFreqProfile.Frequencies[i].OnMenu;
                     var selected = pb.UserFreqProfile.Frequencies[i].OnFKey;
                     valueOptions[i].userOnMenu = enabled;

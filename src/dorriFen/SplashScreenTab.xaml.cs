@@ -9,6 +9,7 @@ using System.Windows.Media.Imaging;
 using System.Windows.Input;
 using Microsoft.Win32;
 using dorriFen.protobuf;
+using ProtoBuf.gen;
 
 namespace dorriFen
 {
@@ -163,16 +164,15 @@ namespace dorriFen
 
                         cropImage();
                     }
+                    // Only a decoded image is valid; after a failed read the page keeps what it
+                    // held.
+                    validBmpData = true;
                     AppManager.FileDirty = true;
                 }
-                catch (ArgumentException)
+                catch (Exception)
                 {
                     MessageBox.Show(Properties.Resources.ImageFileCouldNotBeRead, Properties.Resources.FileOpen, MessageBoxButton.OK, MessageBoxImage.Warning);
                 }
-
-                // Runs even when the image could not be read, leaving a previously loaded bitmap
-                // flagged valid.
-                validBmpData = true;
             }
         }
 

@@ -68,26 +68,26 @@ namespace dorriFen
 
     public class FrequencyTabItem : INotifyPropertyChanged
     {
-        private const uint FREQ_STATUS_SELECTED = 1;
-        private const uint FREQ_STATUS_SD1 = 2;
-        private const uint FREQ_STATUS_SD2 = 4;
-        private const uint FREQ_STATUS_LO_TRACK = 8;
+        public const uint FREQ_STATUS_SELECTED = 1;
+        public const uint FREQ_STATUS_SD1 = 2;
+        public const uint FREQ_STATUS_SD2 = 4;
+        public const uint FREQ_STATUS_LO_TRACK = 8;
         /// <summary>
         /// Bits 4 to 7 hold the bandwidth index.
         /// </summary>
-        private const uint FREQ_STATUS_FILTER = 240;
-        private const uint FREQ_STATUS_SSELECT = 256;
-        private const uint FREQ_STATUS_8KFF = 512;
-        private const uint FREQ_STATUS_FF_ENABLED = 1024;
-        private const uint FREQ_STATUS_LFFF = 2048;
-        private const uint FREQ_STATUS_SONDE = 4096;
-        private const uint FREQ_STATUS_TX_LINK = 8192;
-        private const uint FREQ_STATUS_DATASONDE = 16384;
+        public const uint FREQ_STATUS_FILTER = 240;
+        public const uint FREQ_STATUS_SSELECT = 256;
+        public const uint FREQ_STATUS_8KFF = 512;
+        public const uint FREQ_STATUS_FF_ENABLED = 1024;
+        public const uint FREQ_STATUS_LFFF = 2048;
+        public const uint FREQ_STATUS_SONDE = 4096;
+        public const uint FREQ_STATUS_TX_LINK = 8192;
+        public const uint FREQ_STATUS_DATASONDE = 16384;
         /// <summary>
         /// Bits 24 to 30 hold the detector mode index; bit 31 is the menu bit decoded into onMenu.
         /// </summary>
-        private const uint FREQ_STATUS_DETECTOR = 2130706432;
-        private const uint FREQ_STATUS_ENABLED = 2147483648;
+        public const uint FREQ_STATUS_DETECTOR = 2130706432;
+        public const uint FREQ_STATUS_ENABLED = 2147483648;
         private string _engText;
         private bool _userOnMenu;
         private bool _userOnKey;
@@ -135,8 +135,18 @@ namespace dorriFen
         };
         private string theFreqMode;
         private string theBandwidth;
+        private uint _frequency;
+        private bool _sondeOnly;
 
-        public uint theFrequency { get; set; }
+        public uint theFrequency
+        {
+            get => this._frequency;
+            set
+            {
+                this._frequency = value;
+                this.NotifyPropertyChanged(nameof(theFrequency));
+            }
+        }
 
         public string englishText
         {
@@ -167,6 +177,8 @@ namespace dorriFen
                     freqStatus += FREQ_STATUS_LFFF;
                 if (this.datasonde)
                     freqStatus += FREQ_STATUS_DATASONDE;
+                if (this.sondeOnly)
+                    freqStatus += FREQ_STATUS_SONDE;
                 if (this.loTrack)
                     freqStatus += FREQ_STATUS_LO_TRACK;
                 if (this.txLinkPassive)
@@ -217,6 +229,7 @@ namespace dorriFen
                 this.ff = ((int)num1 & (int)FREQ_STATUS_FF_ENABLED) != 0;
                 this.lfff = ((int)num1 & (int)FREQ_STATUS_LFFF) != 0;
                 this.datasonde = ((int)num1 & (int)FREQ_STATUS_DATASONDE) != 0;
+                this.sondeOnly = ((int)num1 & (int)FREQ_STATUS_SONDE) != 0;
                 this.loTrack = ((int)num1 & (int)FREQ_STATUS_LO_TRACK) != 0;
                 this.txLinkPassive = ((int)num1 & (int)FREQ_STATUS_TX_LINK) != 0;
                 int num2 = ((int)num1 & (int)FREQ_STATUS_FILTER) >> 4;
@@ -441,6 +454,17 @@ namespace dorriFen
                     this.lfff = false;
                 }
                 this.NotifyPropertyChanged(nameof(datasonde));
+            }
+        }
+
+        /// <summary>The frequency is offered for sondes only.</summary>
+        public bool sondeOnly
+        {
+            get => this._sondeOnly;
+            set
+            {
+                this._sondeOnly = value;
+                this.NotifyPropertyChanged(nameof(sondeOnly));
             }
         }
 

@@ -4,7 +4,9 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
-using dorriFen.framework;
+using dorriFen.protobuf;
+using MyLocator3.instrument_setup.submenus;
+using ProtoBuf.gen;
 
 namespace dorriFen
 {
@@ -534,8 +536,8 @@ namespace dorriFen
         {
             // superuserAccessGranted overrides the variant and shows every menu from row 0.
             int index = (int)variant;
-            if (index == (int)LocatorVariant.vLocUnknown) index = (int)LocatorVariant.vLocPro3;        // default to Pro3
-            if (superuserAccessGranted) index = (int)LocatorVariant.vLocUnknown;                       // for full list
+            if (index == (int)LocatorVariant.Unknown) index = (int)LocatorVariant.vLocPro3;        // default to Pro3
+            if (superuserAccessGranted) index = (int)LocatorVariant.Unknown;                       // for full list
             locatorMenu = _locatorMenu[index];
             // Rows are rebuilt from scratch, so any values shown must be reloaded afterwards, as
             // LocatorChanged does with UnpackData.
@@ -1602,16 +1604,16 @@ namespace dorriFen
                         menuItem = getUIvalues(idx, true);
                         var loc = new LocateViewMenu();
                         loc.OnMenu = menuItem.OnMenu;
-                        loc.DefaultSetting = (LocateView)menuItem.preset;
+                        loc.DefaultSetting = (global::LocateView)menuItem.preset;
                         loc.Options.Clear();
                         for (int j = 0; j < menuItem.items.Count; j++)
                         {
-                            loc.Options.Add((LocateView)menuItem.items[j]);
+                            loc.Options.Add((global::LocateView)menuItem.items[j]);
                         }
                         loc.DefaultEnableds.Clear();
                         for (int j = 0; j < menuItem.selectItems.Count; j++)
                         {
-                            loc.DefaultEnableds.Add((LocateView)menuItem.selectItems[j]);
+                            loc.DefaultEnableds.Add((global::LocateView)menuItem.selectItems[j]);
                         }
                         m.LocateView = loc;
                         break;

@@ -15,6 +15,30 @@ namespace dorriFen.Properties
         }
 
         [UserScopedSetting]
+        [DefaultSettingValue("")]
+        public string browseDirSplash
+        {
+            get { return (string)this["browseDirSplash"]; }
+            set { this["browseDirSplash"] = value; }
+        }
+
+        [UserScopedSetting]
+        [DefaultSettingValue("")]
+        public string browseDirFeatureLog
+        {
+            get { return (string)this["browseDirFeatureLog"]; }
+            set { this["browseDirFeatureLog"] = value; }
+        }
+
+        [UserScopedSetting]
+        [DefaultSettingValue("1")]
+        public int FilterIndexLogFeature
+        {
+            get { return (int)this["FilterIndexLogFeature"]; }
+            set { this["FilterIndexLogFeature"] = value; }
+        }
+
+        [UserScopedSetting]
         [DefaultSettingValue("0")]
         public int DisplayLanguage
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Text;
 using System.Windows;
@@ -49,6 +50,9 @@ namespace dorriFen
 
         private readonly string baseTitle;
 
+        /// <summary>The configuration tab: its pages are read from each locator that arrives.</summary>
+        public ConfigTabControlTab configTab;
+
         public MainWindow()
         {
             superKeyPressedAtStartup = Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift);
@@ -60,6 +64,7 @@ namespace dorriFen
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
+            AddConfigTab();
             AppManager.CallatoDeviceInstance.usbEvent += (s, a) => Dispatcher.Invoke(LocatorUsbEvent);
             AppManager.TxDeviceInstance.usbEvent += (s, a) => Dispatcher.Invoke(TransmitterUsbEvent);
             AppManager.CallatoDeviceInstance.findTargetDevice();
@@ -98,6 +103,7 @@ namespace dorriFen
                     AppManager.protocolBufferConfig.SetLocatorPBstatus(BitConverter.ToUInt32(device.inputBuffer, 3));
                 GetLocatorRTC();
                 statusText.Text = AppManager.locatorInstance.VariantName + "  " + txtSerial + "  " + txtLDR;
+                UploadConfigPages();
             }
             else
             {
@@ -163,7 +169,7 @@ namespace dorriFen
             page.PackData(asPB);
             if (!asPB)
                 page.PackLockStatus();
-            Downloader downloader = StartTransfer(page, null);
+            Downloader downloader = StartTransfer(page.dataArray.Length, null);
             downloader.Download(page.dataArray, page.DownloadTarget);
         }
 
@@ -171,28 +177,43 @@ namespace dorriFen
         /// Reads one configuration page from the locator into the page's dataArray and unpacks
         /// it; a page the locator has never been configured with is cleared instead.
         /// </summary>
-        public void UploadPage(TabBase page)
+        /// <param name="then">Runs once the page is read or the read has failed.</param>
+        public void UploadPage(TabBase page, Action then = null)
         {
             if (!page.LocatorPageIsConfigured())
             {
                 page.ClearPage();
+                page.dataLoaded = true;
+                then?.Invoke();
                 return;
             }
-            Downloader downloader = StartTransfer(page, () =>
+            Downloader downloader = StartTransfer(page.dataArray.Length, () =>
             {
                 if (!page.LocatorSupportsPBformat())
                     page.UnpackLockStatus();
                 page.UnpackData();
                 page.dataLoaded = true;
             });
+            if (then != null)
+                downloader.RunWorkerCompleted += (s, e) => then();
             downloader.Upload(page.dataArray, page.DownloadTarget);
         }
 
-        /// <summary>A Downloader that shows its progress on progBar and reports its end.</summary>
-        private Downloader StartTransfer(TabBase page, Action done)
+        /// <summary>
+        /// Writes every configuration page in one transfer: the ConfigImage of the configuration
+        /// tab (DOWNLOAD_TARGET.AllConfig).
+        /// </summary>
+        public void DownloadAllPages()
+        {
+            ConfigImage image = configTab.BuildConfigImage(dongleLevel);
+            if (image.Length > 0)
+                StartTransfer(image.Length, null).Download(image);
+        }
+
+        /// <summary>A Downloader that shows its progress (of total bytes) on progBar and reports its end.</summary>
+        private Downloader StartTransfer(int total, Action done)
         {
             Downloader downloader = new Downloader();
-            int total = page.dataArray.Length;
             PanelLoading = true;
             downloader.ProgressChanged += (s, e) =>
             {
@@ -211,6 +232,43 @@ namespace dorriFen
                     done?.Invoke();
             };
             return downloader;
+        }
+
+        /// <summary>The configuration tab, with the pages that this key level shows.</summary>
+        private void AddConfigTab()
+        {
+            configTab = new ConfigTabControlTab(dongleLevel);
+            mainTabControl.Items.Add(new System.Windows.Controls.TabItem
+            {
+                Header = new System.Windows.Controls.Image { Source = configTab.imageDefault, Width = 32, Height = 32, ToolTip = "Configuration" },
+                Content = configTab
+            });
+        }
+
+        /// <summary>
+        /// Reads the configuration pages from the locator one after another, since they share one
+        /// HID device and a Downloader takes one transfer at a time; then shows the pages that this
+        /// key and the locator's variant allow. The pages then hold what the locator holds, so
+        /// nothing is left unsaved.
+        /// </summary>
+        private void UploadConfigPages()
+        {
+            if (!AppManager.locatorInstance.IsConfigurable)
+                return;
+            IEnumerator<TabBase> pages = ((IEnumerable<TabBase>)configTab.FormArray).GetEnumerator();
+            Action next = null;
+            next = () =>
+            {
+                if (AppManager.CallatoDeviceInstance.isDeviceAttached && pages.MoveNext())
+                {
+                    UploadPage(pages.Current, next);
+                    return;
+                }
+                configTab.UpdateCfgTabs(dongleLevel);
+                configTab.UpdateLockIcons(dongleLevel);
+                AppManager.FileDirty = false;
+            };
+            next();
         }
 
         /// <summary>A transmitter arrived or left: build its bootloader and start its query.</summary>
