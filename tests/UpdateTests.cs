@@ -46,6 +46,7 @@ namespace MyLocator3.Tests
             }
             Assert.AreEqual(NewTable, File.ReadAllText(tablePath));
             Assert.AreEqual(new Version(2, 0), new EPSGtable.SridReader().get_file_version());
+            Assert.AreEqual("27700", new EPSGtable.SridReader().read_SRID_file().Rows[1]["WKID"]);
         }
 
         [TestMethod]

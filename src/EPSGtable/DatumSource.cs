@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Data;
 
@@ -18,8 +17,7 @@ namespace EPSGtable
 
         /// <summary>
         /// The columns NAME, WKID (uint) and WKT; the WKT is the rest of the line, so it may hold
-        /// semicolons. Lines with fewer than two semicolons are dropped, and a missing file gives an
-        /// empty table.
+        /// semicolons.
         /// </summary>
         public DataTable read_Datum_file()
         {
@@ -28,19 +26,7 @@ namespace EPSGtable
             csvTable.Columns.Add("WKID", typeof(uint));
             csvTable.Columns.Add("WKT", typeof(string));
 
-            if (File.Exists(filePath))
-            {
-                string[] lines = File.ReadAllLines(filePath);
-                for (int i = 1; i < lines.Length; i++)
-                {
-                    string[] fields = lines[i].Split(new[] { ';' }, 3);
-                    if (fields.Length == 3)
-                    {
-                        csvTable.Rows.Add(new object[] { fields[0], uint.Parse(fields[1]), fields[2] });
-                    }
-                }
-            }
-            return csvTable;
+            return ReadTable(csvTable);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.IO;
 using PelraVanFile;
 
@@ -41,6 +42,28 @@ namespace EPSGtable
                 result = new Version(0, 0);
             }
             return result;
+        }
+
+        /// <summary>
+        /// Fills table from the lines after the version line, each three ';'-separated fields whose
+        /// last is the rest of the line. Lines with fewer than two semicolons are dropped, and a
+        /// missing file leaves the table empty.
+        /// </summary>
+        protected DataTable ReadTable(DataTable table)
+        {
+            if (File.Exists(filePath))
+            {
+                string[] lines = File.ReadAllLines(filePath);
+                for (int i = 1; i < lines.Length; i++)
+                {
+                    string[] fields = lines[i].Split(new[] { ';' }, 3);
+                    if (fields.Length == 3)
+                    {
+                        table.Rows.Add(fields);
+                    }
+                }
+            }
+            return table;
         }
     }
 }

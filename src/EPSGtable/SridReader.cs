@@ -16,8 +16,7 @@ namespace EPSGtable
         }
 
         /// <summary>
-        /// The columns WKID, NAME and WKT; the WKT is the rest of the line. Lines with fewer than
-        /// two semicolons are dropped, and a missing file gives an empty table.
+        /// The columns WKID, NAME and WKT; the WKT is the rest of the line.
         /// </summary>
         public DataTable read_SRID_file()
         {
@@ -26,19 +25,7 @@ namespace EPSGtable
             csvTable.Columns.Add("NAME", typeof(string));
             csvTable.Columns.Add("WKT", typeof(string));
 
-            if (File.Exists(filePath))
-            {
-                string[] lines = File.ReadAllLines(filePath);
-                for (int i = 1; i < lines.Length; i++)
-                {
-                    string[] fields = lines[i].Split(new[] { ';' }, 3);
-                    if (fields.Length == 3)
-                    {
-                        csvTable.Rows.Add(new object[] { fields[0], fields[1], fields[2] });
-                    }
-                }
-            }
-            return csvTable;
+            return ReadTable(csvTable);
         }
     }
 }
