@@ -8,10 +8,6 @@ namespace dorriFen
     public enum AccessLevel
     {
         Blank = 0,
-        Level1 = 1,
-        Level2 = 2,
-        Level3 = 3,
-        Level4 = 4,
     }
 
     /// <summary>
@@ -21,7 +17,5 @@ namespace dorriFen
     public enum SUPERVISOR_LEVEL
     {
         UserMode = 0,
-        Level1 = 1,
-        Level2 = 2,
     }
 }
