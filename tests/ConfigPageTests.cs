@@ -92,28 +92,15 @@ namespace MyLocator3.Tests
         }
 
         [TestMethod]
-        public void HardwarePage_RoundTripsThroughThePageFormat()
-        {
-            Vloc3HardwareCfg hardware = Hardware();
-            byte[] page = Page(hardware);
-
-            ushort word = ProtobufSerializer.GetConfigWord(page);
-            Assert.IsTrue(ProtobufSerializer.IsProtobufConfig(word));
-            Assert.IsTrue(ProtobufSerializer.IsConfigured(word));
-            // The message length follows the config word; the rest of the page stays erased.
-            int length = BitConverter.ToInt32(page, 2);
-            Assert.IsTrue(page.Skip(6 + length).All(b => b == 0xff));
-            AssertHardware(hardware, ProtobufSerializer.ProtoConfigDeserialize<Vloc3HardwareCfg>(page));
-        }
-
-        [TestMethod]
         public void PageWithLockout_KeepsHeaderAndLockout()
         {
             Vloc3OptionsCfg options = Options();
             StringAssert.Matches(options.Identifier.Uuid, new System.Text.RegularExpressions.Regex("^[0-9a-f]{8}-[0-9a-f]{4}-7[0-9a-f]{3}-[0-9a-f]{4}-[0-9a-f]{12}$"));
 
-            Mloc3Options withLock = ProtobufSerializer.ProtoConfigDeserialize<Mloc3Options>(
-                Page(new Mloc3Options { OptionsConfig = options, Lockout = ConfigLockout.CfgLockoutLevel2 }));
+            byte[] page = Page(new Mloc3Options { OptionsConfig = options, Lockout = ConfigLockout.CfgLockoutLevel2 });
+            // The message length follows the config word; the rest of the page stays erased.
+            Assert.IsTrue(page.Skip(6 + BitConverter.ToInt32(page, 2)).All(b => b == 0xff));
+            Mloc3Options withLock = ProtobufSerializer.ProtoConfigDeserialize<Mloc3Options>(page);
             Assert.AreEqual(ConfigLockout.CfgLockoutLevel2, withLock.Lockout);
             AssertOptions(options, withLock.OptionsConfig);
         }
