@@ -265,9 +265,14 @@ namespace MyLocator3.Tests
             }
 
             Assert.IsTrue(LocatorJobTests.Run(d => d.Download(image)));
-            CollectionAssert.AreEqual(hardware, locator.Pages[DOWNLOAD_TARGET.HardwareConfig]);
-            CollectionAssert.AreEqual(options, locator.Pages[DOWNLOAD_TARGET.GeographicOptions]);
-            AssertHardware(Hardware(), ProtobufSerializer.ProtoConfigDeserialize<Vloc3HardwareCfg>(locator.Pages[DOWNLOAD_TARGET.HardwareConfig]));
+            // Read back as MainWindow.UploadPage reads a page; the tail past each page reads erased.
+            byte[] hardwareBack = new byte[8192], optionsBack = new byte[8192];
+            Assert.IsTrue(LocatorJobTests.Run(d => d.Upload(hardwareBack, DOWNLOAD_TARGET.HardwareConfig)));
+            Assert.IsTrue(LocatorJobTests.Run(d => d.Upload(optionsBack, DOWNLOAD_TARGET.GeographicOptions)));
+            CollectionAssert.AreEqual(hardware, hardwareBack.Take(hardware.Length).ToArray());
+            CollectionAssert.AreEqual(options, optionsBack.Take(options.Length).ToArray());
+            Assert.AreEqual(0xff, optionsBack[options.Length]);
+            AssertHardware(Hardware(), ProtobufSerializer.ProtoConfigDeserialize<Vloc3HardwareCfg>(hardwareBack));
         }
     }
 }

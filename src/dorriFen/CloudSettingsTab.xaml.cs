@@ -317,10 +317,6 @@ namespace dorriFen
             PageIntroducedAtFileVersion = 3;
             locatorTargetAddres = 0x7F4000;
 
-            // XAML bindings such as AuthTypes and myAuthenticationIndex resolve against this
-            // object.
-            this.DataContext = this;
-
             ClearData();
             this.theCloudSettings = new CloudSettings();
             this.numCasterPort.Value = 0;
@@ -345,6 +341,10 @@ namespace dorriFen
 			{
 				regionTypes[index++] = (string)row["NAME"];
 			}
+
+            // XAML bindings such as AuthTypes, myAuthenticationIndex and RegionTypes resolve
+            // against this object.
+            this.DataContext = this;
 
             ConfigArea = ProtocolBufferConfig.ConfigAreaType.CloudSettings;
         }

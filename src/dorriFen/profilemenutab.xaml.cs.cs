@@ -811,9 +811,9 @@ namespace dorriFen
                         if (presetUsed < 2)
                         {
                             // Older format: the select flag for an option sits in the upper byte
-                            // of its preset word, so shift by 8 extra bits. Example: cfgBit 2 is
+                            // of its stored preset word, so shift by 8 extra bits. Example: cfgBit 2 is
                             // tested with mask 0x0400.
-                            value = ((preset & (1 << (valueOptions[vmIndex].subMenuItems[i].cfgBit + 8))) != 0);
+                            value = ((presetData[dataOffset] & (1 << (valueOptions[vmIndex].subMenuItems[i].cfgBit + 8))) != 0);
                         }
                         else
                         {

@@ -149,13 +149,21 @@ namespace SimulatedLocator
                     code = Response(name);
                     break;
                 case "REQ_BLOCK_READ_EX":
-                    byte[] page;
-                    if (!Pages.TryGetValue((DOWNLOAD_TARGET)frame[3], out page))
-                        page = new byte[0];
+                    // A page is served in whole 64-byte blocks, its tail read as erased flash.
+                    byte[] page = Served((DOWNLOAD_TARGET)frame[3], 0);
                     StartRead(page, page.Length / 64);
                     PutUInt(reply, 3, (uint)readBlocksLeft);
                     PutUInt(reply, 7, crcCalc.update_crc(0, page, page.Length, 0));
                     code = Response(name);
+                    break;
+                case "REQ_READ_32B":
+                    // The first 32 bytes at a page's flash address, for the pages that have one.
+                    DOWNLOAD_TARGET at32;
+                    if (PageAddresses.TryGetValue(p1, out at32))
+                    {
+                        Array.Copy(Served(at32, 32), 0, reply, 3, 32);
+                        code = Response(name);
+                    }
                     break;
                 case "REQ_SECTOR_READ_EX":
                     byte[] sectors = new byte[p2 * SectorSize];
@@ -254,6 +262,26 @@ namespace SimulatedLocator
                     Pages[target] = data;
                     return true;
             }
+        }
+
+        /// <summary>Flash addresses of the pages that TabBase.LocatorPageIsConfigured reads.</summary>
+        private static readonly Dictionary<uint, DOWNLOAD_TARGET> PageAddresses = new Dictionary<uint, DOWNLOAD_TARGET>
+        {
+            { 0x7FC000, DOWNLOAD_TARGET.GeographicOptions },
+            { 0x7F4000, DOWNLOAD_TARGET.CloudSettings },
+            { 0x790000, DOWNLOAD_TARGET.FeatureLog },
+        };
+
+        /// <summary>The page held for a target, padded with 0xFF to whole 64-byte blocks and to at least minLength bytes.</summary>
+        private byte[] Served(DOWNLOAD_TARGET target, int minLength)
+        {
+            byte[] page;
+            if (!Pages.TryGetValue(target, out page))
+                page = new byte[0];
+            byte[] served = new byte[Math.Max(minLength, (page.Length + 63) / 64 * 64)];
+            for (int i = 0; i < served.Length; i++)
+                served[i] = i < page.Length ? page[i] : (byte)0xff;
+            return served;
         }
 
         private void StartRead(byte[] data, int blocks)

@@ -75,6 +75,9 @@ namespace dorriFen
             AddTab(txTab, Properties.Resources.TxControl);
             AddTab(testTab, Properties.Resources.Diagnostics);
             AppLogger.SetConfiguration(true, null, false);
+            dlTab.cboxLanguage.ItemsSource = languages.languageChoice;
+            dlTab.cboxLanguage.SelectedIndex = AppManager.langIndex;
+            AppManager.FileDirty = false;
         }
 
         /// <summary>Shows a tab when this key's level is high enough to use it.</summary>
@@ -119,7 +122,7 @@ namespace dorriFen
         private void Settings_Click(object sender, RoutedEventArgs e)
         {
             SettingsDlg dlg = new SettingsDlg(dongleLevel, txtSerial) { Owner = this };
-            if (dlg.ShowDialog() == true && dlg.Serial != txtSerial && AppManager.CallatoDeviceInstance.isDeviceAttached)
+            if (dlg.ShowDialog() == true && dlg.Serial != (txtSerial ?? "") && AppManager.CallatoDeviceInstance.isDeviceAttached)
             {
                 txtSerial = dlg.Serial;
                 dlTab.serialBox.Text = txtSerial;
@@ -162,6 +165,8 @@ namespace dorriFen
                 AppManager.locatorInstance.Connect((ProductID)device.productId);
                 AppLogger.LogInfo("Locator attached: " + device.devicePath);
                 GetLocatorVersion();
+                AppManager.locatorInstance.Variant = LocatorVariant.Unknown;
+                AppManager.protocolBufferConfig.SetLocatorPBstatus(0);
                 if (device.HidUniversalCommand(cmdTable.command("REQ_READ_SERIALNO"), 3000) == cmdTable.response("REQ_READ_SERIALNO"))
                     txtSerial = ReplyText();
                 if (device.HidUniversalCommand(cmdTable.command("REQ_READ_VARIANT_TYPE"), 3000) == cmdTable.response("REQ_READ_VARIANT_TYPE"))
@@ -276,6 +281,7 @@ namespace dorriFen
             });
             if (then != null)
                 downloader.RunWorkerCompleted += (s, e) => then();
+            page.ClearData();
             downloader.Upload(page.dataArray, page.DownloadTarget);
         }
 
