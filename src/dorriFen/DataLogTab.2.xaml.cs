@@ -83,6 +83,7 @@ namespace dorriFen
                                 ExtractGpsV3Data(ref gpsLog, iLog);
                                 break;
 
+                            case logFiles_record_e.GPS_V4:
                             case logFiles_record_e.GPS:
                                 newGpsLogFound = true;
                                 ExtractGpsV4Data(ref gpsLog, iLog);

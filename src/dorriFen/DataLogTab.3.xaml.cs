@@ -282,6 +282,7 @@ namespace dorriFen
                                 ExtractGpsV3Data(ref gpsLog, i);
                                 break;
 
+                            case (logFiles_record_e.GPS_V4):
                             case (logFiles_record_e.GPS):
                                 newGpsLogFound = true;
                                 ExtractGpsV4Data(ref gpsLog, i);

@@ -372,16 +372,12 @@ namespace dorriFen
 										{
 											for (int delRecords = 0; delRecords < aframeList.Count; delRecords++)
 											{
-												// deletedTimeDate is seconds since 1970-01-01. It is
-												// turned into ticks and compared with the stored
-												// locatorDateTime, e.g. 86400 gives 1970-01-02
-												// 00:00:00. The new DateTime has Unspecified kind,
-												// and DateTime equality compares ticks only, so the
-												// match depends on GetHeaderDateTime producing the
-												// same clock (UTC or local) as the stored time.
-												long ticks = LogDeletedRecordV1.deletedTimeDate * TimeSpan.TicksPerSecond;
-												DateTime centuryBegin = new DateTime(1970, 1, 1);
-												if (((new DateTime(ticks + centuryBegin.Ticks)) == aframeList[delRecords].locatorDateTime) &&
+												// deletedTimeDate is seconds since 1970-01-01, as a
+												// header's timeDate. It is decoded as locatorDateTime
+												// was, by GetHeaderDateTime in the chosen zone (UTC or
+												// local), so the two compare on the same clock.
+												DateTime deletedTime = new DatalogHeader { timeDate = LogDeletedRecordV1.deletedTimeDate }.GetHeaderDateTime(timeIsUTC);
+												if ((deletedTime == aframeList[delRecords].locatorDateTime) &&
 													(LogDeletedRecordV1.deletedLogNumber == aframeList[delRecords].logRefNumber))
 												{
 													aframeList.RemoveAt(delRecords);
@@ -554,9 +550,8 @@ namespace dorriFen
 												// Same seconds-since-1970 to DateTime match as in
 												// the A-frame branch, applied to defect-mapper
 												// entries.
-												long ticks = LogDeletedRecordV1.deletedTimeDate * TimeSpan.TicksPerSecond;
-												DateTime centuryBegin = new DateTime(1970, 1, 1);
-												if (((new DateTime(ticks + centuryBegin.Ticks)) == dmList[delRecords].locatorDateTime) &&
+												DateTime deletedTime = new DatalogHeader { timeDate = LogDeletedRecordV1.deletedTimeDate }.GetHeaderDateTime(timeIsUTC);
+												if ((deletedTime == dmList[delRecords].locatorDateTime) &&
 													(LogDeletedRecordV1.deletedLogNumber == dmList[delRecords].logRefNumber))
 												{
 													dmList.RemoveAt(delRecords);

@@ -509,11 +509,11 @@ namespace dorriFen
                 Properties.Settings.Default.coordsFormat = cbox_crs.SelectedIndex;
                 CoordsFormat = (DatalogCoordsFormat)((uint)cbox_crs.SelectedIndex);
                 // The WKID label and picker are enabled only when the WKID coordinate format is
-                // selected.
+                // selected, the picker only while the SRID table has codes.
                 if (CoordsFormat == DatalogCoordsFormat.CoordsWKID)
                 {
                     label_wkid_code.IsEnabled = true;
-                    btnWKID.IsEnabled = true;
+                    btnWKID.IsEnabled = wkidCodes.Length > 0;
                 }   // coordsFormat
                 else
                 {
@@ -743,7 +743,8 @@ namespace dorriFen
 
         private void btnWKID_Click(object sender, RoutedEventArgs e)
         {
-            var wkidSelection = new WkidSelectDlg(wkidCodes, wkidSelectedIndex);
+            // With no saved code in the table the picker starts on its first code.
+            var wkidSelection = new WkidSelectDlg(wkidCodes, Math.Max(wkidSelectedIndex, 0));
 
             if (wkidSelection.ShowDialog() == true)
             {

@@ -115,7 +115,9 @@ namespace dorriFen
             ShowChoice(cbox_time, timeTypes, settings.utcSelected ? 0 : 1);
             timeIsUTC = settings.utcSelected;
             CoordsFormat = (DatalogCoordsFormat)ShowChoice(cbox_crs, crsTypes, settings.coordsFormat);
-            label_wkid_code.IsEnabled = btnWKID.IsEnabled = CoordsFormat == DatalogCoordsFormat.CoordsWKID;
+            label_wkid_code.IsEnabled = CoordsFormat == DatalogCoordsFormat.CoordsWKID;
+            // The picker needs the SRID table, which is empty until SRID.csv has come from the server.
+            btnWKID.IsEnabled = label_wkid_code.IsEnabled && wkidCodes.Length > 0;
 
             loadAdvancedOptions();
             loadExportMoreOptions();
@@ -232,9 +234,10 @@ namespace dorriFen
         private ExportOptions GetExportOptions()
         {
             ExportOptions options = new ExportOptions();
-            options.basic.coords_fmt = CoordsFormat;
             options.basic.date_fmt = DateFormat;
             options.basic.WKID_selected = CoordsFormat == DatalogCoordsFormat.CoordsWKID && wkidSelectedIndex >= 0;
+            // WKID with no code picked is exported as latitude and longitude.
+            options.basic.coords_fmt = CoordsFormat == DatalogCoordsFormat.CoordsWKID && !options.basic.WKID_selected ? DatalogCoordsFormat.CoordsLatLong : CoordsFormat;
             if (options.basic.WKID_selected)
                 options.basic.wkt = (string)SRID_table.Rows[wkidSelectedIndex]["WKT"];
             options.basic.isGCS = options.basic.wkt.StartsWith("GEOGCS");

@@ -266,6 +266,7 @@ namespace dorriFen
                                         }
                                     }
                                     break;
+                                case logFiles_record_e.GPS_V4:
                                 case logFiles_record_e.GPS:
                                     {
                                         newGpsLogFound = true;
