@@ -145,7 +145,7 @@ namespace dorriFen
             downloadFinished(e.Error == null && (bool)e.Result);
         }
 
-        private void downloadFinished(bool downloaded)
+        internal void downloadFinished(bool downloaded)
         {
             // finishUp touches the progress bar, cursor and buttons, so it must run on the
             // dispatcher thread. Calls arriving from another thread are queued there instead.

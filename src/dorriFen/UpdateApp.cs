@@ -80,7 +80,7 @@ namespace dorriFen {
                 // only sets the value in memory.
                 Properties.Settings.Default.browseDirUpdateApp = browseDirectory;
 
-                // Buttons stay disabled until the download finishes successfully.
+                // Buttons stay disabled until the download ends.
                 parent.enableButtons(false);
 
                 filePath = fileDialog.FileName;
@@ -118,6 +118,7 @@ namespace dorriFen {
                 // installer.
                 File.Delete(filePath);
                 WebUpdateFailed("Saving failed");
+                parent.enableButtons(true);
             }
         }
 

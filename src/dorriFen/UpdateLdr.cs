@@ -66,6 +66,7 @@ namespace dorriFen
             if (string.IsNullOrEmpty(targetName) || targetName == "." || targetName == "..")
             {
                 WebUpdateFailed("Invalid download name");
+                parent.downloadFinished(false);
                 return;
             }
             filePath = Path.Combine(LibraryFolder(), targetName);
@@ -113,6 +114,7 @@ namespace dorriFen
             {
                 File.Delete(filePath);
                 WebUpdateFailed("Saving failed");
+                parent.downloadFinished(false);
             }
         }
     }

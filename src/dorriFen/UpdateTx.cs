@@ -28,6 +28,8 @@ namespace dorriFen
         public override void WebUpdateAvailable()
         {
             parent.ShowUpdateAvailable(new Version((string)documentRecord["version"]));
+            parent._btnUpdateNowRestore = true;
+            parent.EnableButtons();
         }
 
         /// <summary>Downloads the package and its configuration, then starts the programming.</summary>
@@ -55,13 +57,22 @@ namespace dorriFen
             {
                 WebUpdateFailed(ex.Message);
             }
+            finally
+            {
+                parent.SetProgressBarIndeterminate(false);
+            }
         }
 
-        /// <summary>Downloads one document into the library folder.</summary>
+        /// <summary>Downloads one document into the library folder; one that fails its size and MD5 is deleted.</summary>
         private async Task<string> Fetch(JObject record)
         {
             string path = Path.Combine(LibraryFolder(), Path.GetFileName((string)record["download-name"]));
             await webClient.DownloadFileTaskAsync(new Uri(DownloadUri(record)), path);
+            if (!ValidateDownloadFile(path, record))
+            {
+                File.Delete(path);
+                throw new InvalidDataException("Download failed validation: " + Path.GetFileName(path));
+            }
             return path;
         }
     }

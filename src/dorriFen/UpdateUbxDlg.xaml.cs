@@ -182,8 +182,9 @@ namespace dorriFen
         private void btnUpdateUbx_Click(object sender, RoutedEventArgs e)
         {
 
-            // The wait cursor and the indeterminate bar are cleared in finishUp. The bar also
-            // becomes determinate at the first parsed progress line.
+            // The wait cursor and the indeterminate bar are cleared in finishUp (the cursor in
+            // notAvailable when the download fails). The bar also becomes determinate at the
+            // first parsed progress line.
             Mouse.OverrideCursor = Cursors.Wait;
 
             progBar.IsIndeterminate = true;
@@ -229,13 +230,15 @@ namespace dorriFen
         /// </summary>
         private void worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            // The update went through only when the tool started and exited with code 0.
+            bool updated = e.Error == null && (int)e.Result == 0;
             if (!this.Dispatcher.CheckAccess())
             {
-                System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() => { finishUp(); }));
+                System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() => { finishUp(updated); }));
             }
             else
             {
-                finishUp();
+                finishUp(updated);
             }
         }
 
@@ -272,8 +275,8 @@ namespace dorriFen
             proc.CancelErrorRead();
             proc.CancelOutputRead();
 
-            // The result is 1 whatever the tool's exit code.
-            e.Result = 1;
+            // The result is the tool's exit code; 0 means the module was updated.
+            e.Result = proc.ExitCode;
 
         }
         /// <summary>
@@ -411,17 +414,23 @@ namespace dorriFen
         }
         private void notAvailable()
         {
+            Mouse.OverrideCursor = null;
             updMessage.Visibility = Visibility.Visible;
             btnUpdate_ubx.Visibility = Visibility.Collapsed;
             // Hidden rather than Collapsed keeps the bar's row height in the layout.
             progBar.Visibility = Visibility.Hidden;
             updMessage.Text = Properties.Resources.UpdateNotAvailable;
         }
-        private void finishUp()
+        private void finishUp(bool updated)
         {
             Mouse.OverrideCursor = null;
             progBar.IsIndeterminate = false;
             progBar.Value = 0;
+            if (!updated)
+            {
+                MessageBox.Show(Properties.Resources.ErrorCheckConnection, Properties.Resources.FileError, MessageBoxButton.OK, MessageBoxImage.Warning);
+                return;
+            }
             MessageBox.Show(Properties.Resources.RebootLocator, Properties.Resources.DownloadComplete, MessageBoxButton.OK, MessageBoxImage.Information, MessageBoxResult.OK);
         }
     }

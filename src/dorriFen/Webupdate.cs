@@ -100,13 +100,19 @@ namespace dorriFen
         /// <summary>True when filePath holds the document's size and MD5.</summary>
         public bool ValidateDownloadFile()
         {
-            if (documentRecord == null || !File.Exists(filePath))
+            return ValidateDownloadFile(filePath, documentRecord);
+        }
+
+        /// <summary>True when path holds the size and MD5 of the server's record.</summary>
+        public bool ValidateDownloadFile(string path, JObject record)
+        {
+            if (record == null || !File.Exists(path))
                 return false;
-            byte[] data = File.ReadAllBytes(filePath);
+            byte[] data = File.ReadAllBytes(path);
             string md5;
             using (MD5 hash = MD5.Create())
                 md5 = BitConverter.ToString(hash.ComputeHash(data)).Replace("-", "");
-            return data.Length == (long)documentRecord["size"] && string.Equals(md5, (string)documentRecord["md5"], StringComparison.OrdinalIgnoreCase);
+            return data.Length == (long)record["size"] && string.Equals(md5, (string)record["md5"], StringComparison.OrdinalIgnoreCase);
         }
 
         public void WebUpdateComplete(string message)
