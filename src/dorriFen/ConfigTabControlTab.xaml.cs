@@ -191,6 +191,37 @@ namespace dorriFen
             // first visible tab. With no tabs at all, the selection stays empty.
             SelectedCfgForm = tab2show;
         }
+        private TabBase SelectedForm             // index on hi-level form array
+        {
+            get
+            {
+                TabBase ret = null;
+                if (tabControl1.Items.Count > 0)
+                {
+                    int formSelection = Array.IndexOf(TabArray, tabControl1.SelectedItem as TabItem);
+                    if (formSelection >= 0)
+                    {
+                        ret = this.FormArray[formSelection];
+                    }
+                }
+                return ret;
+            }
+            set
+            {
+                if (value != null)
+                {
+                    int indx = Array.IndexOf(FormArray, value);
+                    if (indx >= 0)
+                    {
+                        TabArray[indx].IsSelected = true;
+                    }
+                    if (tabControl1.SelectedIndex < 0)
+                    {
+                        tabControl1.SelectedIndex = 0;
+                    }
+                }
+            }
+        }
         private void TabControl_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
             // SelectionChanged bubbles up from child selectors inside the pages. Only this

@@ -100,12 +100,19 @@ namespace dorriFen
         }
 
         /// <summary>
-        /// Copies a decoded record into the protocol-buffer message. The header argument is not read.
+        /// Copies a decoded record into the protocol-buffer message. Every header version takes the
+        /// same branch, because case 4 falls through to default, so the version number does not
+        /// change the output.
         /// </summary>
         public static PbLog2.Gps MakePBLog(DatalogGpsRecordV5 v5, DatalogHeader header)
         {
             PbLog2.Gps pb;
 
+            switch(header.version)
+            {
+            case 4:
+            default:
+               
                 pb = new PbLog2.Gps();
                 pb.Source = ConvertPb.gpsSourceToPb(v5.gpsSource);
                 pb.Valid = v5.gpsDataValid;
@@ -159,6 +166,8 @@ namespace dorriFen
                 pb.SdSemiMajorAxisMetres = v5.sdSemiMajorAxisMetres;
                 pb.SdSemiMinorAxisMetres = v5.sdSemiMinorAxisMetres;
                 pb.TwodrmsMetres = v5.twoDrmsMetres;
+                break;
+            }
 
             return pb;
         }

@@ -27,6 +27,11 @@ namespace dorriFen
 
         public logFiles_record_e type;
         public bool dontSendToCloud;
+        /// <summary>
+        /// The header layout version. The 52-byte header read by FromByteArray carries none, so it
+        /// reads 0; as a property it adds nothing to the size DatalogHeaderSize takes.
+        /// </summary>
+        public UInt32 version { get { return 0; } }
 
         /// <summary>
         /// The caller must supply at least index + 52 bytes, or BitConverter throws. Words are read
