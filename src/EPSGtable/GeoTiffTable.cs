@@ -51,8 +51,8 @@ namespace EPSGtable
                         int first_semicolon = line.IndexOf(";");
                         int second_semicolon = line.IndexOf(";", first_semicolon + 1);
                         int last_semicolon = line.LastIndexOf(";");
-                        // Lines with fewer than two semicolons are dropped without notice.
-                        if (first_semicolon > -1 && second_semicolon > -1 && last_semicolon > -1)
+                        // Lines with fewer than three semicolons are dropped without notice.
+                        if (first_semicolon > -1 && second_semicolon > -1 && last_semicolon > second_semicolon)
                         {
                             string country = line.Substring(0, first_semicolon);
                             // The fields run country;agency;basefile;description. Extra semicolons
