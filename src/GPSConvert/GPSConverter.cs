@@ -153,7 +153,7 @@ namespace GPSConvert
                 csv.WriteField("");
                 // The third blank is needed exactly when a valid fix would have written a zone,
                 // hemisphere or authority code column.
-                if (options.basic.coords_fmt == DatalogCoordsFormat.CoordsUTM || options.basic.coords_fmt == DatalogCoordsFormat.CoordsUTMshort || (options.basic.WKID_selected && !useLatLong))
+                if ((!options.basic.WKID_selected && (options.basic.coords_fmt == DatalogCoordsFormat.CoordsUTM || options.basic.coords_fmt == DatalogCoordsFormat.CoordsUTMshort)) || (options.basic.WKID_selected && !useLatLong))
                 {
                     csv.WriteField("");
                 }
@@ -367,7 +367,7 @@ namespace GPSConvert
                     CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(""),
                     DataType = new DocumentFormat.OpenXml.EnumValue<DocumentFormat.OpenXml.Spreadsheet.CellValues>(DocumentFormat.OpenXml.Spreadsheet.CellValues.String)
                 });
-                if (options.basic.coords_fmt == DatalogCoordsFormat.CoordsUTM || options.basic.coords_fmt == DatalogCoordsFormat.CoordsUTMshort || (options.basic.WKID_selected && !useLatLong))
+                if ((!options.basic.WKID_selected && (options.basic.coords_fmt == DatalogCoordsFormat.CoordsUTM || options.basic.coords_fmt == DatalogCoordsFormat.CoordsUTMshort)) || (options.basic.WKID_selected && !useLatLong))
                 {
                     row.Append(new DocumentFormat.OpenXml.Spreadsheet.Cell()
                 	{
