@@ -882,6 +882,7 @@ namespace USBLibrary
             if (_threadVerify != null && _threadVerify.IsAlive)
                 return;
 
+            VerifyThreadResults = EnumVerifyResults.RUNNING;
             _threadVerify = new Thread(VerifyThreadStart);
             _threadVerify.Start();
         }
@@ -1124,8 +1125,10 @@ namespace USBLibrary
             }
             catch (Exception)
             {
-                // An exception here leaves QueryThreadResults at RUNNING, as DeviceAttached set
-                // it, and _progressStatus below 100.
+                // An exception here ends the query with WRITE_FILE_FAILED and _progressStatus at
+                // 100.
+                QueryThreadResults = EnumQueryResults.WRITE_FILE_FAILED;
+                _progressStatus = 100;
                 return;
             }
             finally
@@ -1312,7 +1315,7 @@ namespace USBLibrary
 
                 if (Marshal.GetLastWin32Error() != 0)
                 {
-                    ProgramThreadResults = EnumProgrammingResults.WRITE_FILE_FAILED;
+                    VerifyThreadResults = EnumVerifyResults.WRITE_FILE_FAILED;
                     _progressStatus = 100;
                     return;
                 }
@@ -1607,8 +1610,8 @@ namespace USBLibrary
                 buffer = new byte[RAW_PACKET_SIZE];
                 _writer.Read(buffer, 0, buffer.Length);
 
-                // WRITE_FPGAMEM (11) for data packets; COMPLETE_FPGAMEM (14) is set when a packet
-                // is shorter than a full one.
+                // WRITE_FPGAMEM (11) for data packets; COMPLETE_FPGAMEM (14) is set on the packet
+                // that ends the image.
                 programCommand.Command = 11;
                 programCommand.Data = new byte[_bytesPerPacket];
 
@@ -1636,6 +1639,9 @@ namespace USBLibrary
                         bPacket = 256 - pageBytes;
                         programCommand.Command = 11; // Not the last packet
                     }
+
+                    if (byteCount + bPacket == _fpgaMemoryData.Count) // End of file
+                        programCommand.Command = 14;
 
                     for (int i = 0; i < bPacket; i++)
                     {
