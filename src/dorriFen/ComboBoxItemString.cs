@@ -55,7 +55,8 @@ namespace dorriFen
                         mask = mask << 1;
                     }
                     strarray = strarray2.ToArray();
-                    strarray[0] = "";
+                    if (strarray.Length > 0)
+                        strarray[0] = "";
                 }
                 return strarray;
             }
