@@ -933,7 +933,7 @@ namespace dorriFen
                 postStream.Write(byteBuf, 0, byteBuf.Length);
                 postStream.Close();
             
-                HttpWebResponse reply = (HttpWebResponse)await httpRecordRequest.GetResponseAsync();
+                using (HttpWebResponse reply = (HttpWebResponse)await httpRecordRequest.GetResponseAsync())
                 if (reply.StatusCode == HttpStatusCode.OK)
                 {
                     postStream = reply.GetResponseStream();
@@ -992,7 +992,7 @@ namespace dorriFen
                 postStream.Write(byteBuf, 0, byteBuf.Length);
                 postStream.Close();
             
-                HttpWebResponse reply = (HttpWebResponse)await httpSurveyRequest.GetResponseAsync();
+                using (HttpWebResponse reply = (HttpWebResponse)await httpSurveyRequest.GetResponseAsync())
                 if (reply.StatusCode == HttpStatusCode.OK)
                 {
                     postStream = reply.GetResponseStream();
@@ -1038,7 +1038,7 @@ namespace dorriFen
                 postStream.Write(byteBuf, 0, byteBuf.Length);
                 postStream.Close();
 
-                HttpWebResponse reply = (HttpWebResponse)await httpSurveyRequest.GetResponseAsync();
+                using (HttpWebResponse reply = (HttpWebResponse)await httpSurveyRequest.GetResponseAsync())
                 if (reply.StatusCode == HttpStatusCode.OK)
                 {
                     postStream = reply.GetResponseStream();
@@ -1117,7 +1117,7 @@ namespace dorriFen
                 postStream.Write(byteBuf, 0, byteBuf.Length);
                 postStream.Close();
 
-                HttpWebResponse reply = (HttpWebResponse)await httpSurveyRequest.GetResponseAsync();
+                using (HttpWebResponse reply = (HttpWebResponse)await httpSurveyRequest.GetResponseAsync())
                 if (reply.StatusCode == HttpStatusCode.OK)
                 {
                     postStream = reply.GetResponseStream();
@@ -1151,7 +1151,7 @@ namespace dorriFen
                 postStream.Write(byteBuf, 0, byteBuf.Length);
                 postStream.Close();
             
-                HttpWebResponse reply = (HttpWebResponse)await httpAuthenticateRequest.GetResponseAsync();
+                using (HttpWebResponse reply = (HttpWebResponse)await httpAuthenticateRequest.GetResponseAsync())
                 if (reply.StatusCode == HttpStatusCode.OK)
                 {
                     postStream = reply.GetResponseStream();
@@ -1196,7 +1196,7 @@ namespace dorriFen
                 postStream.Write(byteBuf, 0, byteBuf.Length);
                 postStream.Close();
             
-                HttpWebResponse reply = (HttpWebResponse)await httpDispatchRequest.GetResponseAsync();
+                using (HttpWebResponse reply = (HttpWebResponse)await httpDispatchRequest.GetResponseAsync())
                 if (reply.StatusCode == HttpStatusCode.OK)
                 {
                     postStream = reply.GetResponseStream();
