@@ -461,19 +461,6 @@ namespace dorriFen
             cells.Add(new Cell(){
                 CellValue = new CellValue("Event"),
                 DataType = new EnumValue<CellValues>(CellValues.String)});
-            // These labels appear only here, not in GetHeaderText.
-            cells.Add(new Cell(){
-                CellValue = new CellValue("Survey Number"),
-                DataType = new EnumValue<CellValues>(CellValues.String)});
-            cells.Add(new Cell(){
-                CellValue = new CellValue("Utility"),
-                DataType = new EnumValue<CellValues>(CellValues.String)});
-            cells.Add(new Cell(){
-                CellValue = new CellValue("Survey Time Date"),
-                DataType = new EnumValue<CellValues>(CellValues.String)});
-            cells.Add(new Cell(){
-                CellValue = new CellValue("Survey Ticks"),
-                DataType = new EnumValue<CellValues>(CellValues.String)});
             cells.Add(new Cell(){
                 CellValue = new CellValue("Locate View"),
                 DataType = new EnumValue<CellValues>(CellValues.String)});
