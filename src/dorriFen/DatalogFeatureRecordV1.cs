@@ -89,12 +89,12 @@ namespace dorriFen
         // Text is cut at the first NUL. If there is none, the full fixed-width buffer is used.
         int lenTrim = Array.IndexOf(v1.featureName, '\0');
         if (lenTrim < 0)
-            lenTrim = LOGFILES_NUM_CHARS_FEATURE_NAME;
+            lenTrim = v1.featureName.Length;
         result.Feature.Name = new string(v1.featureName, 0, lenTrim);
         
         lenTrim = Array.IndexOf(v1.featureCode, '\0');
         if (lenTrim < 0)
-            lenTrim = LOGFILES_NUM_CHARS_FEATURE_CODE;
+            lenTrim = v1.featureCode.Length;
         result.Feature.Code = new string(v1.featureCode, 0, lenTrim);
 
         for (int i = 0; i < v1.attributesThisLog; i++)
@@ -103,14 +103,12 @@ namespace dorriFen
           // Attribute names share the feature-name width of 48 characters.
           lenTrim = Array.IndexOf(v1.attributes[i].name, '\0');
           if (lenTrim < 0)
-                lenTrim = LOGFILES_NUM_CHARS_FEATURE_NAME;
+                lenTrim = v1.attributes[i].name.Length;
           attr.Name = new string(v1.attributes[i].name, 0, lenTrim);
           //We want to store the whole string, not just the 12 chars displayed in the UI
           lenTrim = Array.IndexOf(v1.attributes[i].value, '\0');
-          // 64 is the value field width, the same as the number of bytes FromByteArray reads for
-          // each value.
           if (lenTrim < 0)
-                lenTrim = 64;
+                lenTrim = v1.attributes[i].value.Length;
           attr.Value = new string(v1.attributes[i].value, 0, lenTrim);
           result.Feature.Attributes.Add(attr);
         }        
@@ -136,12 +134,12 @@ namespace dorriFen
             PbLog2.Feature.Attr attr = new PbLog2.Feature.Attr();
             lenTrim = Array.IndexOf(v1.attributes[i].name, '\0');
             if (lenTrim < 0)
-				      lenTrim = LOGFILES_NUM_CHARS_FEATURE_NAME;
+				      lenTrim = v1.attributes[i].name.Length;
             attr.Name = new string(v1.attributes[i].name, 0, lenTrim);
             //We want to store the whole string, not just the 12 chars displayed in the UI
             lenTrim = Array.IndexOf(v1.attributes[i].value, '\0');
             if (lenTrim < 0)
-				      lenTrim = 64;
+				      lenTrim = v1.attributes[i].value.Length;
             attr.Value = new string(v1.attributes[i].value, 0, lenTrim); 
             pbFeature.Feature.Attributes.Add(attr);
           } 
@@ -224,18 +222,18 @@ namespace dorriFen
 			bool timeIsUTC, bool locateFound)
       {
         string featureName = new string(v1.featureName);
-        int chopat = featureName.IndexOf("\0");
+        int chopat = featureName.IndexOf('\0');
         if (chopat == -1) {
           // Without a NUL, the last buffer character is removed, so a name that fills the buffer
           // loses one character here, unlike in the other exports.
-          chopat = LOGFILES_NUM_CHARS_FEATURE_NAME - 1;
+          chopat = featureName.Length - 1;
         }
         log.featureLog.featureName = featureName.Remove(chopat);
 
         string featureCode = new string(v1.featureCode);
-        chopat = featureCode.IndexOf("\0");
+        chopat = featureCode.IndexOf('\0');
         if (chopat == -1) {
-          chopat = LOGFILES_NUM_CHARS_FEATURE_CODE - 1;
+          chopat = featureCode.Length - 1;
         }
         log.featureLog.featureCode = featureCode.Remove(chopat);
 
