@@ -174,24 +174,24 @@ namespace dorriFen
             // 31-char ticket number with no terminator is written in full.
             var len = Array.IndexOf(ticketNumber, (char)0);
             if (len < 0)
-                len = LOGFILES_NUM_CHARS_TICKET_NUM;
+                len = ticketNumber.Length;
             csv.WriteField(new string(ticketNumber, 0, len));
 
             len = Array.IndexOf(employeeId, (char)0);
             if (len < 0)
-                len = LOGFILES_NUM_CHARS_EMPLOYEE_ID;
+                len = employeeId.Length;
             csv.WriteField(new string(employeeId, 0, len));
 
             csv.WriteField(locateId.ToString(us));
 
             len = Array.IndexOf(locateName, (char)0);
             if (len < 0)
-                len = LOGFILES_NUM_CHARS_LOCATE_NAME;
+                len = locateName.Length;
             csv.WriteField(new string(locateName, 0, len));
 
             len = Array.IndexOf(customerCode, (char)0);
             if (len < 0)
-                len = LOGFILES_NUM_CHARS_CUSTOMER_CODE;
+                len = customerCode.Length;
             csv.WriteField(new string(customerCode, 0, len));
         }
 
@@ -256,7 +256,7 @@ namespace dorriFen
 
             var len = Array.IndexOf(ticketNumber, (char)0);
             if (len < 0)
-                len = LOGFILES_NUM_CHARS_TICKET_NUM;
+                len = ticketNumber.Length;
             cells.Add(new Cell()
             {
                 CellValue = new CellValue(new string(ticketNumber, 0, len)),
@@ -265,7 +265,7 @@ namespace dorriFen
 
             len = Array.IndexOf(employeeId, (char)0);
             if (len < 0)
-                len = LOGFILES_NUM_CHARS_EMPLOYEE_ID;
+                len = employeeId.Length;
             cells.Add(new Cell()
             {
                 CellValue = new CellValue(new string(employeeId, 0, len)),
@@ -282,7 +282,7 @@ namespace dorriFen
 
             len = Array.IndexOf(locateName, (char)0);
             if (len < 0)
-                len = LOGFILES_NUM_CHARS_LOCATE_NAME;
+                len = locateName.Length;
             cells.Add(new Cell()
             {
                 CellValue = new CellValue(new string(locateName, 0, len)),
@@ -291,7 +291,7 @@ namespace dorriFen
 
             len = Array.IndexOf(customerCode, (char)0);
             if (len < 0)
-                len = LOGFILES_NUM_CHARS_CUSTOMER_CODE;
+                len = customerCode.Length;
             cells.Add(new Cell()
             {
                 CellValue = new CellValue(new string(customerCode, 0, len)),
