@@ -64,6 +64,7 @@ namespace dorriFen
             {
                 DownloadTarget = DOWNLOAD_TARGET.Code;
             }
+            TransferDirection = DOWNLOAD_DIRECTION.Down;
             RunWorkerAsync();
         }
         #endregion
