@@ -263,7 +263,7 @@ namespace dorriFen
                         ClearPage();
                     }
                 }
-                catch (ArgumentException)
+                catch (Exception)
                 {
                     MessageBox.Show(Properties.Resources.TheFileCouldNotBeRead, Properties.Resources.FileOpen, MessageBoxButton.OK, MessageBoxImage.Warning);
                 }
@@ -930,11 +930,11 @@ namespace dorriFen
 
                 strings = new List<string>();
 
-                // The pool is a run of NUL-terminated UTF-8 strings ended by an empty string,
-                // which is the extra zero PackData writes after the last one. Strings are indexed
-                // by position, not by byte offset.
+                // The pool is a run of NUL-terminated UTF-8 strings up to the extra zero PackData
+                // writes after the last one, the last byte of totalSizeUsed, so an empty string
+                // inside it does not end it. Strings are indexed by position, not by byte offset.
                 UInt32 pStrings = stringSizes;
-                while (dataArray[pStrings] != '\0')
+                while (pStrings < totalSizeUsed - 1)
                 {
                     List<byte> temp = new List<byte>();
                     byte strng;
@@ -1498,7 +1498,7 @@ namespace dorriFen
             }
 
             // Pack strings
-            byte[] trailer = System.Text.Encoding.UTF8.GetBytes(strings[strings.Count - 1] + "\0");  // Get size of last string
+            byte[] trailer = strings.Count > 0 ? System.Text.Encoding.UTF8.GetBytes(strings[strings.Count - 1] + "\0") : new byte[0];  // Get size of last string
             byte[] array = new byte[getCharIndex(strings.Count - 1) + trailer.Length];
 
             int idxBytes = 0;
