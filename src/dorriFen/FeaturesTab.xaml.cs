@@ -281,10 +281,10 @@ namespace dorriFen
             }
 
             // The name sits at byte 64 in the binary layout.
-            string filename = Encoding.Unicode.GetString(dataArray, CFG_FILENAME_OFFSET, maxLen + 1); // read 1 extra char (the terminating \0)
+            string filename = Encoding.Unicode.GetString(dataArray, CFG_FILENAME_OFFSET, (maxLen + 1) * 2); // read 1 extra char (the terminating \0)
 
             // strip off the terminating null char sequence
-            int idx = Math.Max(filename.IndexOf("\0"), 0);
+            int idx = Math.Max(filename.IndexOf('\0'), 0);
             return filename.Remove(idx);
         }
 
