@@ -132,10 +132,10 @@ namespace dorriFen
                         else
                         {
                             int n = 0;
-                            // A stored value larger than the row's choice list would index past
-                            // ValueArray in SetComboBoxIndex. Example: a radio band word of 0xFFFB
-                            // inverts to 4, one past the last index 3.
-                            if (inVal > 0)
+                            // A stored value past the end of the row's choice list is read as 0
+                            // rather than indexing past ValueArray in SetComboBoxIndex. Example: a
+                            // radio band word of 0xFFFB inverts to 4, one past the last index 3.
+                            if ((inVal > 0) && (inVal < valueOptions[j].ValueArray.Length))
                             {
                                 n = inVal;
                             }
