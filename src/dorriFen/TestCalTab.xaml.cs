@@ -105,7 +105,7 @@ namespace dorriFen {
             count = 11;
             if ( tb_calFreq.Text == "" )
                 tb_calFreq.Text = defaultFreqStr;
-            // Throws FormatException on non-numeric text; nothing here catches it.
+            // Throws FormatException on non-numeric text; the send-mode click reports it.
             calFreq = Convert.ToInt32 ( tb_calFreq.Text, 10 );
             // Frequency is written low byte first into bytes 11-14; 1024 gives 00 04 00 00. Values
             // above 32 bits cannot occur since calFreq is an int.
@@ -153,7 +153,11 @@ namespace dorriFen {
             svr.ScrollToBottom ( );
         }
         private void ClickbtnSendMode ( object sender, RoutedEventArgs e ) {
-            SetNewMode ( );
+            try {
+                SetNewMode ( );
+            } catch ( Exception ex ) when ( ex is FormatException || ex is OverflowException ) {
+                _ = MessageBox.Show ( "WARNING : Data Format Error.", "Exception", MessageBoxButton.OK, MessageBoxImage.Exclamation );
+            }
         }
         private void GetResponse ( ) {
             byte flag;
@@ -228,6 +232,7 @@ namespace dorriFen {
                     }
                 } catch ( Exception ) {
                     _ = MessageBox.Show ( "WARNING : Data Format Error.", "Exception", MessageBoxButton.OK, MessageBoxImage.Exclamation );
+                    return;
                 }
             }
 
