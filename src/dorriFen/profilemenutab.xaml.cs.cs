@@ -841,7 +841,7 @@ namespace dorriFen
         {
             // Ends any pending cell edit so a combo box change still in progress is not lost or
             // left half-applied before the values are read.
-            dgProfileMenu.CancelEdit();                     // grid combo boxes can retain their setting - so force just in case
+            dgProfileMenu.CommitEdit(DataGridEditingUnit.Row, true);                     // grid combo boxes can retain their setting - so force just in case
             if (asPBformat)
             {
                 var pbcfg = ToPB();
