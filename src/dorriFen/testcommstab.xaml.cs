@@ -179,9 +179,6 @@ namespace dorriFen
         private void ClickbtnBytes2str(object sender, RoutedEventArgs e)
         {
             string Input = tb_str2bytes.Text;
-            // This sits outside the try, so a length that is not a number from 0 to 255 throws out
-            // of the handler.
-            byte len = Convert.ToByte(tb_strlen.Text, 10);
             if (Input != "")
             {
                 //parse tb
@@ -189,6 +186,9 @@ namespace dorriFen
                 byte[] bytesA = new byte[sentences.Length];
                 try
                 {
+                    // A length that is not a number from 0 to 255 throws, which the catch below
+                    // reports.
+                    byte len = Convert.ToByte(tb_strlen.Text, 10);
                     int j = 0;
                     for (int i = 0; i < sentences.Length; i++)
                     {
@@ -218,16 +218,26 @@ namespace dorriFen
         private void ClickbtnStr2bytes(object sender, RoutedEventArgs e)
         {
             string Input = tb_str.Text;
-            byte len = Convert.ToByte(tb_strlen.Text, 10);
             if (Input != "")
             {
-                byte[] bytesA = System.Text.Encoding.Default.GetBytes(Input);
-                // The string is truncated or zero-padded to the fixed field length; for example
-                // "AB" with length 4 gives 41 42 00 00.
-                Array.Resize<byte>(ref bytesA, len);
-                string hex = BitConverter.ToString(bytesA);
-                hex = hex.Replace("-", " ");
-                tb_str2bytes.Text = hex;
+                try
+                {
+                    byte len = Convert.ToByte(tb_strlen.Text, 10);
+                    byte[] bytesA = System.Text.Encoding.Default.GetBytes(Input);
+                    // The string is truncated or zero-padded to the fixed field length; for example
+                    // "AB" with length 4 gives 41 42 00 00.
+                    Array.Resize<byte>(ref bytesA, len);
+                    string hex = BitConverter.ToString(bytesA);
+                    hex = hex.Replace("-", " ");
+                    tb_str2bytes.Text = hex;
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show("WARNING : Data Format Error.",
+                        "Exception",
+                        MessageBoxButton.OK,
+                        MessageBoxImage.Warning);
+                }
             }
         }
 
@@ -239,7 +249,6 @@ namespace dorriFen
         private void ClickbtnBytes2int(object sender, RoutedEventArgs e)
         {
             string Input = tb_int2bytes.Text;
-            byte len = Convert.ToByte(tb_intlen.Text, 10);
             if (Input != "")
             {
                 //parse tb
@@ -247,6 +256,7 @@ namespace dorriFen
                 byte[] bytesA = new byte[sentences.Length];
                 try
                 {
+                    byte len = Convert.ToByte(tb_intlen.Text, 10);
                     int j = 0;
                     for (int i = 0; i < sentences.Length; i++)
                     {
@@ -278,11 +288,11 @@ namespace dorriFen
         private void ClickbtnInt2bytes(object sender, RoutedEventArgs e)
         {
             string Input = tb_int.Text;
-            byte len = Convert.ToByte(tb_intlen.Text, 10);
             if (Input != "")
             {
                 try
                 {
+                    byte len = Convert.ToByte(tb_intlen.Text, 10);
                     int numBase = 10;
                     if (cbox1.IsChecked == true) { numBase = 16; }
                     // The value is parsed as a signed 64-bit number, so negative input gives
@@ -332,7 +342,7 @@ namespace dorriFen
                         {
                             byte outputB = Convert.ToByte(temp, 16);
                             // Typed bytes go in from offset 3 onward; a parse error stops partway,
-                            // yet the command below is still sent with whatever was filled in.
+                            // and the command below is then not sent.
                             AppManager.CallatoDeviceInstance.outputBuffer[3 + j] = outputB;
                             j++;
                         }
@@ -344,6 +354,7 @@ namespace dorriFen
                         "Exception",
                         MessageBoxButton.OK,
                         MessageBoxImage.Warning);
+                    return;
                 }
             }
 
