@@ -379,7 +379,7 @@ namespace dorriFen
 			{
 				// The reply text starts at byte 3 and is cut at its first zero byte.
 				string temp_string = System.Text.Encoding.ASCII.GetString(packetBuffer, 3, MAX_CLOUD_STRING_LENGTH);
-				int index = Math.Max(temp_string.IndexOf("\0") , 0);
+				int index = Math.Max(temp_string.IndexOf('\0') , 0);
 				this.theCloudSettings.apn = temp_string.Remove(index);
 			}
 		}
@@ -411,7 +411,7 @@ namespace dorriFen
 			if (AppManager.CallatoDeviceInstance.HidUniversalCommand(command, timeout) == result)
 			{
 				string temp_string = System.Text.Encoding.ASCII.GetString(packetBuffer, 3, MAX_CLOUD_STRING_LENGTH);
-				int index = Math.Max(temp_string.IndexOf("\0"), 0);
+				int index = Math.Max(temp_string.IndexOf('\0'), 0);
                 this.theCloudSettings.casterAddress = temp_string.Remove(index);
 			}
 		}
@@ -476,7 +476,7 @@ namespace dorriFen
 			if (AppManager.CallatoDeviceInstance.HidUniversalCommand(command, timeout) == result)
 			{
 				string temp_string = System.Text.Encoding.ASCII.GetString(packetBuffer, 3, MAX_CLOUD_STRING_LENGTH);
-				int index = Math.Max(temp_string.IndexOf("\0"), 0);
+				int index = Math.Max(temp_string.IndexOf('\0'), 0);
                 theCloudSettings.casterUsername = temp_string.Remove(index);
 			}
 		}
@@ -506,7 +506,7 @@ namespace dorriFen
 			if (AppManager.CallatoDeviceInstance.HidUniversalCommand(command, timeout) == result)
 			{
 				string temp_string = System.Text.Encoding.ASCII.GetString(packetBuffer, 3, MAX_CLOUD_STRING_LENGTH);
-				int index = Math.Max(temp_string.IndexOf("\0"), 0);
+				int index = Math.Max(temp_string.IndexOf('\0'), 0);
                 theCloudSettings.casterPassword = temp_string.Remove(index);
 			}
 		}

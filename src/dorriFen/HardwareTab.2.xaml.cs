@@ -697,7 +697,7 @@ namespace dorriFen
             serialNumber = System.Text.Encoding.ASCII.GetString(dataArray, SERIAL_NUM_OFFSET, maxLen + 1);
             // Without a NUL in the range, IndexOf gives -1, clamped to 0, so the result is an
             // empty string rather than unterminated text.
-            iend = Math.Max(serialNumber.IndexOf("\0"), 0);
+            iend = Math.Max(serialNumber.IndexOf('\0'), 0);
 
             return serialNumber.Remove(iend);
         }
