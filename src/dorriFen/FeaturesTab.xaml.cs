@@ -148,7 +148,7 @@ namespace dorriFen
                 {
                     // this row represents a combo box, do a quick search to see 
                     int idx = 0;
-                    if (v > 0)
+                    if ((v > 0) && (v < valueOptions[i].ValueArray.Length))
                     {
                         // The decoded word is used directly as the option index.
                         idx = v;

@@ -294,14 +294,13 @@ namespace dorriFen
                     // selecting combo entry 3.
                     config = (ushort)~config;
                     comboBoxValue = 0;
-                    if (config > 0)
+                    if ((config > 0) && (config < valueOptions[indx].AllValues.Length))
                         comboBoxValue = (int)config;
                     else if (comboBoxValue > 0)
                     {
                         config = (ushort)(1 << (comboBoxValue - 1));
                     }
-                    // There is no upper bound check here, so a stored index beyond the row's list
-                    // reaches AllValues unchecked.
+                    // A stored index beyond the row's list is read as 0.
                     SetComboBoxIndex(indx, comboBoxValue);
 
                 }
