@@ -54,6 +54,25 @@ namespace MyLocator3.Tests
             for (int i = 1; i <= 24; i++) w.Write((float)i); // magnitude, aligned, phase, SNR x 6
         });
 
+        /// <summary>A fixed-width text field: the UTF-8 bytes of s, cut or NUL-padded to width.</summary>
+        static byte[] Text(string s, int width)
+        {
+            byte[] bytes = Encoding.UTF8.GetBytes(s);
+            Array.Resize(ref bytes, width);
+            return bytes;
+        }
+
+        static byte[] NewSurveySector(string locateName) => MakeSector(logFiles_record_e.NEW_SURVEY, 6, w =>
+        {
+            SurveyPrefix(w, 0, logFiles_event_e.User_New_Survey);
+            w.Write((uint)TicketType.TicketType811); w.Write(99L);
+            w.Write(Text("T-1", 31));
+            w.Write(Text("E7", 11 + 2));
+            w.Write(42L);
+            w.Write(Text(locateName, 61));
+            w.Write(Text("C9", 51));
+        });
+
         static string[] Csv(Action<CsvWriter> write)
         {
             var sw = new StringWriter();
@@ -66,16 +85,7 @@ namespace MyLocator3.Tests
         [TestMethod]
         public void Sectors_ParseAndWriteCsv()
         {
-            byte[] log = MakeSector(logFiles_record_e.NEW_SURVEY, 6, w =>
-            {
-                SurveyPrefix(w, 0, logFiles_event_e.User_New_Survey);
-                w.Write((uint)TicketType.TicketType811); w.Write(99L);
-                w.Write(Encoding.UTF8.GetBytes("T-1".PadRight(31, '\0')));
-                w.Write(Encoding.UTF8.GetBytes("E7".PadRight(11 + 2, '\0')));
-                w.Write(42L);
-                w.Write(Encoding.UTF8.GetBytes("Main St".PadRight(61, '\0')));
-                w.Write(Encoding.UTF8.GetBytes("C9".PadRight(51, '\0')));
-            }).Concat(LocateV5Sector()).Concat(MakeSector(logFiles_record_e.GPS_V4, 8, w =>
+            byte[] log = NewSurveySector("Main St").Concat(LocateV5Sector()).Concat(MakeSector(logFiles_record_e.GPS_V4, 8, w =>
             {
                 SurveyPrefix(w, 0, logFiles_event_e.Auto_Gps);
                 w.Write((uint)gps_source_e.BLUETOOTH); w.Write(1u);
@@ -87,6 +97,12 @@ namespace MyLocator3.Tests
             Assert.AreEqual(logFiles_record_e.NEW_SURVEY, header.type);
             CollectionAssert.AreEqual(new[] { "1", "New Survey", "3", "Gas", "1700000000", "12345", "TicketType811", "99", "T-1", "E7", "42", "Main St", "C9" },
                 Csv(csv => DatalogNewSurveyRecordV2.FromByteArray(log, 0).WriteLogData(csv)));
+            // A name that fills all 61 bytes with two-byte characters decodes to fewer chars, and
+            // is still written whole.
+            string fullName = new string('\u00e9', 30) + "x";
+            DatalogNewSurveyRecordV2 fullSurvey = DatalogNewSurveyRecordV2.FromByteArray(NewSurveySector(fullName), 0);
+            Assert.AreEqual(fullName, Csv(csv => fullSurvey.WriteLogData(csv))[11]);
+            Assert.AreEqual(fullName, fullSurvey.WriteLogDataXls()[11].CellValue.Text);
 
             header = DatalogHeader.FromByteArray(log, Sector);
             CollectionAssert.AreEqual(new[] { "324", "0", "7", "ABC123", "14/11/2023 22:13:20", "LOCATE" }, Csv(csv => header.WriteHeader(csv, DatalogDateFormat.UkDate, true)));
@@ -103,6 +119,13 @@ namespace MyLocator3.Tests
             string[] gps = Csv(csv => DatalogGpsRecordV4.FromByteArray(log, 2 * Sector).WriteLogData(csv, DatalogDateFormat.UkDate));
             CollectionAssert.AreEqual(new[] { "1", "Auto GPS", "3", "Gas", "1700000000", "12345", "BLUETOOTH", "True", "14/11/2023 22:13:20.042", "51.2000000", "7.5000000", "RTK", "12" },
                 gps.Take(13).ToArray());
+        }
+
+        [TestMethod]
+        public void DefectMapperV1_XlsHeaderHasOneLabelPerCell()
+        {
+            DatalogDmRecordV1 dm = DatalogDmRecordV1.FromByteArray(new byte[Sector]);
+            Assert.AreEqual(dm.WriteLogDataXls(DatalogDistanceUnits.metres).Count, dm.GetHeaderXls("m").Count);
         }
 
         [TestMethod]

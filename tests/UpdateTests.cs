@@ -68,5 +68,15 @@ namespace MyLocator3.Tests
             Run(gone);
             Assert.AreEqual(OldTable, File.ReadAllText(tablePath));
         }
+
+        [TestMethod]
+        public void GeoTiffTable_ReadsWholeLinesAndDropsShortOnes()
+        {
+            File.WriteAllText(new EPSGtable.GeoTiffTable().filePath,
+                "COUNTRY;AGENCY;BASEFILE;DESCRIPTION\nfr;ign;RAF18b;France\nuk;os;OSGM15_GB\n");
+            System.Data.DataTable table = new EPSGtable.GeoTiffTable().read_GeoTiff_file();
+            Assert.AreEqual(1, table.Rows.Count);
+            Assert.AreEqual("RAF18b France", table.Rows[0]["LABEL"]);
+        }
     }
 }
