@@ -253,7 +253,7 @@ namespace SharpKml.Dom
     }
 
     /// <summary>
-    /// Named only by a using alias in DataLogTab.3.xaml.cs, which makes none; it exists so that
+    /// Named only by a using alias in DataLogTab.KmlExport.cs, which makes none; it exists so that
     /// file compiles unchanged.
     /// </summary>
     public sealed class Image
