@@ -399,7 +399,7 @@ namespace GPSConvert
                     dtmCrsContext.EnableNetworkConnections = online;            // set whether or not CDN's are used to interpolate datums
                     var sourceCrs = SharpProj.CoordinateReferenceSystem.CreateFromEpsg((int)sourceCS.AuthorityCode);
                     var targetCrs = SharpProj.CoordinateReferenceSystem.CreateFromEpsg((int)targetCS.AuthorityCode);
-                    var targetPoint = SharpProj.CoordinateTransform.Create(sourceCrs, targetCrs, dtmCrsContext);
+                    var transform = SharpProj.CoordinateTransform.Create(sourceCrs, targetCrs, dtmCrsContext);
 
                     // The caller's array is changed in place here, so after the call fromPoint
                     // holds latitude first. This matches the axis order that CreateFromEpsg gives
@@ -409,7 +409,7 @@ namespace GPSConvert
                     fromPoint[1] = swap;
                     // The result follows the target CRS axis order, and the callers read it back
                     // as index 0 then index 1.
-                    toPoint = targetPoint.Apply(fromPoint);
+                    toPoint = transform.Apply(fromPoint);
                 }
             }
             else

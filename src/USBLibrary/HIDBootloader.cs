@@ -584,7 +584,7 @@ namespace USBLibrary
             bool formatError = false;
             bool fileLoaded = false;
             byte returnCode = 0x00;
-            UInt32 uppperAddress = 0x00;
+            UInt32 upperAddress = 0x00;
             UInt32 hexFileProgramMemorySize = 0;
 
             FileStream fileRead = null;
@@ -661,17 +661,17 @@ namespace USBLibrary
                             switch (type)
                             {
                                 case MCS_FILE_EXTENDED_LINEAR_ADDRESS:
-                                    uppperAddress = StringToHex(data); // Page address
+                                    upperAddress = StringToHex(data); // Page address
                                     // A nonzero upper address skips the rest of that record, and
                                     // data records that follow are still appended. Only a zero
                                     // upper address reaches the else, so _fpgaStartAddress is set
                                     // to 0 there.
-                                    if (uppperAddress != 0x00)
+                                    if (upperAddress != 0x00)
                                     {
                                         continue;
                                     }
                                     else
-                                        _fpgaStartAddress = uppperAddress << 16;
+                                        _fpgaStartAddress = upperAddress << 16;
 
                                     break;
                                 case MCS_FILE_EOF:
@@ -1804,12 +1804,12 @@ namespace USBLibrary
                     // Wait for programming operation to complete
                     buffer = new byte[RAW_PACKET_SIZE];
                     _writer.Read(buffer, 0, buffer.Length);
-                    GetDataResults readCommand = (GetDataResults)ByteArrayToStructure(buffer, typeof(GetDataResults));
-                    for (int i = 0; i < readCommand.BytesPerPacket; i++)
+                    GetDataResults readResult = (GetDataResults)ByteArrayToStructure(buffer, typeof(GetDataResults));
+                    for (int i = 0; i < readResult.BytesPerPacket; i++)
                     {
                         // byteCount advances by the count the device returns, so a short reply
                         // makes the next request start where it stopped.
-                        readArray[(int)byteCount++] = readCommand.Data[i];
+                        readArray[(int)byteCount++] = readResult.Data[i];
                     }
 
                     // The whole image is compared only once every byte has been read.

@@ -63,10 +63,10 @@ namespace dorriFen
             // For example, 14:05:09 prints as "14:05:09", and a nonzero fraction adds seven
             // digits, as in "14:05:09.5000000".
             csv.WriteField(dt.getDateStr(lt) + " " + lt.TimeOfDay.ToString());
-            GPSConverter writeGps = new GPSConverter();
+            GPSConverter gpsConverter = new GPSConverter();
             // The number and kind of coordinate columns written here must agree with the branch
             // GetHeaderText takes for the same options.
-            writeGps.writeGps(ref csv, this.gpsLog, options);
+            gpsConverter.writeGps(ref csv, this.gpsLog, options);
             // Lengths pass through Displacement.convertLength, so the units string given to the
             // header methods must describe the same unit.
             csv.WriteField(Displacement.convertLength(this.gpsLog.altitudeMSLMetres).ToString(Displacement.exportResolution, ci));
@@ -90,9 +90,9 @@ namespace dorriFen
 
             CultureInfo ci = new CultureInfo("en-us", true);
             
-            GPSConverter writeGps = new GPSConverter();
+            GPSConverter gpsConverter = new GPSConverter();
             
-            writeGps.writeTrlGps(ref csv, this.gpsLog, options);            
+            gpsConverter.writeTrlGps(ref csv, this.gpsLog, options);            
             
             csv.WriteField(rowNum.ToString(ci));
         }
@@ -113,8 +113,8 @@ namespace dorriFen
             row.Append(new Cell() { CellValue = new CellValue(logCount.ToString(ci)), DataType = new EnumValue<CellValues>(CellValues.Number) }); ;
             // The combined date and time is stored as a String cell, not as a spreadsheet date.
             row.Append(new Cell() { CellValue = new CellValue(dt.getDateStr(lt) + " " + lt.TimeOfDay.ToString()), DataType = new EnumValue<CellValues>(CellValues.String) }); ;
-            GPSConverter writeGps = new GPSConverter();
-            writeGps.writeGps(ref row, this.gpsLog, options);
+            GPSConverter gpsConverter = new GPSConverter();
+            gpsConverter.writeGps(ref row, this.gpsLog, options);
             row.Append(new Cell() { CellValue = new CellValue(Displacement.convertLength(this.gpsLog.altitudeMSLMetres).ToString(Displacement.exportResolution, ci)), DataType = new EnumValue<CellValues>(CellValues.Number) }); ;
             row.Append(new Cell() { CellValue = new CellValue(Displacement.convertLength(this.gpsLog.incDistance).ToString(Displacement.exportResolution, ci)), DataType = new EnumValue<CellValues>(CellValues.Number) }); ;
             row.Append(new Cell() { CellValue = new CellValue(Displacement.convertLength(this.gpsLog.accDistance).ToString(Displacement.exportResolution, ci)), DataType = new EnumValue<CellValues>(CellValues.Number) }); ;

@@ -123,9 +123,9 @@ namespace dorriFen
 						// event.
 						if (l.logEvent == logFiles_event_e.Auto_Tilt_RTK && locateList.Count > 0)
 						{
-							LocateLog lsk = locateList[locateList.Count - 1];
+							LocateLog previousLocate = locateList[locateList.Count - 1];
 							locateList.RemoveAt(locateList.Count - 1);
-							l = lsk.Merge(locateLog);
+							l = previousLocate.Merge(locateLog);
 						}
 						locateList.Add(l);
 					}
@@ -163,15 +163,15 @@ namespace dorriFen
 		{
 			int startlog = start;
 			int numOfLogs = count;
-			float accDistnance = 0.0f;
-			float incDistnance = 10.0f;
+			float accDistance = 0.0f;
+			float incDistance = 10.0f;
 			Boolean newSurvey = true;
 			uint currentTimeDate = 0;
 			uint currentEventCount = 0;
 
 
 			// Reset distances
-			ResetDistances(ref accDistnance, ref incDistnance);
+			ResetDistances(ref accDistance, ref incDistance);
 
 			// Clear any logs first...
 			dmList.Clear();
@@ -222,7 +222,7 @@ namespace dorriFen
 									case logFiles_record_e.NEW_SURVEY_V1:
 									case logFiles_record_e.NEW_SURVEY:
 										newSurvey = true;
-										ResetDistances(ref accDistnance, ref incDistnance);
+										ResetDistances(ref accDistance, ref incDistance);
 										break;
 									case logFiles_record_e.LOCATE_V1:
 										newLocateLogFound = true;
@@ -249,13 +249,13 @@ namespace dorriFen
 										newGpsLogFound = newFeatureLogFound = false;
 										LocateRecordV3 = DatalogLocateRecordV3.FromByteArray(dataArray, logPtr * bytesPerSector);
 										DatalogLocateRecordV3.MakeOutputLog(ref locateLog, LocateRecordV3, header, timeIsUTC);
-										// Each locate adds incDistnance, e.g. starting from 0 with
+										// Each locate adds incDistance, e.g. starting from 0 with
 										// a step of 10 it gives 10, 20, 30. NEW_SURVEY calls
 										// ResetDistances to restart the count. Earlier locate
 										// versions have no distance.
-										accDistnance += incDistnance;
-										locateLog.gpsLog.accDistance = accDistnance;
-										locateLog.gpsLog.incDistance = incDistnance;
+										accDistance += incDistance;
+										locateLog.gpsLog.accDistance = accDistance;
+										locateLog.gpsLog.incDistance = incDistance;
 										locateLog.featureLog.clear();
 										break;
 									case logFiles_record_e.LOCATE_V4:
@@ -264,9 +264,9 @@ namespace dorriFen
 										newGpsLogFound = newFeatureLogFound = false;
 										LocateRecordV4 = DatalogLocateRecordV4.FromByteArray(dataArray, logPtr * bytesPerSector);
 										DatalogLocateRecordV4.MakeOutputLog(ref locateLog, LocateRecordV4, header, timeIsUTC);
-										accDistnance += incDistnance;
-										locateLog.gpsLog.accDistance = accDistnance;
-										locateLog.gpsLog.incDistance = incDistnance;
+										accDistance += incDistance;
+										locateLog.gpsLog.accDistance = accDistance;
+										locateLog.gpsLog.incDistance = incDistance;
 										locateLog.featureLog.clear();
 										break;
 									case logFiles_record_e.LOCATE:
@@ -275,9 +275,9 @@ namespace dorriFen
 										newGpsLogFound = newFeatureLogFound = false;
 										LocateRecordV5 = DatalogLocateRecordV5.FromByteArray(dataArray, logPtr * bytesPerSector);
 										DatalogLocateRecordV5.MakeOutputLog(ref locateLog, LocateRecordV5, header, timeIsUTC);
-										accDistnance += incDistnance;
-										locateLog.gpsLog.accDistance = accDistnance;
-										locateLog.gpsLog.incDistance = incDistnance;
+										accDistance += incDistance;
+										locateLog.gpsLog.accDistance = accDistance;
+										locateLog.gpsLog.incDistance = incDistance;
 										locateLog.featureLog.clear();
 										break;
 									case logFiles_record_e.GPS_V1:
@@ -334,7 +334,7 @@ namespace dorriFen
 									case logFiles_record_e.NEW_SURVEY_V1:
 									case logFiles_record_e.NEW_SURVEY:
 										newSurvey = true;
-										ResetDistances(ref accDistnance, ref incDistnance);
+										ResetDistances(ref accDistance, ref incDistance);
 										break;
 									case logFiles_record_e.A_FRAME_V1:
 										newAFrameLogFound = true;
@@ -357,9 +357,9 @@ namespace dorriFen
 										aframeLog.direction = AFrameRecordV2.direction;
 										aframeLog.frequencyHz = AFrameRecordV2.frequencyHz;
 										aframeLog.locatorDateTime = header.GetHeaderDateTime(timeIsUTC);
-										accDistnance += incDistnance;
-										aframeLog.gpsLog.accDistance = accDistnance;
-										aframeLog.gpsLog.incDistance = incDistnance;
+										accDistance += incDistance;
+										aframeLog.gpsLog.accDistance = accDistance;
+										aframeLog.gpsLog.incDistance = incDistance;
 										break;
 									case logFiles_record_e.DELETED:
 										LogDeletedRecordV1 = DatalogLogDeletedRecord.FromByteArray(dataArray, logPtr * bytesPerSector);
@@ -427,7 +427,7 @@ namespace dorriFen
 									case logFiles_record_e.NEW_SURVEY_V1:
 									case logFiles_record_e.NEW_SURVEY:
 										newSurvey = true;
-										ResetDistances(ref accDistnance, ref incDistnance);
+										ResetDistances(ref accDistance, ref incDistance);
 										break;
 									case logFiles_record_e.MARKER_V1:
 										newMarkerLogFound = true;
@@ -450,9 +450,9 @@ namespace dorriFen
 										markerLog.markerMode = MarkerRecordV2.markerMode;
 										markerLog.markerType = MarkerRecordV2.markerType;
 										markerLog.locatorDateTime = header.GetHeaderDateTime(timeIsUTC);
-										accDistnance += incDistnance;
-										markerLog.gpsLog.accDistance = accDistnance;
-										markerLog.gpsLog.incDistance = incDistnance;
+										accDistance += incDistance;
+										markerLog.gpsLog.accDistance = accDistance;
+										markerLog.gpsLog.incDistance = incDistance;
 										break;
 									case logFiles_record_e.GPS_V2:
 										newGpsLogFound = true;
@@ -494,7 +494,7 @@ namespace dorriFen
 									case logFiles_record_e.NEW_SURVEY_V1:
 									case logFiles_record_e.NEW_SURVEY:
 										newSurvey = true;
-										ResetDistances(ref accDistnance, ref incDistnance);
+										ResetDistances(ref accDistance, ref incDistance);
 										break;
 									case logFiles_record_e.DEFECT_MAPPER_V1:
 										newDmLogFound = true;
@@ -513,7 +513,7 @@ namespace dorriFen
 										dmLog.dmCurrent = DmRecordV1.dmCurrent;
 										dmLog.dmFrequency = DmRecordV1.dmFrequency;
 										// The defect-mapper record carries its own distances, so
-										// it does not use the running accDistnance counter.
+										// it does not use the running accDistance counter.
 										dmLog.gpsLog.accDistance = DmRecordV1.dmDistanceTotal;
 										dmLog.gpsLog.incDistance = DmRecordV1.dmDistanceDelta;
 										// V1 records have no pipe diameter, so it is set to zero
@@ -601,7 +601,7 @@ namespace dorriFen
 									case logFiles_record_e.NEW_SURVEY_V1:
 									case logFiles_record_e.NEW_SURVEY:
 										newSurvey = true;
-										ResetDistances(ref accDistnance, ref incDistnance);
+										ResetDistances(ref accDistance, ref incDistance);
 										break;
 									case logFiles_record_e.SELFTEST_V1:
 										headerList.Add(header);
@@ -639,7 +639,7 @@ namespace dorriFen
 									case logFiles_record_e.NEW_SURVEY_V1:
 									case logFiles_record_e.NEW_SURVEY:
 										newSurvey = true;
-										ResetDistances(ref accDistnance, ref incDistnance);
+										ResetDistances(ref accDistance, ref incDistance);
 										break;
 									case logFiles_record_e.WARNINGS_V1:
 										headerList.Add(header);
@@ -682,7 +682,7 @@ namespace dorriFen
 									case logFiles_record_e.NEW_SURVEY_V1:
 									case logFiles_record_e.NEW_SURVEY:
 										newSurvey = true;
-										ResetDistances(ref accDistnance, ref incDistnance);
+										ResetDistances(ref accDistance, ref incDistance);
 										break;
 									case logFiles_record_e.DFT:
 										headerList.Add(header);

@@ -726,13 +726,13 @@ namespace dorriFen
                 // (Try to) Import
                 try
                 {
-                    FileInfo datalogFile = new FileInfo(dlg.FileName);
-                    importDir = datalogFile.DirectoryName;
+                    FileInfo geoTiffFile = new FileInfo(dlg.FileName);
+                    importDir = geoTiffFile.DirectoryName;
                     Properties.Settings.Default.browseDirGeoTiff = importDir;
                     // Keep both the setting and the field so the chosen file survives a restart
                     // and is used right away.
                     Properties.Settings.Default.localGeoTiffFilename = localGeoTiffFilename = dlg.FileName;
-                    txtbox_local_geotiff.Text = datalogFile.Name;
+                    txtbox_local_geotiff.Text = geoTiffFile.Name;
                 }   // try
                 catch (ArgumentException)
                 {

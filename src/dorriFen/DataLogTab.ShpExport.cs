@@ -23,13 +23,13 @@ namespace dorriFen
 
             string strLogDate = "";
             string strTime = "";
-            string strProduct = "";
+            string strDistance = "";
             string strSignal ="";
             string strDepth = "";
             string strCurrent = "";
             string strFrequency = "";
-            string strRecordType = "";
-            string strModeOrDirection = "";
+            string strDirection = "";
+            string strMode = "";
             EGIS.ShapeFileLib.PointD latLng = new  EGIS.ShapeFileLib.PointD();
             int logNumber = 0;
 
@@ -124,7 +124,7 @@ namespace dorriFen
                                         strLogDate = logDateTime.getDateStr(logTime);
                                         strTime = logTime.TimeOfDay.ToString();
                                         strSignal = "N/A";
-                                        strProduct = string.Format("{0}", 0);
+                                        strDistance = string.Format("{0}", 0);
                                         // Depth is stored in metres and converted to the selected
                                         // distance unit, then formatted to two decimals. For
                                         // example, 1.5 m becomes "1.50" when metres are selected.
@@ -133,8 +133,8 @@ namespace dorriFen
                                         // signal value, so that column holds "N/A".
                                         strCurrent = LocateRecordV1.currentAmperes.ToString("F4");
                                         strFrequency = LocateRecordV1.frequencyHz.ToString();
-                                        strModeOrDirection = LocateRecordV1.barGraphMode.ToString();
-                                        strRecordType = LocateRecordV1.direction.ToString();
+                                        strMode = LocateRecordV1.barGraphMode.ToString();
+                                        strDirection = LocateRecordV1.direction.ToString();
                                     }
                                     break;
                                 case logFiles_record_e.LOCATE_V2:
@@ -148,12 +148,12 @@ namespace dorriFen
                                         strLogDate = logDateTime.getDateStr(logTime);
                                         strTime = logTime.TimeOfDay.ToString();
                                         strSignal = "N/A";
-                                        strProduct = string.Format("{0}", 0);
+                                        strDistance = string.Format("{0}", 0);
                                         strDepth = Displacement.convertLength(LocateRecordV2.depthMetres, distanceUnit).ToString("F2");
                                         strCurrent = LocateRecordV2.currentAmperes.ToString("F4");
                                         strFrequency = LocateRecordV2.frequencyHz.ToString();
-                                        strModeOrDirection = LocateRecordV2.barGraphMode.ToString();
-                                        strRecordType = LocateRecordV2.direction.ToString();
+                                        strMode = LocateRecordV2.barGraphMode.ToString();
+                                        strDirection = LocateRecordV2.direction.ToString();
                                     }
                                     break;
                                 case logFiles_record_e.LOCATE_V3:
@@ -167,12 +167,12 @@ namespace dorriFen
                                         strLogDate = logDateTime.getDateStr(logTime);
                                         strTime = logTime.TimeOfDay.ToString();
                                         strSignal = "N/A";
-                                        strProduct = string.Format("{0}", 0);
+                                        strDistance = string.Format("{0}", 0);
                                         strDepth = Displacement.convertLength(LocateRecordV3.depthMetres, distanceUnit).ToString("F2");
                                         strCurrent = LocateRecordV3.currentAmperes.ToString("F4");
                                         strFrequency = LocateRecordV3.frequencyHz.ToString();
-                                        strModeOrDirection = LocateRecordV3.barGraphMode.ToString();
-                                        strRecordType = LocateRecordV3.direction.ToString();
+                                        strMode = LocateRecordV3.barGraphMode.ToString();
+                                        strDirection = LocateRecordV3.direction.ToString();
                                     }
                                     break;
                                 case logFiles_record_e.LOCATE_V4:
@@ -186,12 +186,12 @@ namespace dorriFen
                                         strLogDate = logDateTime.getDateStr(logTime);
                                         strTime = logTime.TimeOfDay.ToString();
                                         strSignal = "N/A";
-                                        strProduct = string.Format("{0}", 0);
+                                        strDistance = string.Format("{0}", 0);
                                         strDepth = Displacement.convertLength(LocateRecordV4.depthMetres, distanceUnit).ToString("F2");
                                         strCurrent = LocateRecordV4.currentAmperes.ToString("F4");
                                         strFrequency = LocateRecordV4.frequencyHz.ToString();
-                                        strModeOrDirection = LocateRecordV4.barGraphMode.ToString();
-                                        strRecordType = LocateRecordV4.direction.ToString();
+                                        strMode = LocateRecordV4.barGraphMode.ToString();
+                                        strDirection = LocateRecordV4.direction.ToString();
                                     }
                                     break;
                                 case logFiles_record_e.LOCATE:
@@ -205,12 +205,12 @@ namespace dorriFen
                                         strLogDate = logDateTime.getDateStr(logTime);
                                         strTime = logTime.TimeOfDay.ToString();
                                         strSignal = "N/A";
-                                        strProduct = string.Format("{0}", 0);
+                                        strDistance = string.Format("{0}", 0);
                                         strDepth = Displacement.convertLength(LocateRecordV5.depthMetres, distanceUnit).ToString("F2");
                                         strCurrent = LocateRecordV5.currentAmperes.ToString("F4");
                                         strFrequency = LocateRecordV5.frequencyHz.ToString();
-                                        strModeOrDirection = LocateRecordV5.barGraphMode.ToString();
-                                        strRecordType = LocateRecordV5.direction.ToString();
+                                        strMode = LocateRecordV5.barGraphMode.ToString();
+                                        strDirection = LocateRecordV5.direction.ToString();
                                     }
                                     break;
                                 case logFiles_record_e.GPS_V1:
@@ -297,11 +297,11 @@ namespace dorriFen
                                         // current, so those two columns hold "N/A". The mode
                                         // column holds the literal "A-Frame".
                                         strSignal = AFrameRecordV1.dBuV.ToString("F4");
-                                        strProduct = string.Format("{0}", 0);
+                                        strDistance = string.Format("{0}", 0);
                                         strFrequency = AFrameRecordV1.frequencyHz.ToString();
-                                        strRecordType = AFrameRecordV1.direction.ToString();
+                                        strDirection = AFrameRecordV1.direction.ToString();
                                         strDepth = strCurrent = "N/A";
-                                        strModeOrDirection = "A-Frame";
+                                        strMode = "A-Frame";
                                     }
                                     break;
                                 case logFiles_record_e.A_FRAME:
@@ -315,11 +315,11 @@ namespace dorriFen
                                         strLogDate = logDateTime.getDateStr(logTime);
                                         strTime = logTime.TimeOfDay.ToString();
                                         strSignal = AFrameRecordV2.dBuV.ToString("F4");
-                                        strProduct = string.Format("{0}", 0);
+                                        strDistance = string.Format("{0}", 0);
                                         strFrequency = AFrameRecordV2.frequencyHz.ToString();
-                                        strRecordType = AFrameRecordV2.direction.ToString();
+                                        strDirection = AFrameRecordV2.direction.ToString();
                                         strDepth = strCurrent = "N/A";
-                                        strModeOrDirection = "A-Frame";
+                                        strMode = "A-Frame";
                                     }
                                     break;
                                 case logFiles_record_e.MARKER_V1:
@@ -332,15 +332,15 @@ namespace dorriFen
                                         DataLogDate logDateTime = new DataLogDate(DateFormat);
                                         strLogDate = logDateTime.getDateStr(logTime);
                                         strTime = logTime.TimeOfDay.ToString();
-                                        strProduct = string.Format("{0}", 0);
+                                        strDistance = string.Format("{0}", 0);
                                         // Marker records have no frequency, so the marker type is
                                         // stored in the Frequency column instead.
                                         strFrequency = MarkerRecordV1.markerType.ToString();
                                         strDepth = Displacement.convertLength(MarkerRecordV1.depthMetres, distanceUnit).ToString("F2");
                                         // Markers have no current, direction or signal value, so
                                         // all three columns hold "N/A".
-                                        strCurrent = strRecordType = strSignal = "N/A";
-                                        strModeOrDirection = MarkerRecordV1.markerMode.ToString();
+                                        strCurrent = strDirection = strSignal = "N/A";
+                                        strMode = MarkerRecordV1.markerMode.ToString();
                                     }
                                     break;
                                 case logFiles_record_e.MARKER:
@@ -353,11 +353,11 @@ namespace dorriFen
                                         DataLogDate logDateTime = new DataLogDate(DateFormat);
                                         strLogDate = logDateTime.getDateStr(logTime);
                                         strTime = logTime.TimeOfDay.ToString();
-                                        strProduct = string.Format("{0}", 0);
+                                        strDistance = string.Format("{0}", 0);
                                         strFrequency = MarkerRecordV2.markerType.ToString();
                                         strDepth = Displacement.convertLength(MarkerRecordV2.depthMetres, distanceUnit).ToString("F2");
-                                        strCurrent = strRecordType = strSignal = "N/A";
-                                        strModeOrDirection = MarkerRecordV2.markerMode.ToString();
+                                        strCurrent = strDirection = strSignal = "N/A";
+                                        strMode = MarkerRecordV2.markerMode.ToString();
                                     }
                                     break;
                                 case logFiles_record_e.DEFECT_MAPPER_V1:
@@ -371,15 +371,15 @@ namespace dorriFen
                                         strLogDate = logDateTime.getDateStr(logTime);
                                         strTime = logTime.TimeOfDay.ToString();
                                         strSignal = "N/A";
-                                        strProduct = string.Format("{0}", 0);
+                                        strDistance = string.Format("{0}", 0);
                                         strDepth = Displacement.convertLength(DmRecordV1.depthMetres, distanceUnit).ToString("F2");
                                         strCurrent = DmRecordV1.currentAmperes.ToString("F4");
                                         strFrequency = DmRecordV1.frequencyHz.ToString();
-                                        strModeOrDirection = DmRecordV1.barGraphMode.ToString();
+                                        strMode = DmRecordV1.barGraphMode.ToString();
                                         // Defect mapper records take their direction from
                                         // dmDirection rather than direction. Otherwise they fill
                                         // the same columns as locate records.
-                                        strRecordType = DmRecordV1.dmDirection.ToString();
+                                        strDirection = DmRecordV1.dmDirection.ToString();
                                     }
                                     break;
                                 case logFiles_record_e.DEFECT_MAPPER:
@@ -393,12 +393,12 @@ namespace dorriFen
                                         strLogDate = logDateTime.getDateStr(logTime);
                                         strTime = logTime.TimeOfDay.ToString();
                                         strSignal = "N/A";
-                                        strProduct = string.Format("{0}", 0);
+                                        strDistance = string.Format("{0}", 0);
                                         strDepth = Displacement.convertLength(DmRecordV2.depthMetres, distanceUnit).ToString("F2");
                                         strCurrent = DmRecordV2.currentAmperes.ToString("F4");
                                         strFrequency = DmRecordV2.frequencyHz.ToString();
-                                        strModeOrDirection = DmRecordV2.barGraphMode.ToString();
-                                        strRecordType = DmRecordV2.dmDirection.ToString();
+                                        strMode = DmRecordV2.barGraphMode.ToString();
+                                        strDirection = DmRecordV2.dmDirection.ToString();
                                     }
                                     break;
                             }
@@ -443,7 +443,7 @@ namespace dorriFen
 
                                 // Values are matched to the dbfFields definitions by position, so
                                 // this order must follow the order of the field list above.
-                                string[] Fields = new string[10] { logNumber.ToString(), strLogDate, strTime, strProduct, strSignal, strDepth, strCurrent, strFrequency, strModeOrDirection, strRecordType };
+                                string[] Fields = new string[10] { logNumber.ToString(), strLogDate, strTime, strDistance, strSignal, strDepth, strCurrent, strFrequency, strMode, strDirection };
 
                                 shapeFile.AddRecord(points, points.Length, Fields);
                             }

@@ -193,29 +193,29 @@ namespace dorriFen
         {
             // A fixed culture keeps number formatting independent of the user's machine settings
             // in exported files.
-            CultureInfo cultureEnGb = new CultureInfo("en-us", true);
+            CultureInfo cultureEnUs = new CultureInfo("en-us", true);
 
-            csv.WriteField(userLogEventCount.ToString(cultureEnGb));
+            csv.WriteField(userLogEventCount.ToString(cultureEnUs));
             csv.WriteField(EnumDescription.GetDescription(logEvent));
 
-            csv.WriteField(survey.ToString(cultureEnGb));
+            csv.WriteField(survey.ToString(cultureEnUs));
             // The utility is written by enum name while the event uses its description text.
             csv.WriteField(utility.ToString());
-            csv.WriteField(surveyTimeDate.ToString(cultureEnGb));
-            csv.WriteField(surveyTicks.ToString(cultureEnGb));
-            csv.WriteField(milliseconds.ToString(cultureEnGb));
+            csv.WriteField(surveyTimeDate.ToString(cultureEnUs));
+            csv.WriteField(surveyTicks.ToString(cultureEnUs));
+            csv.WriteField(milliseconds.ToString(cultureEnUs));
 
-            csv.WriteField(numberLogs.ToString(cultureEnGb));
-            csv.WriteField(thisLogNumber.ToString(cultureEnGb));
-            csv.WriteField(frequenciesTested.ToString(cultureEnGb));
-            csv.WriteField(thisLogFrequenciesReported.ToString(cultureEnGb));
+            csv.WriteField(numberLogs.ToString(cultureEnUs));
+            csv.WriteField(thisLogNumber.ToString(cultureEnUs));
+            csv.WriteField(frequenciesTested.ToString(cultureEnUs));
+            csv.WriteField(thisLogFrequenciesReported.ToString(cultureEnUs));
 
             // Rows carry only the reported pairs, so they can be shorter than the header, which
             // always lists 45 pairs.
             for (UInt32 i = 0; i < thisLogFrequenciesReported; i++)
             {
-                csv.WriteField(dftData[i].frequencyHz.ToString(cultureEnGb));
-                csv.WriteField(dftData[i].gainDecibel.ToString(cultureEnGb));
+                csv.WriteField(dftData[i].frequencyHz.ToString(cultureEnUs));
+                csv.WriteField(dftData[i].gainDecibel.ToString(cultureEnUs));
             }
         }
 
@@ -223,27 +223,27 @@ namespace dorriFen
         {
             IList<Cell> cells = new List<Cell>();
 
-            CultureInfo cultureEnGb = new CultureInfo("en-us", true);
+            CultureInfo cultureEnUs = new CultureInfo("en-us", true);
 
             // Column order must match GetHeaderXls so each cell lands under its heading.
-            cells.Add(new Cell() { CellValue = new CellValue(userLogEventCount.ToString(cultureEnGb)), DataType = new EnumValue<CellValues>(CellValues.Number) });
+            cells.Add(new Cell() { CellValue = new CellValue(userLogEventCount.ToString(cultureEnUs)), DataType = new EnumValue<CellValues>(CellValues.Number) });
             cells.Add(new Cell() { CellValue = new CellValue(EnumDescription.GetDescription(logEvent)), DataType = new EnumValue<CellValues>(CellValues.String) });
 
-            cells.Add(new Cell() { CellValue = new CellValue(survey.ToString(cultureEnGb)), DataType = new EnumValue<CellValues>(CellValues.Number) });
+            cells.Add(new Cell() { CellValue = new CellValue(survey.ToString(cultureEnUs)), DataType = new EnumValue<CellValues>(CellValues.Number) });
             cells.Add(new Cell() { CellValue = new CellValue(utility.ToString()), DataType = new EnumValue<CellValues>(CellValues.String) });
-            cells.Add(new Cell() { CellValue = new CellValue(surveyTimeDate.ToString(cultureEnGb)), DataType = new EnumValue<CellValues>(CellValues.Number) });
-            cells.Add(new Cell() { CellValue = new CellValue(surveyTicks.ToString(cultureEnGb)), DataType = new EnumValue<CellValues>(CellValues.Number) });
-            cells.Add(new Cell() { CellValue = new CellValue(milliseconds.ToString(cultureEnGb)), DataType = new EnumValue<CellValues>(CellValues.Number) });
+            cells.Add(new Cell() { CellValue = new CellValue(surveyTimeDate.ToString(cultureEnUs)), DataType = new EnumValue<CellValues>(CellValues.Number) });
+            cells.Add(new Cell() { CellValue = new CellValue(surveyTicks.ToString(cultureEnUs)), DataType = new EnumValue<CellValues>(CellValues.Number) });
+            cells.Add(new Cell() { CellValue = new CellValue(milliseconds.ToString(cultureEnUs)), DataType = new EnumValue<CellValues>(CellValues.Number) });
 
-            cells.Add(new Cell() { CellValue = new CellValue(numberLogs.ToString(cultureEnGb)), DataType = new EnumValue<CellValues>(CellValues.Number) });
-            cells.Add(new Cell() { CellValue = new CellValue(thisLogNumber.ToString(cultureEnGb)), DataType = new EnumValue<CellValues>(CellValues.Number) });
-            cells.Add(new Cell() { CellValue = new CellValue(frequenciesTested.ToString(cultureEnGb)), DataType = new EnumValue<CellValues>(CellValues.Number) });
-            cells.Add(new Cell() { CellValue = new CellValue(thisLogFrequenciesReported.ToString(cultureEnGb)), DataType = new EnumValue<CellValues>(CellValues.Number) });
+            cells.Add(new Cell() { CellValue = new CellValue(numberLogs.ToString(cultureEnUs)), DataType = new EnumValue<CellValues>(CellValues.Number) });
+            cells.Add(new Cell() { CellValue = new CellValue(thisLogNumber.ToString(cultureEnUs)), DataType = new EnumValue<CellValues>(CellValues.Number) });
+            cells.Add(new Cell() { CellValue = new CellValue(frequenciesTested.ToString(cultureEnUs)), DataType = new EnumValue<CellValues>(CellValues.Number) });
+            cells.Add(new Cell() { CellValue = new CellValue(thisLogFrequenciesReported.ToString(cultureEnUs)), DataType = new EnumValue<CellValues>(CellValues.Number) });
 
             for (UInt32 i = 0; i < thisLogFrequenciesReported; i++)
             {
-                cells.Add(new Cell() { CellValue = new CellValue(dftData[i].frequencyHz.ToString(cultureEnGb)), DataType = new EnumValue<CellValues>(CellValues.Number) });
-                cells.Add(new Cell() { CellValue = new CellValue(dftData[i].gainDecibel.ToString(cultureEnGb)), DataType = new EnumValue<CellValues>(CellValues.Number) });
+                cells.Add(new Cell() { CellValue = new CellValue(dftData[i].frequencyHz.ToString(cultureEnUs)), DataType = new EnumValue<CellValues>(CellValues.Number) });
+                cells.Add(new Cell() { CellValue = new CellValue(dftData[i].gainDecibel.ToString(cultureEnUs)), DataType = new EnumValue<CellValues>(CellValues.Number) });
             }
 
             return cells;

@@ -164,42 +164,42 @@ namespace dorriFen
             DatalogDmRecordV2 aStructure = new DatalogDmRecordV2();
             // The offset into ba is the caller's index plus the fixed header size, so index points
             // at the header and not at the record body.
-            var listIndex = DatalogHeaderSize.Size + index;
+            var bytePos = DatalogHeaderSize.Size + index;
             // The stored count is zero-based and is shown one-based, so a stored 0 reads as 1.
             // PeekEventCount applies the same +1, so the two must change together. A stored
             // 0xFFFFFFFF wraps to 0 in the default unchecked context.
-            aStructure.userLogEventCount = BitConverter.ToUInt32(ba, listIndex) + 1;
-            listIndex += 4;
+            aStructure.userLogEventCount = BitConverter.ToUInt32(ba, bytePos) + 1;
+            bytePos += 4;
             // Enum fields are cast straight from the stored uint. A value with no named member is
             // kept as its number, and ToString later prints it as digits.
-            aStructure.logEvent = (logFiles_event_e)BitConverter.ToUInt32(ba, listIndex);
-            listIndex += 4;
-            aStructure.survey = BitConverter.ToUInt32(ba, listIndex);
-            listIndex += 4;
-            aStructure.utility = (logFiles_utility_e)BitConverter.ToUInt32(ba, listIndex);
-            listIndex += 4;
-            aStructure.surveyTimeDate = BitConverter.ToUInt32(ba, listIndex);
-            listIndex += 4;
+            aStructure.logEvent = (logFiles_event_e)BitConverter.ToUInt32(ba, bytePos);
+            bytePos += 4;
+            aStructure.survey = BitConverter.ToUInt32(ba, bytePos);
+            bytePos += 4;
+            aStructure.utility = (logFiles_utility_e)BitConverter.ToUInt32(ba, bytePos);
+            bytePos += 4;
+            aStructure.surveyTimeDate = BitConverter.ToUInt32(ba, bytePos);
+            bytePos += 4;
             // surveyTicks is the only 8-byte field, so the index advances by 8 here and by 4
             // everywhere else.
-            aStructure.surveyTicks = BitConverter.ToInt64(ba, listIndex);
-            listIndex += 8;
-            aStructure.locateView = (locateView_e)BitConverter.ToUInt32(ba, listIndex);
-            listIndex += 4;
-            aStructure.barGraphMode = (barGraphMode_e)BitConverter.ToUInt32(ba, listIndex);
-            listIndex += 4;
-            aStructure.frequencyHz = BitConverter.ToUInt32(ba, listIndex);
-            listIndex += 4;
-            aStructure.detectorMode = (detectorMode_e)BitConverter.ToUInt32(ba, listIndex);
-            listIndex += 4;
-            aStructure.bandwidth = (filterBandwidth_e)BitConverter.ToUInt32(ba, listIndex);
-            listIndex += 4;
-            aStructure.directionMethod = (directionMethod_e)BitConverter.ToUInt32(ba, listIndex);
-            listIndex += 4;
-            aStructure.angleCompensation = (locateAngleCompType_e)BitConverter.ToUInt32(ba, listIndex);
-            listIndex += 4;
-            aStructure.frequencyStatus = BitConverter.ToUInt32(ba, listIndex);
-            listIndex += 4;
+            aStructure.surveyTicks = BitConverter.ToInt64(ba, bytePos);
+            bytePos += 8;
+            aStructure.locateView = (locateView_e)BitConverter.ToUInt32(ba, bytePos);
+            bytePos += 4;
+            aStructure.barGraphMode = (barGraphMode_e)BitConverter.ToUInt32(ba, bytePos);
+            bytePos += 4;
+            aStructure.frequencyHz = BitConverter.ToUInt32(ba, bytePos);
+            bytePos += 4;
+            aStructure.detectorMode = (detectorMode_e)BitConverter.ToUInt32(ba, bytePos);
+            bytePos += 4;
+            aStructure.bandwidth = (filterBandwidth_e)BitConverter.ToUInt32(ba, bytePos);
+            bytePos += 4;
+            aStructure.directionMethod = (directionMethod_e)BitConverter.ToUInt32(ba, bytePos);
+            bytePos += 4;
+            aStructure.angleCompensation = (locateAngleCompType_e)BitConverter.ToUInt32(ba, bytePos);
+            bytePos += 4;
+            aStructure.frequencyStatus = BitConverter.ToUInt32(ba, bytePos);
+            bytePos += 4;
             // frequencyStatus is a bit set. Bit 0x01 is LO track, 0x02 fault find, 0x04 narrowband
             // override, 0x08 SiS reject and 0x10 auto gain switch. For example, a status of 0x05
             // sets loTrack and narrowbandOverride only, and any higher bits are ignored.
@@ -208,8 +208,8 @@ namespace dorriFen
             aStructure.narrowbandOverride = (aStructure.frequencyStatus & 0x04) == 0x04;
             aStructure.sisReject = (aStructure.frequencyStatus & 0x08) == 0x08;
             aStructure.autoGainSwitch = (aStructure.frequencyStatus & 0x10) == 0x10;
-            aStructure.depthStatus = BitConverter.ToUInt32(ba, listIndex);
-            listIndex += 4;
+            aStructure.depthStatus = BitConverter.ToUInt32(ba, bytePos);
+            bytePos += 4;
             // depthStatus uses bit 0x01 for noisy, 0x02 for over range and 0x04 for centreline
             // error. For example, 0x06 sets depthOverRange and centrelineError.
             aStructure.depthNoisy = (aStructure.depthStatus & 0x01) == 0x01;
@@ -217,46 +217,46 @@ namespace dorriFen
             aStructure.centrelineError = (aStructure.depthStatus & 0x04) == 0x04;
             // Only the first byte of this 4-byte slot is read, and any non-zero value gives true.
             // The index still moves by 4 to keep every later field aligned.
-            aStructure.dmFootAttached = BitConverter.ToBoolean(ba, listIndex);
-            listIndex += 4;
+            aStructure.dmFootAttached = BitConverter.ToBoolean(ba, bytePos);
+            bytePos += 4;
             // From here to the end of the record, each 4-byte slot is a float, an int or a uint
             // read with the machine's byte order, in the fixed sequence the writers expect.
-            aStructure.depthMetres = BitConverter.ToSingle(ba, listIndex);
-            listIndex += 4;
-            aStructure.offsetMetres = BitConverter.ToSingle(ba, listIndex);
-            listIndex += 4;
-            aStructure.currentAmperes = BitConverter.ToSingle(ba, listIndex);
-            listIndex += 4;
-            aStructure.dmCurrent = BitConverter.ToSingle(ba, listIndex);
-            listIndex += 4;
-            aStructure.dmDirection = (direction_e)BitConverter.ToUInt32(ba, listIndex);
-            listIndex += 4;
-            aStructure.dmFrequency = (dmFrequency_e)BitConverter.ToUInt32(ba, listIndex);
-            listIndex += 4;
-            aStructure.dmDistanceTotal = BitConverter.ToSingle(ba, listIndex);
-            listIndex += 4;
-            aStructure.dmDistanceDelta = BitConverter.ToSingle(ba, listIndex);
-            listIndex += 4;
-            aStructure.pitchRadians = BitConverter.ToSingle(ba, listIndex);
-            listIndex += 4;
-            aStructure.rollRadians = BitConverter.ToSingle(ba, listIndex);
-            listIndex += 4;
-            aStructure.compassRadians = BitConverter.ToSingle(ba, listIndex);
-            listIndex += 4;
-            aStructure.direction = (direction_e)BitConverter.ToUInt32(ba, listIndex);
-            listIndex += 4;
-            aStructure.gainDecibel = BitConverter.ToInt32(ba, listIndex);
-            listIndex += 4;
+            aStructure.depthMetres = BitConverter.ToSingle(ba, bytePos);
+            bytePos += 4;
+            aStructure.offsetMetres = BitConverter.ToSingle(ba, bytePos);
+            bytePos += 4;
+            aStructure.currentAmperes = BitConverter.ToSingle(ba, bytePos);
+            bytePos += 4;
+            aStructure.dmCurrent = BitConverter.ToSingle(ba, bytePos);
+            bytePos += 4;
+            aStructure.dmDirection = (direction_e)BitConverter.ToUInt32(ba, bytePos);
+            bytePos += 4;
+            aStructure.dmFrequency = (dmFrequency_e)BitConverter.ToUInt32(ba, bytePos);
+            bytePos += 4;
+            aStructure.dmDistanceTotal = BitConverter.ToSingle(ba, bytePos);
+            bytePos += 4;
+            aStructure.dmDistanceDelta = BitConverter.ToSingle(ba, bytePos);
+            bytePos += 4;
+            aStructure.pitchRadians = BitConverter.ToSingle(ba, bytePos);
+            bytePos += 4;
+            aStructure.rollRadians = BitConverter.ToSingle(ba, bytePos);
+            bytePos += 4;
+            aStructure.compassRadians = BitConverter.ToSingle(ba, bytePos);
+            bytePos += 4;
+            aStructure.direction = (direction_e)BitConverter.ToUInt32(ba, bytePos);
+            bytePos += 4;
+            aStructure.gainDecibel = BitConverter.ToInt32(ba, bytePos);
+            bytePos += 4;
             // The bargraph value is held within 0 to 100 whatever the device stored. For example,
             // a stored 112.5 becomes 100 and a stored -3 becomes 0.
-            aStructure.barGraphPercent = Maths.Clamp(BitConverter.ToSingle(ba, listIndex), 0.0f, 100.0f);
-            listIndex += 4;
-            aStructure.batteryPercent = BitConverter.ToUInt32(ba, listIndex);
-            listIndex += 4;
-            aStructure.vectorSeparationMetres = BitConverter.ToSingle(ba, listIndex);
-            listIndex += 4;
-            aStructure.pipeDiameterMetres = BitConverter.ToSingle(ba, listIndex);
-            listIndex += 4;
+            aStructure.barGraphPercent = Maths.Clamp(BitConverter.ToSingle(ba, bytePos), 0.0f, 100.0f);
+            bytePos += 4;
+            aStructure.batteryPercent = BitConverter.ToUInt32(ba, bytePos);
+            bytePos += 4;
+            aStructure.vectorSeparationMetres = BitConverter.ToSingle(ba, bytePos);
+            bytePos += 4;
+            aStructure.pipeDiameterMetres = BitConverter.ToSingle(ba, bytePos);
+            bytePos += 4;
 
             return aStructure;
         }

@@ -293,44 +293,44 @@ namespace dorriFen
         /// </summary>
         public IList<Cell> WriteLogDataXls(DatalogDistanceUnits units)
         {
-            List<Cell> csv = new List<Cell>();
+            List<Cell> cells = new List<Cell>();
             CultureInfo ci = new CultureInfo("en-us", true);
-            csv.Add(new Cell(){ CellValue = new CellValue(userLogEventCount.ToString(ci)), DataType = CellValues.Number});
+            cells.Add(new Cell(){ CellValue = new CellValue(userLogEventCount.ToString(ci)), DataType = CellValues.Number});
             // logEvent uses its description text, not its enum name, in both outputs.
-            csv.Add(new Cell() { CellValue = new CellValue(EnumDescription.GetDescription(logEvent)), DataType = CellValues.String});
-            csv.Add(new Cell() { CellValue = new CellValue(survey.ToString(ci)), DataType = CellValues.Number });
-            csv.Add(new Cell() { CellValue = new CellValue(utility.ToString()), DataType = CellValues.String });
-            csv.Add(new Cell() { CellValue = new CellValue(surveyTimeDate.ToString(ci)), DataType = CellValues.Number });
-            csv.Add(new Cell() { CellValue = new CellValue(surveyTicks.ToString(ci)), DataType = CellValues.Number });
-            csv.Add(new Cell() { CellValue = new CellValue(locateView.ToString()), DataType = CellValues.String });
-            csv.Add(new Cell() { CellValue = new CellValue(barGraphMode.ToString()), DataType = CellValues.String });
-            csv.Add(new Cell() { CellValue = new CellValue(locateTarget.ToString()), DataType = CellValues.String });
-            csv.Add(new Cell() { CellValue = new CellValue(frequencyHz.ToString(ci)), DataType = CellValues.Number });
-            csv.Add(new Cell() { CellValue = new CellValue(detectorMode.ToString()), DataType = CellValues.String });
-            csv.Add(new Cell() { CellValue = new CellValue(bandwidth.ToString()), DataType = CellValues.String });
-            csv.Add(new Cell() { CellValue = new CellValue(directionMethod.ToString()), DataType = CellValues.String });
-            csv.Add(new Cell() { CellValue = new CellValue(angleCompensation.ToString()), DataType = CellValues.String });
-            csv.Add(new Cell() { CellValue = new CellValue(loTrack.ToString()), DataType = CellValues.String });
-            csv.Add(new Cell() { CellValue = new CellValue(faultFind.ToString()), DataType = CellValues.String });
-            csv.Add(new Cell() { CellValue = new CellValue(narrowbandOverride.ToString()), DataType = CellValues.String });
-            csv.Add(new Cell() { CellValue = new CellValue(sisReject.ToString()), DataType = CellValues.String });
-            csv.Add(new Cell() { CellValue = new CellValue(autoGainSwitch.ToString()), DataType = CellValues.String });
-            csv.Add(new Cell() { CellValue = new CellValue(depthNoisy.ToString()), DataType = CellValues.String });
-            csv.Add(new Cell() { CellValue = new CellValue(depthOverRange.ToString()), DataType = CellValues.String });
-            csv.Add(new Cell() { CellValue = new CellValue(centrelineError.ToString()), DataType = CellValues.String });
-            csv.Add(new Cell() { CellValue = new CellValue(Displacement.convertLength(depthMetres, units).ToString(ci)), DataType = CellValues.Number });
-            csv.Add(new Cell() { CellValue = new CellValue(Displacement.convertLength(offsetMetres, units).ToString(ci)), DataType = CellValues.Number });
-            csv.Add(new Cell() { CellValue = new CellValue(currentAmperes.ToString(ci)), DataType = CellValues.Number });
-            csv.Add(new Cell() { CellValue = new CellValue(pitchRadians.ToString(ci)), DataType = CellValues.Number });
-            csv.Add(new Cell() { CellValue = new CellValue(rollRadians.ToString(ci)), DataType = CellValues.Number });
-            csv.Add(new Cell() { CellValue = new CellValue(compassRadians.ToString(ci)), DataType = CellValues.Number });
-            csv.Add(new Cell() { CellValue = new CellValue(direction.ToString()), DataType = CellValues.String });
-            csv.Add(new Cell() { CellValue = new CellValue(gainDecibel.ToString(ci)), DataType = CellValues.Number });
-            csv.Add(new Cell() { CellValue = new CellValue(barGraphPercent.ToString(ci)), DataType = CellValues.Number });
-            csv.Add(new Cell() { CellValue = new CellValue(batteryPercent.ToString(ci)), DataType = CellValues.Number });
-            csv.Add(new Cell() { CellValue = new CellValue(Displacement.convertLength(vectorSeparationMetres, units).ToString(ci)), DataType = CellValues.Number });
+            cells.Add(new Cell() { CellValue = new CellValue(EnumDescription.GetDescription(logEvent)), DataType = CellValues.String});
+            cells.Add(new Cell() { CellValue = new CellValue(survey.ToString(ci)), DataType = CellValues.Number });
+            cells.Add(new Cell() { CellValue = new CellValue(utility.ToString()), DataType = CellValues.String });
+            cells.Add(new Cell() { CellValue = new CellValue(surveyTimeDate.ToString(ci)), DataType = CellValues.Number });
+            cells.Add(new Cell() { CellValue = new CellValue(surveyTicks.ToString(ci)), DataType = CellValues.Number });
+            cells.Add(new Cell() { CellValue = new CellValue(locateView.ToString()), DataType = CellValues.String });
+            cells.Add(new Cell() { CellValue = new CellValue(barGraphMode.ToString()), DataType = CellValues.String });
+            cells.Add(new Cell() { CellValue = new CellValue(locateTarget.ToString()), DataType = CellValues.String });
+            cells.Add(new Cell() { CellValue = new CellValue(frequencyHz.ToString(ci)), DataType = CellValues.Number });
+            cells.Add(new Cell() { CellValue = new CellValue(detectorMode.ToString()), DataType = CellValues.String });
+            cells.Add(new Cell() { CellValue = new CellValue(bandwidth.ToString()), DataType = CellValues.String });
+            cells.Add(new Cell() { CellValue = new CellValue(directionMethod.ToString()), DataType = CellValues.String });
+            cells.Add(new Cell() { CellValue = new CellValue(angleCompensation.ToString()), DataType = CellValues.String });
+            cells.Add(new Cell() { CellValue = new CellValue(loTrack.ToString()), DataType = CellValues.String });
+            cells.Add(new Cell() { CellValue = new CellValue(faultFind.ToString()), DataType = CellValues.String });
+            cells.Add(new Cell() { CellValue = new CellValue(narrowbandOverride.ToString()), DataType = CellValues.String });
+            cells.Add(new Cell() { CellValue = new CellValue(sisReject.ToString()), DataType = CellValues.String });
+            cells.Add(new Cell() { CellValue = new CellValue(autoGainSwitch.ToString()), DataType = CellValues.String });
+            cells.Add(new Cell() { CellValue = new CellValue(depthNoisy.ToString()), DataType = CellValues.String });
+            cells.Add(new Cell() { CellValue = new CellValue(depthOverRange.ToString()), DataType = CellValues.String });
+            cells.Add(new Cell() { CellValue = new CellValue(centrelineError.ToString()), DataType = CellValues.String });
+            cells.Add(new Cell() { CellValue = new CellValue(Displacement.convertLength(depthMetres, units).ToString(ci)), DataType = CellValues.Number });
+            cells.Add(new Cell() { CellValue = new CellValue(Displacement.convertLength(offsetMetres, units).ToString(ci)), DataType = CellValues.Number });
+            cells.Add(new Cell() { CellValue = new CellValue(currentAmperes.ToString(ci)), DataType = CellValues.Number });
+            cells.Add(new Cell() { CellValue = new CellValue(pitchRadians.ToString(ci)), DataType = CellValues.Number });
+            cells.Add(new Cell() { CellValue = new CellValue(rollRadians.ToString(ci)), DataType = CellValues.Number });
+            cells.Add(new Cell() { CellValue = new CellValue(compassRadians.ToString(ci)), DataType = CellValues.Number });
+            cells.Add(new Cell() { CellValue = new CellValue(direction.ToString()), DataType = CellValues.String });
+            cells.Add(new Cell() { CellValue = new CellValue(gainDecibel.ToString(ci)), DataType = CellValues.Number });
+            cells.Add(new Cell() { CellValue = new CellValue(barGraphPercent.ToString(ci)), DataType = CellValues.Number });
+            cells.Add(new Cell() { CellValue = new CellValue(batteryPercent.ToString(ci)), DataType = CellValues.Number });
+            cells.Add(new Cell() { CellValue = new CellValue(Displacement.convertLength(vectorSeparationMetres, units).ToString(ci)), DataType = CellValues.Number });
 
-            return csv;
+            return cells;
         }
 
         /// <summary>

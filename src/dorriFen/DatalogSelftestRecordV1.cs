@@ -233,8 +233,8 @@ namespace dorriFen
     public void WriteLogData (CsvWriter csv)
     {
       // Numbers are formatted with the en-US culture rather than the thread culture.
-      CultureInfo invariantCulture = new CultureInfo ("en-us", true);
-      csv.WriteField (frequencyHz.ToString (invariantCulture));
+      CultureInfo culture = new CultureInfo ("en-us", true);
+      csv.WriteField (frequencyHz.ToString (culture));
       csv.WriteField (this.hardwareGainEnabled ? "HIGH" : "LOW");
 
       for (int i = 0; i < channels; i++)
@@ -242,21 +242,21 @@ namespace dorriFen
         // Each channel writes 13 fields: result, then low/high/reading triplets for magnitude,
         // magnitude SD, phase and phase SD.
         csv.WriteField (this.passes[i] ? "PASS" : "FAIL");
-        csv.WriteField (this.lowerLimits[i].magnitude.ToString (invariantCulture));
-        csv.WriteField (this.upperLimits[i].magnitude.ToString (invariantCulture));
-        csv.WriteField (this.readings[i].magnitude.ToString (invariantCulture));
+        csv.WriteField (this.lowerLimits[i].magnitude.ToString (culture));
+        csv.WriteField (this.upperLimits[i].magnitude.ToString (culture));
+        csv.WriteField (this.readings[i].magnitude.ToString (culture));
 
-        csv.WriteField (this.lowerLimits[i].magnitudeSD.ToString (invariantCulture));
-        csv.WriteField (this.upperLimits[i].magnitudeSD.ToString (invariantCulture));
-        csv.WriteField (this.readings[i].magnitudeSD.ToString (invariantCulture));
+        csv.WriteField (this.lowerLimits[i].magnitudeSD.ToString (culture));
+        csv.WriteField (this.upperLimits[i].magnitudeSD.ToString (culture));
+        csv.WriteField (this.readings[i].magnitudeSD.ToString (culture));
 
-        csv.WriteField (this.lowerLimits[i].phase.ToString (invariantCulture));
-        csv.WriteField (this.upperLimits[i].phase.ToString (invariantCulture));
-        csv.WriteField (this.readings[i].phase.ToString (invariantCulture));
+        csv.WriteField (this.lowerLimits[i].phase.ToString (culture));
+        csv.WriteField (this.upperLimits[i].phase.ToString (culture));
+        csv.WriteField (this.readings[i].phase.ToString (culture));
 
-        csv.WriteField (this.lowerLimits[i].phaseSD.ToString (invariantCulture));
-        csv.WriteField (this.upperLimits[i].phaseSD.ToString (invariantCulture));
-        csv.WriteField (this.readings[i].phaseSD.ToString (invariantCulture));
+        csv.WriteField (this.lowerLimits[i].phaseSD.ToString (culture));
+        csv.WriteField (this.upperLimits[i].phaseSD.ToString (culture));
+        csv.WriteField (this.readings[i].phaseSD.ToString (culture));
 
       }
     }
@@ -268,10 +268,10 @@ namespace dorriFen
     public IList<Cell> WriteLogDataXls ()
     {
       IList<Cell> cellCollection = new List<Cell> ();
-      CultureInfo invariantCulture = new CultureInfo ("en-us", true);
+      CultureInfo culture = new CultureInfo ("en-us", true);
       // Number cells store their text as given. The en-US culture formatting keeps that text
       // independent of the thread culture.
-      cellCollection.Add (new Cell () { CellValue = new CellValue (frequencyHz.ToString (invariantCulture)), DataType = CellValues.Number });
+      cellCollection.Add (new Cell () { CellValue = new CellValue (frequencyHz.ToString (culture)), DataType = CellValues.Number });
       // The gain flag and pass/fail are exported as the words HIGH/LOW and PASS/FAIL, so those
       // cells are typed as strings.
       cellCollection.Add (new Cell () { CellValue = new CellValue (this.hardwareGainEnabled ? "HIGH" : "LOW"), DataType = CellValues.String });
@@ -279,21 +279,21 @@ namespace dorriFen
       for (int i = 0; i < channels; i++)
       {
         cellCollection.Add (new Cell () { CellValue = new CellValue (this.passes[i] ? "PASS" : "FAIL"), DataType = CellValues.String });
-        cellCollection.Add (new Cell () { CellValue = new CellValue (this.lowerLimits[i].magnitude.ToString (invariantCulture)), DataType = CellValues.Number });
-        cellCollection.Add (new Cell () { CellValue = new CellValue (this.upperLimits[i].magnitude.ToString (invariantCulture)), DataType = CellValues.Number });
-        cellCollection.Add (new Cell () { CellValue = new CellValue (this.readings[i].magnitude.ToString (invariantCulture)), DataType = CellValues.Number });
+        cellCollection.Add (new Cell () { CellValue = new CellValue (this.lowerLimits[i].magnitude.ToString (culture)), DataType = CellValues.Number });
+        cellCollection.Add (new Cell () { CellValue = new CellValue (this.upperLimits[i].magnitude.ToString (culture)), DataType = CellValues.Number });
+        cellCollection.Add (new Cell () { CellValue = new CellValue (this.readings[i].magnitude.ToString (culture)), DataType = CellValues.Number });
 
-        cellCollection.Add (new Cell () { CellValue = new CellValue (this.lowerLimits[i].magnitudeSD.ToString (invariantCulture)), DataType = CellValues.Number });
-        cellCollection.Add (new Cell () { CellValue = new CellValue (this.upperLimits[i].magnitudeSD.ToString (invariantCulture)), DataType = CellValues.Number });
-        cellCollection.Add (new Cell () { CellValue = new CellValue (this.readings[i].magnitudeSD.ToString (invariantCulture)), DataType = CellValues.Number });
+        cellCollection.Add (new Cell () { CellValue = new CellValue (this.lowerLimits[i].magnitudeSD.ToString (culture)), DataType = CellValues.Number });
+        cellCollection.Add (new Cell () { CellValue = new CellValue (this.upperLimits[i].magnitudeSD.ToString (culture)), DataType = CellValues.Number });
+        cellCollection.Add (new Cell () { CellValue = new CellValue (this.readings[i].magnitudeSD.ToString (culture)), DataType = CellValues.Number });
 
-        cellCollection.Add (new Cell () { CellValue = new CellValue (this.lowerLimits[i].phase.ToString (invariantCulture)), DataType = CellValues.Number });
-        cellCollection.Add (new Cell () { CellValue = new CellValue (this.upperLimits[i].phase.ToString (invariantCulture)), DataType = CellValues.Number });
-        cellCollection.Add (new Cell () { CellValue = new CellValue (this.readings[i].phase.ToString (invariantCulture)), DataType = CellValues.Number });
+        cellCollection.Add (new Cell () { CellValue = new CellValue (this.lowerLimits[i].phase.ToString (culture)), DataType = CellValues.Number });
+        cellCollection.Add (new Cell () { CellValue = new CellValue (this.upperLimits[i].phase.ToString (culture)), DataType = CellValues.Number });
+        cellCollection.Add (new Cell () { CellValue = new CellValue (this.readings[i].phase.ToString (culture)), DataType = CellValues.Number });
 
-        cellCollection.Add (new Cell () { CellValue = new CellValue (this.lowerLimits[i].phaseSD.ToString (invariantCulture)), DataType = CellValues.Number });
-        cellCollection.Add (new Cell () { CellValue = new CellValue (this.upperLimits[i].phaseSD.ToString (invariantCulture)), DataType = CellValues.Number });
-        cellCollection.Add (new Cell () { CellValue = new CellValue (this.readings[i].phaseSD.ToString (invariantCulture)), DataType = CellValues.Number });
+        cellCollection.Add (new Cell () { CellValue = new CellValue (this.lowerLimits[i].phaseSD.ToString (culture)), DataType = CellValues.Number });
+        cellCollection.Add (new Cell () { CellValue = new CellValue (this.upperLimits[i].phaseSD.ToString (culture)), DataType = CellValues.Number });
+        cellCollection.Add (new Cell () { CellValue = new CellValue (this.readings[i].phaseSD.ToString (culture)), DataType = CellValues.Number });
 
       }
       return cellCollection;

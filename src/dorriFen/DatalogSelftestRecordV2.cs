@@ -64,7 +64,7 @@ namespace dorriFen
             // header.timeDate is scaled by 1000, so a value of 1,600,000,000 becomes
             // 1,600,000,000,000 for Created. This treats the header value as seconds and Created
             // as milliseconds.
-            PbST v3 = new PbST()
+            PbST selftest = new PbST()
             {
                 Created = header.timeDate * 1000,
                 LogNumber = v2.userLogEventCount,
@@ -75,107 +75,107 @@ namespace dorriFen
                 }
             };
             // Lower Limits
-            v3.SelfTest.LowerLimits.TopHorizontal.magnitudenT = v2.lowerLimits[0].magnitude;
-            v3.SelfTest.LowerLimits.TopHorizontal.MagnitudeSd = v2.lowerLimits[0].magnitudeSD;
-            v3.SelfTest.LowerLimits.TopHorizontal.PhaseRadians = v2.lowerLimits[0].phase;
-            v3.SelfTest.LowerLimits.TopHorizontal.PhaseSd = v2.lowerLimits[0].phaseSD;
+            selftest.SelfTest.LowerLimits.TopHorizontal.magnitudenT = v2.lowerLimits[0].magnitude;
+            selftest.SelfTest.LowerLimits.TopHorizontal.MagnitudeSd = v2.lowerLimits[0].magnitudeSD;
+            selftest.SelfTest.LowerLimits.TopHorizontal.PhaseRadians = v2.lowerLimits[0].phase;
+            selftest.SelfTest.LowerLimits.TopHorizontal.PhaseSd = v2.lowerLimits[0].phaseSD;
 
-            v3.SelfTest.LowerLimits.TopVertical.magnitudenT = v2.lowerLimits[1].magnitude;
-            v3.SelfTest.LowerLimits.TopVertical.MagnitudeSd = v2.lowerLimits[1].magnitudeSD;
-            v3.SelfTest.LowerLimits.TopVertical.PhaseRadians = v2.lowerLimits[1].phase;
-            v3.SelfTest.LowerLimits.TopVertical.PhaseSd = v2.lowerLimits[1].phaseSD;
+            selftest.SelfTest.LowerLimits.TopVertical.magnitudenT = v2.lowerLimits[1].magnitude;
+            selftest.SelfTest.LowerLimits.TopVertical.MagnitudeSd = v2.lowerLimits[1].magnitudeSD;
+            selftest.SelfTest.LowerLimits.TopVertical.PhaseRadians = v2.lowerLimits[1].phase;
+            selftest.SelfTest.LowerLimits.TopVertical.PhaseSd = v2.lowerLimits[1].phaseSD;
 
-            v3.SelfTest.LowerLimits.Top90.magnitudenT = v2.lowerLimits[2].magnitude;
-            v3.SelfTest.LowerLimits.Top90.MagnitudeSd = v2.lowerLimits[2].magnitudeSD;
-            v3.SelfTest.LowerLimits.Top90.PhaseRadians = v2.lowerLimits[2].phase;
-            v3.SelfTest.LowerLimits.Top90.PhaseSd = v2.lowerLimits[2].phaseSD;
+            selftest.SelfTest.LowerLimits.Top90.magnitudenT = v2.lowerLimits[2].magnitude;
+            selftest.SelfTest.LowerLimits.Top90.MagnitudeSd = v2.lowerLimits[2].magnitudeSD;
+            selftest.SelfTest.LowerLimits.Top90.PhaseRadians = v2.lowerLimits[2].phase;
+            selftest.SelfTest.LowerLimits.Top90.PhaseSd = v2.lowerLimits[2].phaseSD;
 
-            v3.SelfTest.LowerLimits.BottomHorizontal.magnitudenT = v2.lowerLimits[3].magnitude;
-            v3.SelfTest.LowerLimits.BottomHorizontal.MagnitudeSd = v2.lowerLimits[3].magnitudeSD;
-            v3.SelfTest.LowerLimits.BottomHorizontal.PhaseRadians = v2.lowerLimits[3].phase;
-            v3.SelfTest.LowerLimits.BottomHorizontal.PhaseSd = v2.lowerLimits[3].phaseSD;
+            selftest.SelfTest.LowerLimits.BottomHorizontal.magnitudenT = v2.lowerLimits[3].magnitude;
+            selftest.SelfTest.LowerLimits.BottomHorizontal.MagnitudeSd = v2.lowerLimits[3].magnitudeSD;
+            selftest.SelfTest.LowerLimits.BottomHorizontal.PhaseRadians = v2.lowerLimits[3].phase;
+            selftest.SelfTest.LowerLimits.BottomHorizontal.PhaseSd = v2.lowerLimits[3].phaseSD;
 
-            v3.SelfTest.LowerLimits.BottomVertical.magnitudenT = v2.lowerLimits[4].magnitude;
-            v3.SelfTest.LowerLimits.BottomVertical.MagnitudeSd = v2.lowerLimits[4].magnitudeSD;
-            v3.SelfTest.LowerLimits.BottomVertical.PhaseRadians = v2.lowerLimits[4].phase;
-            v3.SelfTest.LowerLimits.BottomVertical.PhaseSd = v2.lowerLimits[4].phaseSD;
+            selftest.SelfTest.LowerLimits.BottomVertical.magnitudenT = v2.lowerLimits[4].magnitude;
+            selftest.SelfTest.LowerLimits.BottomVertical.MagnitudeSd = v2.lowerLimits[4].magnitudeSD;
+            selftest.SelfTest.LowerLimits.BottomVertical.PhaseRadians = v2.lowerLimits[4].phase;
+            selftest.SelfTest.LowerLimits.BottomVertical.PhaseSd = v2.lowerLimits[4].phaseSD;
 
-            v3.SelfTest.LowerLimits.Bottom90.magnitudenT = v2.lowerLimits[5].magnitude;
-            v3.SelfTest.LowerLimits.Bottom90.MagnitudeSd = v2.lowerLimits[5].magnitudeSD;
-            v3.SelfTest.LowerLimits.Bottom90.PhaseRadians = v2.lowerLimits[5].phase;
-            v3.SelfTest.LowerLimits.Bottom90.PhaseSd = v2.lowerLimits[5].phaseSD;
+            selftest.SelfTest.LowerLimits.Bottom90.magnitudenT = v2.lowerLimits[5].magnitude;
+            selftest.SelfTest.LowerLimits.Bottom90.MagnitudeSd = v2.lowerLimits[5].magnitudeSD;
+            selftest.SelfTest.LowerLimits.Bottom90.PhaseRadians = v2.lowerLimits[5].phase;
+            selftest.SelfTest.LowerLimits.Bottom90.PhaseSd = v2.lowerLimits[5].phaseSD;
 
             // Upper Limits
-            v3.SelfTest.UpperLimits.TopHorizontal.magnitudenT = v2.upperLimits[0].magnitude;
-            v3.SelfTest.UpperLimits.TopHorizontal.MagnitudeSd = v2.upperLimits[0].magnitudeSD;
-            v3.SelfTest.UpperLimits.TopHorizontal.PhaseRadians = v2.upperLimits[0].phase;
-            v3.SelfTest.UpperLimits.TopHorizontal.PhaseSd = v2.upperLimits[0].phaseSD;
+            selftest.SelfTest.UpperLimits.TopHorizontal.magnitudenT = v2.upperLimits[0].magnitude;
+            selftest.SelfTest.UpperLimits.TopHorizontal.MagnitudeSd = v2.upperLimits[0].magnitudeSD;
+            selftest.SelfTest.UpperLimits.TopHorizontal.PhaseRadians = v2.upperLimits[0].phase;
+            selftest.SelfTest.UpperLimits.TopHorizontal.PhaseSd = v2.upperLimits[0].phaseSD;
 
-            v3.SelfTest.UpperLimits.TopVertical.magnitudenT = v2.upperLimits[1].magnitude;
-            v3.SelfTest.UpperLimits.TopVertical.MagnitudeSd = v2.upperLimits[1].magnitudeSD;
-            v3.SelfTest.UpperLimits.TopVertical.PhaseRadians = v2.upperLimits[1].phase;
-            v3.SelfTest.UpperLimits.TopVertical.PhaseSd = v2.upperLimits[1].phaseSD;
+            selftest.SelfTest.UpperLimits.TopVertical.magnitudenT = v2.upperLimits[1].magnitude;
+            selftest.SelfTest.UpperLimits.TopVertical.MagnitudeSd = v2.upperLimits[1].magnitudeSD;
+            selftest.SelfTest.UpperLimits.TopVertical.PhaseRadians = v2.upperLimits[1].phase;
+            selftest.SelfTest.UpperLimits.TopVertical.PhaseSd = v2.upperLimits[1].phaseSD;
 
-            v3.SelfTest.UpperLimits.Top90.magnitudenT = v2.upperLimits[2].magnitude;
-            v3.SelfTest.UpperLimits.Top90.MagnitudeSd = v2.upperLimits[2].magnitudeSD;
-            v3.SelfTest.UpperLimits.Top90.PhaseRadians = v2.upperLimits[2].phase;
-            v3.SelfTest.UpperLimits.Top90.PhaseSd = v2.upperLimits[2].phaseSD;
+            selftest.SelfTest.UpperLimits.Top90.magnitudenT = v2.upperLimits[2].magnitude;
+            selftest.SelfTest.UpperLimits.Top90.MagnitudeSd = v2.upperLimits[2].magnitudeSD;
+            selftest.SelfTest.UpperLimits.Top90.PhaseRadians = v2.upperLimits[2].phase;
+            selftest.SelfTest.UpperLimits.Top90.PhaseSd = v2.upperLimits[2].phaseSD;
 
-            v3.SelfTest.UpperLimits.BottomHorizontal.magnitudenT = v2.upperLimits[3].magnitude;
-            v3.SelfTest.UpperLimits.BottomHorizontal.MagnitudeSd = v2.upperLimits[3].magnitudeSD;
-            v3.SelfTest.UpperLimits.BottomHorizontal.PhaseRadians = v2.upperLimits[3].phase;
-            v3.SelfTest.UpperLimits.BottomHorizontal.PhaseSd = v2.upperLimits[3].phaseSD;
+            selftest.SelfTest.UpperLimits.BottomHorizontal.magnitudenT = v2.upperLimits[3].magnitude;
+            selftest.SelfTest.UpperLimits.BottomHorizontal.MagnitudeSd = v2.upperLimits[3].magnitudeSD;
+            selftest.SelfTest.UpperLimits.BottomHorizontal.PhaseRadians = v2.upperLimits[3].phase;
+            selftest.SelfTest.UpperLimits.BottomHorizontal.PhaseSd = v2.upperLimits[3].phaseSD;
 
-            v3.SelfTest.UpperLimits.BottomVertical.magnitudenT = v2.upperLimits[4].magnitude;
-            v3.SelfTest.UpperLimits.BottomVertical.MagnitudeSd = v2.upperLimits[4].magnitudeSD;
-            v3.SelfTest.UpperLimits.BottomVertical.PhaseRadians = v2.upperLimits[4].phase;
-            v3.SelfTest.UpperLimits.BottomVertical.PhaseSd = v2.upperLimits[4].phaseSD;
+            selftest.SelfTest.UpperLimits.BottomVertical.magnitudenT = v2.upperLimits[4].magnitude;
+            selftest.SelfTest.UpperLimits.BottomVertical.MagnitudeSd = v2.upperLimits[4].magnitudeSD;
+            selftest.SelfTest.UpperLimits.BottomVertical.PhaseRadians = v2.upperLimits[4].phase;
+            selftest.SelfTest.UpperLimits.BottomVertical.PhaseSd = v2.upperLimits[4].phaseSD;
 
-            v3.SelfTest.UpperLimits.Bottom90.magnitudenT = v2.upperLimits[5].magnitude;
-            v3.SelfTest.UpperLimits.Bottom90.MagnitudeSd = v2.upperLimits[5].magnitudeSD;
-            v3.SelfTest.UpperLimits.Bottom90.PhaseRadians = v2.upperLimits[5].phase;
-            v3.SelfTest.UpperLimits.Bottom90.PhaseSd = v2.upperLimits[5].phaseSD;
+            selftest.SelfTest.UpperLimits.Bottom90.magnitudenT = v2.upperLimits[5].magnitude;
+            selftest.SelfTest.UpperLimits.Bottom90.MagnitudeSd = v2.upperLimits[5].magnitudeSD;
+            selftest.SelfTest.UpperLimits.Bottom90.PhaseRadians = v2.upperLimits[5].phase;
+            selftest.SelfTest.UpperLimits.Bottom90.PhaseSd = v2.upperLimits[5].phaseSD;
 
             // Readings
-            v3.SelfTest.Readings.TopHorizontal.magnitudenT = v2.readings[0].magnitude;
-            v3.SelfTest.Readings.TopHorizontal.MagnitudeSd = v2.readings[0].magnitudeSD;
-            v3.SelfTest.Readings.TopHorizontal.PhaseRadians = v2.readings[0].phase;
-            v3.SelfTest.Readings.TopHorizontal.PhaseSd = v2.readings[0].phaseSD;
+            selftest.SelfTest.Readings.TopHorizontal.magnitudenT = v2.readings[0].magnitude;
+            selftest.SelfTest.Readings.TopHorizontal.MagnitudeSd = v2.readings[0].magnitudeSD;
+            selftest.SelfTest.Readings.TopHorizontal.PhaseRadians = v2.readings[0].phase;
+            selftest.SelfTest.Readings.TopHorizontal.PhaseSd = v2.readings[0].phaseSD;
 
-            v3.SelfTest.Readings.TopVertical.magnitudenT = v2.readings[1].magnitude;
-            v3.SelfTest.Readings.TopVertical.MagnitudeSd = v2.readings[1].magnitudeSD;
-            v3.SelfTest.Readings.TopVertical.PhaseRadians = v2.readings[1].phase;
-            v3.SelfTest.Readings.TopVertical.PhaseSd = v2.readings[1].phaseSD;
+            selftest.SelfTest.Readings.TopVertical.magnitudenT = v2.readings[1].magnitude;
+            selftest.SelfTest.Readings.TopVertical.MagnitudeSd = v2.readings[1].magnitudeSD;
+            selftest.SelfTest.Readings.TopVertical.PhaseRadians = v2.readings[1].phase;
+            selftest.SelfTest.Readings.TopVertical.PhaseSd = v2.readings[1].phaseSD;
 
-            v3.SelfTest.Readings.Top90.magnitudenT = v2.readings[2].magnitude;
-            v3.SelfTest.Readings.Top90.MagnitudeSd = v2.readings[2].magnitudeSD;
-            v3.SelfTest.Readings.Top90.PhaseRadians = v2.readings[2].phase;
-            v3.SelfTest.Readings.Top90.PhaseSd = v2.readings[2].phaseSD;
+            selftest.SelfTest.Readings.Top90.magnitudenT = v2.readings[2].magnitude;
+            selftest.SelfTest.Readings.Top90.MagnitudeSd = v2.readings[2].magnitudeSD;
+            selftest.SelfTest.Readings.Top90.PhaseRadians = v2.readings[2].phase;
+            selftest.SelfTest.Readings.Top90.PhaseSd = v2.readings[2].phaseSD;
 
-            v3.SelfTest.Readings.BottomHorizontal.magnitudenT = v2.readings[3].magnitude;
-            v3.SelfTest.Readings.BottomHorizontal.MagnitudeSd = v2.readings[3].magnitudeSD;
-            v3.SelfTest.Readings.BottomHorizontal.PhaseRadians = v2.readings[3].phase;
-            v3.SelfTest.Readings.BottomHorizontal.PhaseSd = v2.readings[3].phaseSD;
+            selftest.SelfTest.Readings.BottomHorizontal.magnitudenT = v2.readings[3].magnitude;
+            selftest.SelfTest.Readings.BottomHorizontal.MagnitudeSd = v2.readings[3].magnitudeSD;
+            selftest.SelfTest.Readings.BottomHorizontal.PhaseRadians = v2.readings[3].phase;
+            selftest.SelfTest.Readings.BottomHorizontal.PhaseSd = v2.readings[3].phaseSD;
 
-            v3.SelfTest.Readings.BottomVertical.magnitudenT = v2.readings[4].magnitude;
-            v3.SelfTest.Readings.BottomVertical.MagnitudeSd = v2.readings[4].magnitudeSD;
-            v3.SelfTest.Readings.BottomVertical.PhaseRadians = v2.readings[4].phase;
-            v3.SelfTest.Readings.BottomVertical.PhaseSd = v2.readings[4].phaseSD;
+            selftest.SelfTest.Readings.BottomVertical.magnitudenT = v2.readings[4].magnitude;
+            selftest.SelfTest.Readings.BottomVertical.MagnitudeSd = v2.readings[4].magnitudeSD;
+            selftest.SelfTest.Readings.BottomVertical.PhaseRadians = v2.readings[4].phase;
+            selftest.SelfTest.Readings.BottomVertical.PhaseSd = v2.readings[4].phaseSD;
 
-            v3.SelfTest.Readings.Bottom90.magnitudenT = v2.readings[5].magnitude;
-            v3.SelfTest.Readings.Bottom90.MagnitudeSd = v2.readings[5].magnitudeSD;
-            v3.SelfTest.Readings.Bottom90.PhaseRadians = v2.readings[5].phase;
-            v3.SelfTest.Readings.Bottom90.PhaseSd = v2.readings[5].phaseSD;
+            selftest.SelfTest.Readings.Bottom90.magnitudenT = v2.readings[5].magnitude;
+            selftest.SelfTest.Readings.Bottom90.MagnitudeSd = v2.readings[5].magnitudeSD;
+            selftest.SelfTest.Readings.Bottom90.PhaseRadians = v2.readings[5].phase;
+            selftest.SelfTest.Readings.Bottom90.PhaseSd = v2.readings[5].phaseSD;
 
             // Passes
-            v3.SelfTest.Passes.TopHorizontal = v2.passes[0];
-            v3.SelfTest.Passes.TopVertical = v2.passes[1];
-            v3.SelfTest.Passes.Top90 = v2.passes[2];
-            v3.SelfTest.Passes.BottomHorizontal = v2.passes[3];
-            v3.SelfTest.Passes.BottomVertical = v2.passes[4];
-            v3.SelfTest.Passes.Bottom90 = v2.passes[5];
+            selftest.SelfTest.Passes.TopHorizontal = v2.passes[0];
+            selftest.SelfTest.Passes.TopVertical = v2.passes[1];
+            selftest.SelfTest.Passes.Top90 = v2.passes[2];
+            selftest.SelfTest.Passes.BottomHorizontal = v2.passes[3];
+            selftest.SelfTest.Passes.BottomVertical = v2.passes[4];
+            selftest.SelfTest.Passes.Bottom90 = v2.passes[5];
 
-            return v3;
+            return selftest;
         }
 
         public static UInt32 PeekEventCount(byte[] ba, int index = 0)

@@ -299,43 +299,43 @@ namespace dorriFen
         public IList<Cell> WriteLogDataXls(DatalogDistanceUnits units)
         {
             // The cell order must match GetHeaderXls column for column.
-            List<Cell> headerRow = new List<Cell>();
+            List<Cell> dataRow = new List<Cell>();
 
             System.Globalization.CultureInfo invCulture = new CultureInfo("en-us", true);
             
             // Number cells hold invariant-format text, so a spreadsheet reads them as numbers
             // whatever the user's locale.
-            headerRow.Add(new Cell { CellValue = new CellValue(userLogEventCount.ToString(invCulture)), DataType = CellValues.Number });
-            headerRow.Add(new Cell { CellValue = new CellValue(EnumDescription.GetDescription(logEvent)), DataType = CellValues.String });
-            headerRow.Add(new Cell { CellValue = new CellValue(survey.ToString(invCulture)), DataType = CellValues.Number });
-            headerRow.Add(new Cell { CellValue = new CellValue(utility.ToString()), DataType = CellValues.String });
-            headerRow.Add(new Cell { CellValue = new CellValue(surveyTimeDate.ToString(invCulture)), DataType = CellValues.Number });
-            headerRow.Add(new Cell { CellValue = new CellValue(surveyTicks.ToString(invCulture)), DataType = CellValues.Number });
-            headerRow.Add(new Cell { CellValue = new CellValue(milliseconds.ToString(invCulture)), DataType = CellValues.Number });
-            headerRow.Add(new Cell { CellValue = new CellValue(locateView.ToString()), DataType = CellValues.String });
-            headerRow.Add(new Cell { CellValue = new CellValue(barGraphMode.ToString()), DataType = CellValues.String });
-            headerRow.Add(new Cell { CellValue = new CellValue(locateTarget.ToString()), DataType = CellValues.String });
-            headerRow.Add(new Cell { CellValue = new CellValue(frequencyHz.ToString(invCulture)), DataType = CellValues.Number });
-            headerRow.Add(new Cell { CellValue = new CellValue(detectorMode.ToString()), DataType = CellValues.String });
-            headerRow.Add(new Cell { CellValue = new CellValue(bandwidth.ToString()), DataType = CellValues.String });
-            headerRow.Add(new Cell { CellValue = new CellValue(directionMethod.ToString()), DataType = CellValues.String });
-            headerRow.Add(new Cell { CellValue = new CellValue(loTrack.ToString()), DataType = CellValues.String });               // internal 1 bit
-            headerRow.Add(new Cell { CellValue = new CellValue(faultFind.ToString()), DataType = CellValues.String });              // internal 1 bit
-            headerRow.Add(new Cell { CellValue = new CellValue(narrowbandOverride.ToString()), DataType = CellValues.String });    // internal 1 bit
-            headerRow.Add(new Cell { CellValue = new CellValue(sisReject.ToString()), DataType = CellValues.String });              // internal 1 bit
-            headerRow.Add(new Cell { CellValue = new CellValue(autoGainSwitch.ToString()), DataType = CellValues.String });         // internal 1 bit
-            headerRow.Add(new Cell { CellValue = new CellValue(gainDecibel.ToString(invCulture)), DataType = CellValues.Number });
-            headerRow.Add(new Cell { CellValue = new CellValue(EnumDescription.GetDescription(gpsTiltLog)), DataType = CellValues.String });         
+            dataRow.Add(new Cell { CellValue = new CellValue(userLogEventCount.ToString(invCulture)), DataType = CellValues.Number });
+            dataRow.Add(new Cell { CellValue = new CellValue(EnumDescription.GetDescription(logEvent)), DataType = CellValues.String });
+            dataRow.Add(new Cell { CellValue = new CellValue(survey.ToString(invCulture)), DataType = CellValues.Number });
+            dataRow.Add(new Cell { CellValue = new CellValue(utility.ToString()), DataType = CellValues.String });
+            dataRow.Add(new Cell { CellValue = new CellValue(surveyTimeDate.ToString(invCulture)), DataType = CellValues.Number });
+            dataRow.Add(new Cell { CellValue = new CellValue(surveyTicks.ToString(invCulture)), DataType = CellValues.Number });
+            dataRow.Add(new Cell { CellValue = new CellValue(milliseconds.ToString(invCulture)), DataType = CellValues.Number });
+            dataRow.Add(new Cell { CellValue = new CellValue(locateView.ToString()), DataType = CellValues.String });
+            dataRow.Add(new Cell { CellValue = new CellValue(barGraphMode.ToString()), DataType = CellValues.String });
+            dataRow.Add(new Cell { CellValue = new CellValue(locateTarget.ToString()), DataType = CellValues.String });
+            dataRow.Add(new Cell { CellValue = new CellValue(frequencyHz.ToString(invCulture)), DataType = CellValues.Number });
+            dataRow.Add(new Cell { CellValue = new CellValue(detectorMode.ToString()), DataType = CellValues.String });
+            dataRow.Add(new Cell { CellValue = new CellValue(bandwidth.ToString()), DataType = CellValues.String });
+            dataRow.Add(new Cell { CellValue = new CellValue(directionMethod.ToString()), DataType = CellValues.String });
+            dataRow.Add(new Cell { CellValue = new CellValue(loTrack.ToString()), DataType = CellValues.String });               // internal 1 bit
+            dataRow.Add(new Cell { CellValue = new CellValue(faultFind.ToString()), DataType = CellValues.String });              // internal 1 bit
+            dataRow.Add(new Cell { CellValue = new CellValue(narrowbandOverride.ToString()), DataType = CellValues.String });    // internal 1 bit
+            dataRow.Add(new Cell { CellValue = new CellValue(sisReject.ToString()), DataType = CellValues.String });              // internal 1 bit
+            dataRow.Add(new Cell { CellValue = new CellValue(autoGainSwitch.ToString()), DataType = CellValues.String });         // internal 1 bit
+            dataRow.Add(new Cell { CellValue = new CellValue(gainDecibel.ToString(invCulture)), DataType = CellValues.Number });
+            dataRow.Add(new Cell { CellValue = new CellValue(EnumDescription.GetDescription(gpsTiltLog)), DataType = CellValues.String });         
             // Same conversion as the CSV row, so both outputs show the diameter in the same units.
-            headerRow.Add(new Cell { CellValue = new CellValue(Displacement.convertLength(pipeDiameterMetres, units).ToString(invCulture)), DataType = CellValues.Number });
-            headerRow.Add(new Cell { CellValue = new CellValue(Locator.VariantNames[(int)this.locatorVariant]), DataType = CellValues.String });
-            headerRow.Add(new Cell { CellValue = new CellValue(EnumDescription.GetDescription(connectedAccessory)), DataType = CellValues.String });
-            headerRow.Add(new Cell { CellValue = new CellValue(dmFootAttached.ToString()), DataType = CellValues.String });
-            headerRow.Add(new Cell { CellValue = new CellValue(EnumDescription.GetDescription(tallAdapter)), DataType = CellValues.String });
-            headerRow.Add(new Cell { CellValue = new CellValue(markerMode.ToString()), DataType = CellValues.String });
-            headerRow.Add(new Cell { CellValue = new CellValue(markerType.ToString()), DataType = CellValues.String });
-            headerRow.Add(new Cell { CellValue = new CellValue(DefectMapperLog.getDmFrequencyString(dmFrequency)), DataType = CellValues.String });
-            return headerRow;
+            dataRow.Add(new Cell { CellValue = new CellValue(Displacement.convertLength(pipeDiameterMetres, units).ToString(invCulture)), DataType = CellValues.Number });
+            dataRow.Add(new Cell { CellValue = new CellValue(Locator.VariantNames[(int)this.locatorVariant]), DataType = CellValues.String });
+            dataRow.Add(new Cell { CellValue = new CellValue(EnumDescription.GetDescription(connectedAccessory)), DataType = CellValues.String });
+            dataRow.Add(new Cell { CellValue = new CellValue(dmFootAttached.ToString()), DataType = CellValues.String });
+            dataRow.Add(new Cell { CellValue = new CellValue(EnumDescription.GetDescription(tallAdapter)), DataType = CellValues.String });
+            dataRow.Add(new Cell { CellValue = new CellValue(markerMode.ToString()), DataType = CellValues.String });
+            dataRow.Add(new Cell { CellValue = new CellValue(markerType.ToString()), DataType = CellValues.String });
+            dataRow.Add(new Cell { CellValue = new CellValue(DefectMapperLog.getDmFrequencyString(dmFrequency)), DataType = CellValues.String });
+            return dataRow;
         }
 
         /// <summary>Normally just a comma-delimited header to go with the WriteLogData function</summary>

@@ -218,19 +218,19 @@ namespace dorriFen
         {
             // A fixed en-US culture keeps numbers free of locale-specific separators, whatever the
             // machine's own culture.
-            CultureInfo sysCulture = new CultureInfo("en-us", true);
+            CultureInfo culture = new CultureInfo("en-us", true);
 
             // The field order here must match GetHeaderText column for column.
-            csv.WriteField(userLogEventCount.ToString(sysCulture));
+            csv.WriteField(userLogEventCount.ToString(culture));
 
             csv.WriteField(EnumDescription.GetDescription(logEvent));
-            csv.WriteField(survey.ToString(sysCulture));
+            csv.WriteField(survey.ToString(culture));
             // Writes the enum member name; a value with no named member prints as its number.
             csv.WriteField(utility.ToString());
 
-            csv.WriteField(surveyTimeDate.ToString(sysCulture));
+            csv.WriteField(surveyTimeDate.ToString(culture));
 
-            csv.WriteField(surveyTicks.ToString(sysCulture));
+            csv.WriteField(surveyTicks.ToString(culture));
 
             // Enabled and active are interleaved per warning to match the header pairs.
             for (int i = 0; i < 4; i++)
@@ -246,59 +246,59 @@ namespace dorriFen
         /// </summary>
         public IList<Cell> WriteLogDataXls()
         {
-            IList<Cell> headerRow = new List<Cell>();
+            IList<Cell> dataRow = new List<Cell>();
 
-            CultureInfo sysCulture = new CultureInfo("en-us", true);
+            CultureInfo culture = new CultureInfo("en-us", true);
 
-            headerRow.Add(new Cell()
+            dataRow.Add(new Cell()
             {
-                CellValue = new CellValue(userLogEventCount.ToString(sysCulture)),
+                CellValue = new CellValue(userLogEventCount.ToString(culture)),
                 DataType = new EnumValue<CellValues>(CellValues.Number)
             });
 
-            headerRow.Add(new Cell()
+            dataRow.Add(new Cell()
             {
                 CellValue = new CellValue(EnumDescription.GetDescription(logEvent)),
                 DataType = new EnumValue<CellValues>(CellValues.String)
             });
-            headerRow.Add(new Cell()
+            dataRow.Add(new Cell()
             {
-                CellValue = new CellValue(survey.ToString(sysCulture)),
+                CellValue = new CellValue(survey.ToString(culture)),
                 DataType = new EnumValue<CellValues>(CellValues.Number)
             });
-            headerRow.Add(new Cell()
+            dataRow.Add(new Cell()
             {
                 CellValue = new CellValue(utility.ToString()),
                 DataType = new EnumValue<CellValues>(CellValues.String)
             });
 
-            headerRow.Add(new Cell()
+            dataRow.Add(new Cell()
             {
-                CellValue = new CellValue(surveyTimeDate.ToString(sysCulture)),
+                CellValue = new CellValue(surveyTimeDate.ToString(culture)),
                 DataType = new EnumValue<CellValues>(CellValues.Number)
             });
 
-            headerRow.Add(new Cell()
+            dataRow.Add(new Cell()
             {
-                CellValue = new CellValue(surveyTicks.ToString(sysCulture)),
+                CellValue = new CellValue(surveyTicks.ToString(culture)),
                 DataType = new EnumValue<CellValues>(CellValues.Number)
             });
 
             for (int i = 0; i < 4; i++)
             {
-                headerRow.Add(new Cell()
+                dataRow.Add(new Cell()
                 {
                     CellValue = new CellValue(enabled[i].ToString()),
                     DataType = new EnumValue<CellValues>(CellValues.String)
                 });
-                headerRow.Add(new Cell()
+                dataRow.Add(new Cell()
                 {
                     CellValue = new CellValue(active[i].ToString()),
                     DataType = new EnumValue<CellValues>(CellValues.String)
                 });
             }
 
-            return headerRow;
+            return dataRow;
         }
 
         /// <summary>

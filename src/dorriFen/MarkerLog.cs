@@ -41,12 +41,12 @@ namespace dorriFen
             // Numbers are formatted with en-US conventions so a period, not a comma, is the
             // decimal separator whatever the machine's culture; a comma would split a CSV field in
             // two.
-            CultureInfo dk = new CultureInfo("en-us", true);
+            CultureInfo culture = new CultureInfo("en-us", true);
             DataLogDate dataLogDate = new DataLogDate(options.basic.date_fmt);
             DateTime dt = this.locatorDateTime;
             // Field order here must match GetHeaderText column for column; adding, removing or
             // moving a field shifts every later column under the wrong heading.
-            csv.WriteField(logCount.ToString(dk));
+            csv.WriteField(logCount.ToString(culture));
 
             // The time is the formatted date plus TimeSpan text, e.g. "14:05:09", or
             // "14:05:09.2500000" when the stamp has fractional seconds.
@@ -58,14 +58,14 @@ namespace dorriFen
             gPSConverter.writeGps(ref csv, gpsLog, options);
             // Altitude and both distances go through convertLength, so they are in the same unit
             // as the units string passed to the header methods.
-            csv.WriteField(Displacement.convertLength(gpsLog.altitudeMSLMetres).ToString(Displacement.exportResolution, dk));
+            csv.WriteField(Displacement.convertLength(gpsLog.altitudeMSLMetres).ToString(Displacement.exportResolution, culture));
 
-            csv.WriteField(Displacement.convertLength(gpsLog.incDistance).ToString(Displacement.exportResolution, dk));
-            csv.WriteField(Displacement.convertLength(gpsLog.accDistance).ToString(Displacement.exportResolution, dk));
+            csv.WriteField(Displacement.convertLength(gpsLog.incDistance).ToString(Displacement.exportResolution, culture));
+            csv.WriteField(Displacement.convertLength(gpsLog.accDistance).ToString(Displacement.exportResolution, culture));
 
             // The depth is converted with the same unit, though its header column carries no unit
             // label.
-            csv.WriteField(Displacement.convertLength(markerDepthMetres).ToString(Displacement.exportResolution, dk));
+            csv.WriteField(Displacement.convertLength(markerDepthMetres).ToString(Displacement.exportResolution, culture));
             csv.WriteField(markerType.ToString());
             csv.WriteField(markerMode.ToString());
         }
@@ -80,10 +80,10 @@ namespace dorriFen
             DateTime dt = this.locatorDateTime;
             Locator locatorModel = AppManager.locatorInstance;
             bool rtkVer = locatorModel.IsRTKVariant;
-            CultureInfo dk = new CultureInfo("en-us", true);
+            CultureInfo culture = new CultureInfo("en-us", true);
             GPSConvert.GPSConverter gPSConverter = new GPSConvert.GPSConverter();
             gPSConverter.writeTrlGps(ref csv, gpsLog, options);
-            csv.WriteField(rowNum.ToString(dk));
+            csv.WriteField(rowNum.ToString(culture));
         }
 
         /// <summary>
@@ -95,13 +95,13 @@ namespace dorriFen
             DocumentFormat.OpenXml.Spreadsheet.Row thisRow = new DocumentFormat.OpenXml.Spreadsheet.Row();
             DataLogDate dataLogDate = new DataLogDate(options.basic.date_fmt);
             DateTime dt = this.locatorDateTime;
-            CultureInfo dk = new CultureInfo("en-us", true);
+            CultureInfo culture = new CultureInfo("en-us", true);
 
             thisRow.Append
             (
                 new DocumentFormat.OpenXml.Spreadsheet.Cell()
                 {
-                    CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(logCount.ToString(dk)),
+                    CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(logCount.ToString(culture)),
                     DataType = new EnumValue<DocumentFormat.OpenXml.Spreadsheet.CellValues>(DocumentFormat.OpenXml.Spreadsheet.CellValues.Number)
                 }
             );
@@ -124,17 +124,17 @@ namespace dorriFen
             (
                 new DocumentFormat.OpenXml.Spreadsheet.Cell
                 {
-                    CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(Displacement.convertLength(gpsLog.altitudeMSLMetres).ToString(Displacement.exportResolution, dk)),
+                    CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(Displacement.convertLength(gpsLog.altitudeMSLMetres).ToString(Displacement.exportResolution, culture)),
                     DataType = new EnumValue<DocumentFormat.OpenXml.Spreadsheet.CellValues>(DocumentFormat.OpenXml.Spreadsheet.CellValues.Number)
                 },
                 new DocumentFormat.OpenXml.Spreadsheet.Cell
                 {
-                    CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(Displacement.convertLength(gpsLog.incDistance).ToString(Displacement.exportResolution, dk)),
+                    CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(Displacement.convertLength(gpsLog.incDistance).ToString(Displacement.exportResolution, culture)),
                     DataType = new EnumValue<DocumentFormat.OpenXml.Spreadsheet.CellValues>(DocumentFormat.OpenXml.Spreadsheet.CellValues.Number)
                 },
                 new DocumentFormat.OpenXml.Spreadsheet.Cell
                 {
-                    CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(Displacement.convertLength(gpsLog.accDistance).ToString(Displacement.exportResolution, dk)),
+                    CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(Displacement.convertLength(gpsLog.accDistance).ToString(Displacement.exportResolution, culture)),
                     DataType = new EnumValue<DocumentFormat.OpenXml.Spreadsheet.CellValues>(DocumentFormat.OpenXml.Spreadsheet.CellValues.Number)
                 }
             );
@@ -143,7 +143,7 @@ namespace dorriFen
             (
                 new DocumentFormat.OpenXml.Spreadsheet.Cell
                 {
-                    CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(Displacement.convertLength(markerDepthMetres).ToString(Displacement.exportResolution, dk)),
+                    CellValue = new DocumentFormat.OpenXml.Spreadsheet.CellValue(Displacement.convertLength(markerDepthMetres).ToString(Displacement.exportResolution, culture)),
                     DataType = new EnumValue<DocumentFormat.OpenXml.Spreadsheet.CellValues>(DocumentFormat.OpenXml.Spreadsheet.CellValues.Number)
                 },
                 new DocumentFormat.OpenXml.Spreadsheet.Cell
