@@ -315,7 +315,7 @@ namespace dorriFen
             SecurityLevelEdit = 0;
             SecurityLevelWrite = 0;
             PageIntroducedAtFileVersion = 3;
-            locatorTargetAddres = 0x7F4000;
+            locatorTargetAddress = 0x7F4000;
 
             ClearData();
             this.theCloudSettings = new CloudSettings();
@@ -1084,10 +1084,10 @@ namespace dorriFen
 
 			// The stored byte is the inverse of preventLogging. A non-zero byte means logging is
 			// allowed, so a zero byte reads back as preventLogging true.
-			bool app = BitConverter.ToBoolean(dataArray, idx);
+			bool loggingAllowed = BitConverter.ToBoolean(dataArray, idx);
 			idx += 1;
 
-			settings.preventLogging = !app;
+			settings.preventLogging = !loggingAllowed;
 
 			settings.apn_protocol = (apn_protocol_e)BitConverter.ToUInt32(dataArray, idx);
 			idx += sizeof(UInt32);

@@ -22,8 +22,8 @@ namespace dorriFen
         int SaveDxfFormat(string fileName, int start, int count)
         {
             int numLogs;
-            int remainingLogs = start;
-            int howManyLogs = count;
+            int nextStart = start;
+            int logsRemaining = count;
             GpsLog gpsLog = new GpsLog();
 
             DxfDocument dxfDoc = new DxfDocument();
@@ -34,7 +34,7 @@ namespace dorriFen
 
             do
             {
-                numLogs = getLogs(remainingLogs, howManyLogs);
+                numLogs = getLogs(nextStart, logsRemaining);
 
                 for (int iLog = 0; iLog < numLogs; iLog++)
                 {
@@ -176,13 +176,13 @@ namespace dorriFen
                         }
                     }
                 }
-                // howManyLogs falls by a whole buffer each pass while remainingLogs advances by
+                // logsRemaining falls by a whole buffer each pass while nextStart advances by
                 // what was actually read. With count 250 and a buffer of 100, the loop runs three
                 // times.
-                howManyLogs -= maxLogsInBuffer;
-                remainingLogs += numLogs;                
+                logsRemaining -= maxLogsInBuffer;
+                nextStart += numLogs;                
             }
-            while (howManyLogs > 0);
+            while (logsRemaining > 0);
 
             foreach (Vector3 v in verticesArray)
             {

@@ -38,7 +38,7 @@ namespace dorriFen
         /// </summary>
         private int SaveKmlFormat (string fileName, int start, int count)
         {
-            int logsToDo = start; // index of the next log to read
+            int nextLogIndex = start; // index of the next log to read
             int logsRemaining = count; // logs still to read from SD Card..
             int logCount = 0; // counts logs written to file so they can be numbered
             // This one instance is updated in place by the Extract methods and always holds the
@@ -80,7 +80,7 @@ namespace dorriFen
             do
             {
                 // load some Logs buffer
-                int logsReceived = getLogs(logsToDo, logsRemaining);
+                int logsReceived = getLogs(nextLogIndex, logsRemaining);
 
                 for (int i = 0; i < logsReceived; i++)
                 {
@@ -591,7 +591,7 @@ namespace dorriFen
                 // start of next run...
                 logsRemaining -= maxLogsInBuffer;
                 // The next read starts after the sectors actually received.
-                logsToDo += logsReceived;
+                nextLogIndex += logsReceived;
             } while (logsRemaining > 0);
 
             // Join the points with a line.

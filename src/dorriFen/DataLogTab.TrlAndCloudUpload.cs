@@ -227,7 +227,7 @@ namespace dorriFen
 			const int maxRecordInBuffer = 128;
 			// The return value is the count requested, not the number of records actually written;
 			// records that fail the CRC check or have an unhandled type are still counted.
-			int actualCount = count;
+			int requestedCount = count;
 
 			/// <summary>
 			/// Always clear all survey end flags before saving ??? 
@@ -248,14 +248,14 @@ namespace dorriFen
 
 				// InvariantCulture keeps numeric formatting independent of the PC's regional
 				// settings, so decimal commas cannot collide with a comma delimiter.
-				var v = new CsvWriter(txtFile, CultureInfo.InvariantCulture);
+				var csv = new CsvWriter(txtFile, CultureInfo.InvariantCulture);
 
-				v.Configuration.Delimiter = delimiter.ToString();
+				csv.Configuration.Delimiter = delimiter.ToString();
 
 				// The first line of the file is a single "Filter row" cell, written before any
 				// record header row.
-				v.WriteField("Filter row", false);
-				v.NextRecord();
+				csv.WriteField("Filter row", false);
+				csv.NextRecord();
 
 				// headerDone must be cleared before the loop. Otherwise header rows already
 				// written by an earlier export would be suppressed in this new file, leaving data
@@ -302,20 +302,20 @@ namespace dorriFen
 											// written with shouldQuote false so CsvHelper does not
 											// wrap the whole joined header in quotes. The time
 											// reference string labels whether timestamps are UTC.
-											v.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
+											csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
 											// GetHeaderText is called on the field before this
 											// record is parsed into it. It therefore depends only
 											// on the record type, not on the contents of any
 											// earlier record.
-											v.WriteField(ChangeCsvDelimiter(SelftestRecordV1.GetHeaderText(), delimiter), false);
-											v.NextRecord();
+											csv.WriteField(ChangeCsvDelimiter(SelftestRecordV1.GetHeaderText(), delimiter), false);
+											csv.NextRecord();
 										}
 										// The common header fields (timestamp and so on) are
 										// written before the type-specific fields on the same row,
 										// matching the column order of the header row above.
-										header.WriteHeader(v, DateFormat, timeIsUTC);
+										header.WriteHeader(csv, DateFormat, timeIsUTC);
 										SelftestRecordV1 = DatalogSelftestRecordV1.FromByteArray(dataArray, index * bytesPerSector);
-										SelftestRecordV1.WriteLogData(v);
+										SelftestRecordV1.WriteLogData(csv);
 									}
 									break;
 
@@ -325,13 +325,13 @@ namespace dorriFen
 										if (headerDone[(uint)header.type] == false)
 										{
 											headerDone[(uint)header.type] = true;
-											v.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
-											v.WriteField(ChangeCsvDelimiter(SelftestRecordV2.GetHeaderText(), delimiter), false);
-											v.NextRecord();
+											csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
+											csv.WriteField(ChangeCsvDelimiter(SelftestRecordV2.GetHeaderText(), delimiter), false);
+											csv.NextRecord();
 										}
-										header.WriteHeader(v, DateFormat, timeIsUTC);
+										header.WriteHeader(csv, DateFormat, timeIsUTC);
 										SelftestRecordV2 = DatalogSelftestRecordV2.FromByteArray(dataArray, index * bytesPerSector);
-										SelftestRecordV2.WriteLogData(v);
+										SelftestRecordV2.WriteLogData(csv);
 									}
 									break;
 								case logFiles_record_e.SELFTEST:
@@ -339,13 +339,13 @@ namespace dorriFen
 										if (headerDone[(uint)header.type] == false)
 										{
 											headerDone[(uint)header.type] = true;
-											v.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
-											v.WriteField(ChangeCsvDelimiter(SelftestRecordV3.GetHeaderText(), delimiter), false);
-											v.NextRecord();
+											csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
+											csv.WriteField(ChangeCsvDelimiter(SelftestRecordV3.GetHeaderText(), delimiter), false);
+											csv.NextRecord();
 										}
-										header.WriteHeader(v, DateFormat, timeIsUTC);
+										header.WriteHeader(csv, DateFormat, timeIsUTC);
 										SelftestRecordV3 = DatalogSelftestRecordV3.FromByteArray(dataArray, index * bytesPerSector);
-										SelftestRecordV3.WriteLogData(v);
+										SelftestRecordV3.WriteLogData(csv);
 									}
 									break;
 
@@ -354,15 +354,15 @@ namespace dorriFen
 										if (headerDone[(uint)header.type] == false)
 										{
 											headerDone[(uint)header.type] = true;
-											v.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
+											csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
 											// GPS_V1 alone takes an argument for its header text;
 											// 0 is passed as is.
-											v.WriteField(ChangeCsvDelimiter(GpsRecordV1.GetHeaderText(0), delimiter), false);
-											v.NextRecord();
+											csv.WriteField(ChangeCsvDelimiter(GpsRecordV1.GetHeaderText(0), delimiter), false);
+											csv.NextRecord();
 										}
-										header.WriteHeader(v, DateFormat, timeIsUTC);
+										header.WriteHeader(csv, DateFormat, timeIsUTC);
 										GpsRecordV1 = DatalogGpsRecordV1.FromByteArray(dataArray, index * bytesPerSector);
-										GpsRecordV1.WriteLogData(v, DateFormat);
+										GpsRecordV1.WriteLogData(csv, DateFormat);
 									}
 									break;
 								case logFiles_record_e.GPS_V2:
@@ -370,13 +370,13 @@ namespace dorriFen
 										if (headerDone[(uint)header.type] == false)
 										{
 											headerDone[(uint)header.type] = true;
-											v.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
-											v.WriteField(ChangeCsvDelimiter(GpsRecordV2.GetHeaderText(), delimiter), false);
-											v.NextRecord();
+											csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
+											csv.WriteField(ChangeCsvDelimiter(GpsRecordV2.GetHeaderText(), delimiter), false);
+											csv.NextRecord();
 										}
-										header.WriteHeader(v, DateFormat, timeIsUTC);
+										header.WriteHeader(csv, DateFormat, timeIsUTC);
 										GpsRecordV2 = DatalogGpsRecordV2.FromByteArray(dataArray, index * bytesPerSector);
-										GpsRecordV2.WriteLogData(v, DateFormat);
+										GpsRecordV2.WriteLogData(csv, DateFormat);
 									}
 									break;
 								case logFiles_record_e.GPS_V3:
@@ -384,13 +384,13 @@ namespace dorriFen
 										if (headerDone[(uint)header.type] == false)
 										{
 											headerDone[(uint)header.type] = true;
-											v.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
-											v.WriteField(ChangeCsvDelimiter(GpsRecordV3.GetHeaderText(), delimiter), false);
-											v.NextRecord();
+											csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
+											csv.WriteField(ChangeCsvDelimiter(GpsRecordV3.GetHeaderText(), delimiter), false);
+											csv.NextRecord();
 										}
-										header.WriteHeader(v, DateFormat, timeIsUTC);
+										header.WriteHeader(csv, DateFormat, timeIsUTC);
 										GpsRecordV3 = DatalogGpsRecordV3.FromByteArray(dataArray, index * bytesPerSector);
-										GpsRecordV3.WriteLogData(v, DateFormat);
+										GpsRecordV3.WriteLogData(csv, DateFormat);
 									}
 									break;
 								case logFiles_record_e.GPS_V4:
@@ -398,13 +398,13 @@ namespace dorriFen
 										if (headerDone[(uint)header.type] == false)
 										{
 											headerDone[(uint)header.type] = true;
-											v.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
-											v.WriteField(ChangeCsvDelimiter(GpsRecordV4.GetHeaderText(), delimiter), false);
-											v.NextRecord();
+											csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
+											csv.WriteField(ChangeCsvDelimiter(GpsRecordV4.GetHeaderText(), delimiter), false);
+											csv.NextRecord();
 										}
-										header.WriteHeader(v, DateFormat, timeIsUTC);
+										header.WriteHeader(csv, DateFormat, timeIsUTC);
 										GpsRecordV4 = DatalogGpsRecordV4.FromByteArray(dataArray, index * bytesPerSector);
-										GpsRecordV4.WriteLogData(v, DateFormat);
+										GpsRecordV4.WriteLogData(csv, DateFormat);
 
 									}
 									break;
@@ -413,13 +413,13 @@ namespace dorriFen
 										if (headerDone[(uint)header.type] == false)
 										{
 											headerDone[(uint)header.type] = true;
-											v.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
-											v.WriteField(ChangeCsvDelimiter(GpsRecordV5.GetHeaderText(), delimiter), false);
-											v.NextRecord();
+											csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
+											csv.WriteField(ChangeCsvDelimiter(GpsRecordV5.GetHeaderText(), delimiter), false);
+											csv.NextRecord();
 										}
-										header.WriteHeader(v, DateFormat, timeIsUTC);
+										header.WriteHeader(csv, DateFormat, timeIsUTC);
 										GpsRecordV5 = DatalogGpsRecordV5.FromByteArray(dataArray, index * bytesPerSector);
-										GpsRecordV5.WriteLogData(v, DateFormat);
+										GpsRecordV5.WriteLogData(csv, DateFormat);
 									}
 									break;
 
@@ -428,13 +428,13 @@ namespace dorriFen
 										if (headerDone[(uint)header.type] == false)
 										{
 											headerDone[(uint)header.type] = true;
-											v.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
-											v.WriteField(ChangeCsvDelimiter(WarningsRecordV1.GetHeaderText(), delimiter), false);
-											v.NextRecord();
+											csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
+											csv.WriteField(ChangeCsvDelimiter(WarningsRecordV1.GetHeaderText(), delimiter), false);
+											csv.NextRecord();
 										}
-										header.WriteHeader(v, DateFormat, timeIsUTC);
+										header.WriteHeader(csv, DateFormat, timeIsUTC);
 										WarningsRecordV1 = DatalogWarningsRecordV1.FromByteArray(dataArray, index * bytesPerSector);
-										WarningsRecordV1.WriteLogData(v);
+										WarningsRecordV1.WriteLogData(csv);
 									}
 									break;
 
@@ -443,13 +443,13 @@ namespace dorriFen
 										if (headerDone[(uint)header.type] == false)
 										{
 											headerDone[(uint)header.type] = true;
-											v.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
-											v.WriteField(ChangeCsvDelimiter(WarningsRecordV2.GetHeaderText(), delimiter), false);
-											v.NextRecord();
+											csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
+											csv.WriteField(ChangeCsvDelimiter(WarningsRecordV2.GetHeaderText(), delimiter), false);
+											csv.NextRecord();
 										}
-										header.WriteHeader(v, DateFormat, timeIsUTC);
+										header.WriteHeader(csv, DateFormat, timeIsUTC);
 										WarningsRecordV2 = DatalogWarningsRecordV2.FromByteArray(dataArray, index * bytesPerSector);
-										WarningsRecordV2.WriteLogData(v);
+										WarningsRecordV2.WriteLogData(csv);
 									}
 									break;
 								case logFiles_record_e.WARNINGS_V3:
@@ -457,13 +457,13 @@ namespace dorriFen
 										if (headerDone[(uint)header.type] == false)
 										{
 											headerDone[(uint)header.type] = true;
-											v.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
-											v.WriteField(ChangeCsvDelimiter(WarningsRecordV3.GetHeaderText(), delimiter), false);
-											v.NextRecord();
+											csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
+											csv.WriteField(ChangeCsvDelimiter(WarningsRecordV3.GetHeaderText(), delimiter), false);
+											csv.NextRecord();
 										}
-										header.WriteHeader(v, DateFormat, timeIsUTC);
+										header.WriteHeader(csv, DateFormat, timeIsUTC);
 										WarningsRecordV3 = DatalogWarningsRecordV3.FromByteArray(dataArray, index * bytesPerSector);
-										WarningsRecordV3.WriteLogData(v);
+										WarningsRecordV3.WriteLogData(csv);
 									}
 									break;
 								case logFiles_record_e.WARNINGS:
@@ -471,13 +471,13 @@ namespace dorriFen
 										if (headerDone[(uint)header.type] == false)
 										{
 											headerDone[(uint)header.type] = true;
-											v.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
-											v.WriteField(ChangeCsvDelimiter(WarningsRecordV4.GetHeaderText(), delimiter), false);
-											v.NextRecord();
+											csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
+											csv.WriteField(ChangeCsvDelimiter(WarningsRecordV4.GetHeaderText(), delimiter), false);
+											csv.NextRecord();
 										}
-										header.WriteHeader(v, DateFormat, timeIsUTC);
+										header.WriteHeader(csv, DateFormat, timeIsUTC);
 										WarningsRecordV4 = DatalogWarningsRecordV4.FromByteArray(dataArray, index * bytesPerSector);
-										WarningsRecordV4.WriteLogData(v);
+										WarningsRecordV4.WriteLogData(csv);
 									}
 									break;
 
@@ -486,13 +486,13 @@ namespace dorriFen
 										if (headerDone[(uint)header.type] == false)
 										{
 											headerDone[(uint)header.type] = true;
-											v.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
-											v.WriteField(ChangeCsvDelimiter(NewSurveyRecordV1.GetHeaderText(), delimiter), false);
-											v.NextRecord();
+											csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
+											csv.WriteField(ChangeCsvDelimiter(NewSurveyRecordV1.GetHeaderText(), delimiter), false);
+											csv.NextRecord();
 										}
-										header.WriteHeader(v, DateFormat, timeIsUTC);
+										header.WriteHeader(csv, DateFormat, timeIsUTC);
 										NewSurveyRecordV1 = DatalogNewSurveyRecordV1.FromByteArray(dataArray, index * bytesPerSector);
-										NewSurveyRecordV1.WriteLogData(v);
+										NewSurveyRecordV1.WriteLogData(csv);
 									}
 									break;
 
@@ -501,17 +501,17 @@ namespace dorriFen
 										if (headerDone[(uint)header.type] == false)
 										{
 											headerDone[(uint)header.type] = true;
-											v.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
+											csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
 											// Locate, marker and defect-mapper headers include the
 											// current length-unit label, so the units named in the
 											// header row must agree with the units the rows are
 											// written in.
-											v.WriteField(ChangeCsvDelimiter(LocateRecordV1.GetHeaderText(Displacement.getLengthUnitsStr()), delimiter), false);
-											v.NextRecord();
+											csv.WriteField(ChangeCsvDelimiter(LocateRecordV1.GetHeaderText(Displacement.getLengthUnitsStr()), delimiter), false);
+											csv.NextRecord();
 										}
-										header.WriteHeader(v, DateFormat, timeIsUTC);
+										header.WriteHeader(csv, DateFormat, timeIsUTC);
 										LocateRecordV1 = DatalogLocateRecordV1.FromByteArray(dataArray, index * bytesPerSector);
-										LocateRecordV1.WriteLogData(v, tempDistanceUnits);
+										LocateRecordV1.WriteLogData(csv, tempDistanceUnits);
 									}
 									break;
 
@@ -520,13 +520,13 @@ namespace dorriFen
 										if (headerDone[(uint)header.type] == false)
 										{
 											headerDone[(uint)header.type] = true;
-											v.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
-											v.WriteField(ChangeCsvDelimiter(LocateRecordV2.GetHeaderText(Displacement.getLengthUnitsStr()), delimiter), false);
-											v.NextRecord();
+											csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
+											csv.WriteField(ChangeCsvDelimiter(LocateRecordV2.GetHeaderText(Displacement.getLengthUnitsStr()), delimiter), false);
+											csv.NextRecord();
 										}
-										header.WriteHeader(v, DateFormat, timeIsUTC);
+										header.WriteHeader(csv, DateFormat, timeIsUTC);
 										LocateRecordV2 = DatalogLocateRecordV2.FromByteArray(dataArray, index * bytesPerSector);
-										LocateRecordV2.WriteLogData(v, tempDistanceUnits);
+										LocateRecordV2.WriteLogData(csv, tempDistanceUnits);
 									}
 									break;
 
@@ -535,14 +535,14 @@ namespace dorriFen
 										if (headerDone[(uint)header.type] == false)
 										{
 											headerDone[(uint)header.type] = true;
-											v.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
-											v.WriteField(ChangeCsvDelimiter(LocateRecordV3.GetHeaderText(Displacement.getLengthUnitsStr()), delimiter), false);
-											v.NextRecord();
+											csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
+											csv.WriteField(ChangeCsvDelimiter(LocateRecordV3.GetHeaderText(Displacement.getLengthUnitsStr()), delimiter), false);
+											csv.NextRecord();
 										}
-										header.WriteHeader(v, DateFormat, timeIsUTC);
+										header.WriteHeader(csv, DateFormat, timeIsUTC);
 
 										LocateRecordV3 = DatalogLocateRecordV3.FromByteArray(dataArray, index * bytesPerSector);
-										LocateRecordV3.WriteLogData(v, tempDistanceUnits);
+										LocateRecordV3.WriteLogData(csv, tempDistanceUnits);
 									}
 									break;
 
@@ -551,16 +551,16 @@ namespace dorriFen
 										if (headerDone[(uint)header.type] == false)
 										{
 											headerDone[(uint)header.type] = true;
-											v.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
-											v.WriteField(ChangeCsvDelimiter(LocateRecordV4.GetHeaderText(Displacement.getLengthUnitsStr()), delimiter), false);
-											v.NextRecord();
+											csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
+											csv.WriteField(ChangeCsvDelimiter(LocateRecordV4.GetHeaderText(Displacement.getLengthUnitsStr()), delimiter), false);
+											csv.NextRecord();
 										}
-										header.WriteHeader(v, DateFormat, timeIsUTC);
+										header.WriteHeader(csv, DateFormat, timeIsUTC);
 										LocateRecordV4 = DatalogLocateRecordV4.FromByteArray(dataArray, index * bytesPerSector);
 										// Unlike the earlier locate versions, this writes using
 										// the live DistanceUnits property rather than the value
 										// captured at the start of the export.
-										LocateRecordV4.WriteLogData(v, DistanceUnits);
+										LocateRecordV4.WriteLogData(csv, DistanceUnits);
 									}
 									break;
 
@@ -569,13 +569,13 @@ namespace dorriFen
 										if (headerDone[(uint)header.type] == false)
 										{
 											headerDone[(uint)header.type] = true;
-											v.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
-											v.WriteField(ChangeCsvDelimiter(LocateRecordV5.GetHeaderText(Displacement.getLengthUnitsStr()), delimiter), false);
-											v.NextRecord();
+											csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
+											csv.WriteField(ChangeCsvDelimiter(LocateRecordV5.GetHeaderText(Displacement.getLengthUnitsStr()), delimiter), false);
+											csv.NextRecord();
 										}
-										header.WriteHeader(v, DateFormat, timeIsUTC);
+										header.WriteHeader(csv, DateFormat, timeIsUTC);
 										LocateRecordV5 = DatalogLocateRecordV5.FromByteArray(dataArray, index * bytesPerSector);
-										LocateRecordV5.WriteLogData(v, DistanceUnits);
+										LocateRecordV5.WriteLogData(csv, DistanceUnits);
 									}
 									break;
 
@@ -584,13 +584,13 @@ namespace dorriFen
 										if (headerDone[(uint)header.type] == false)
 										{
 											headerDone[(uint)header.type] = true;
-											v.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
-											v.WriteField(ChangeCsvDelimiter(AFrameRecordV1.GetHeaderText(), delimiter), false);
-											v.NextRecord();
+											csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
+											csv.WriteField(ChangeCsvDelimiter(AFrameRecordV1.GetHeaderText(), delimiter), false);
+											csv.NextRecord();
 										}
-										header.WriteHeader(v, DateFormat, timeIsUTC);
+										header.WriteHeader(csv, DateFormat, timeIsUTC);
 										AFrameRecordV1 = DatalogAFrameRecordV1.FromByteArray(dataArray, index * bytesPerSector);
-										AFrameRecordV1.WriteLogData(v);
+										AFrameRecordV1.WriteLogData(csv);
 									}
 									break;
 
@@ -599,13 +599,13 @@ namespace dorriFen
 										if (headerDone[(uint)header.type] == false)
 										{
 											headerDone[(uint)header.type] = true;
-											v.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
-											v.WriteField(ChangeCsvDelimiter(AFrameRecordV2.GetHeaderText(), delimiter), false);
-											v.NextRecord();
+											csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
+											csv.WriteField(ChangeCsvDelimiter(AFrameRecordV2.GetHeaderText(), delimiter), false);
+											csv.NextRecord();
 										}
-										header.WriteHeader(v, DateFormat, timeIsUTC);
+										header.WriteHeader(csv, DateFormat, timeIsUTC);
 										AFrameRecordV2 = DatalogAFrameRecordV2.FromByteArray(dataArray, index * bytesPerSector);
-										AFrameRecordV2.WriteLogData(v);
+										AFrameRecordV2.WriteLogData(csv);
 									}
 									break;
 
@@ -614,13 +614,13 @@ namespace dorriFen
 										if (headerDone[(uint)header.type] == false)
 										{
 											headerDone[(uint)header.type] = true;
-											v.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
-											v.WriteField(ChangeCsvDelimiter(MarkerRecordV1.GetHeaderText(Displacement.getLengthUnitsStr()), delimiter), false);
-											v.NextRecord();
+											csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
+											csv.WriteField(ChangeCsvDelimiter(MarkerRecordV1.GetHeaderText(Displacement.getLengthUnitsStr()), delimiter), false);
+											csv.NextRecord();
 										}
-										header.WriteHeader(v, DateFormat, timeIsUTC);
+										header.WriteHeader(csv, DateFormat, timeIsUTC);
 										MarkerRecordV1 = DatalogMarkerRecordV1.FromByteArray(dataArray, index * bytesPerSector);
-										MarkerRecordV1.WriteLogData(v, tempDistanceUnits);
+										MarkerRecordV1.WriteLogData(csv, tempDistanceUnits);
 									}
 									break;
 
@@ -629,13 +629,13 @@ namespace dorriFen
 										if (headerDone[(uint)header.type] == false)
 										{
 											headerDone[(uint)header.type] = true;
-											v.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
-											v.WriteField(ChangeCsvDelimiter(MarkerRecordV2.GetHeaderText(Displacement.getLengthUnitsStr()), delimiter), false);
-											v.NextRecord();
+											csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
+											csv.WriteField(ChangeCsvDelimiter(MarkerRecordV2.GetHeaderText(Displacement.getLengthUnitsStr()), delimiter), false);
+											csv.NextRecord();
 										}
-										header.WriteHeader(v, DateFormat, timeIsUTC);
+										header.WriteHeader(csv, DateFormat, timeIsUTC);
 										MarkerRecordV2 = DatalogMarkerRecordV2.FromByteArray(dataArray, index * bytesPerSector);
-										MarkerRecordV2.WriteLogData(v, tempDistanceUnits);
+										MarkerRecordV2.WriteLogData(csv, tempDistanceUnits);
 									}
 									break;
 
@@ -644,13 +644,13 @@ namespace dorriFen
 										if (headerDone[(uint)header.type] == false)
 										{
 											headerDone[(uint)header.type] = true;
-											v.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
-											v.WriteField(ChangeCsvDelimiter(DmRecordV1.GetHeaderText(Displacement.getLengthUnitsStr()), delimiter), false);
-											v.NextRecord();
+											csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
+											csv.WriteField(ChangeCsvDelimiter(DmRecordV1.GetHeaderText(Displacement.getLengthUnitsStr()), delimiter), false);
+											csv.NextRecord();
 										}
-										header.WriteHeader(v, DateFormat, timeIsUTC);
+										header.WriteHeader(csv, DateFormat, timeIsUTC);
 										DmRecordV1 = DatalogDmRecordV1.FromByteArray(dataArray, index * bytesPerSector);
-										DmRecordV1.WriteLogData(v, tempDistanceUnits);
+										DmRecordV1.WriteLogData(csv, tempDistanceUnits);
 									}
 									break;
 
@@ -659,13 +659,13 @@ namespace dorriFen
 										if (headerDone[(uint)header.type] == false)
 										{
 											headerDone[(uint)header.type] = true;
-											v.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
-											v.WriteField(ChangeCsvDelimiter(DmRecordV2.GetHeaderText(Displacement.getLengthUnitsStr()), delimiter), false);
-											v.NextRecord();
+											csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
+											csv.WriteField(ChangeCsvDelimiter(DmRecordV2.GetHeaderText(Displacement.getLengthUnitsStr()), delimiter), false);
+											csv.NextRecord();
 										}
-										header.WriteHeader(v, DateFormat, timeIsUTC);
+										header.WriteHeader(csv, DateFormat, timeIsUTC);
 										DmRecordV2 = DatalogDmRecordV2.FromByteArray(dataArray, index * bytesPerSector);
-										DmRecordV2.WriteLogData(v, tempDistanceUnits);
+										DmRecordV2.WriteLogData(csv, tempDistanceUnits);
 									}
 									break;
 
@@ -676,13 +676,13 @@ namespace dorriFen
 										if (headerDone[(uint)header.type] == false)
 										{
 											headerDone[(uint)header.type] = true;
-											v.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
-											v.WriteField(ChangeCsvDelimiter(WalkBackRecordV1.GetHeaderText(), delimiter), false);
-											v.NextRecord();
+											csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
+											csv.WriteField(ChangeCsvDelimiter(WalkBackRecordV1.GetHeaderText(), delimiter), false);
+											csv.NextRecord();
 										}
-										header.WriteHeader(v, DateFormat, timeIsUTC);
+										header.WriteHeader(csv, DateFormat, timeIsUTC);
 										WalkBackRecordV1 = DatalogWalkBackRecordV1.FromByteArray(dataArray, index * bytesPerSector);
-										WalkBackRecordV1.WriteLogData(v);
+										WalkBackRecordV1.WriteLogData(csv);
 									}
 
 
@@ -694,13 +694,13 @@ namespace dorriFen
 										if (headerDone[(uint)header.type] == false)
 										{
 											headerDone[(uint)header.type] = true;
-											v.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
-											v.WriteField(ChangeCsvDelimiter(WalkBackRecordV2.GetHeaderText(), delimiter), false);
-											v.NextRecord();
+											csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
+											csv.WriteField(ChangeCsvDelimiter(WalkBackRecordV2.GetHeaderText(), delimiter), false);
+											csv.NextRecord();
 										}
-										header.WriteHeader(v, DateFormat, timeIsUTC);
+										header.WriteHeader(csv, DateFormat, timeIsUTC);
 										WalkBackRecordV2 = DatalogWalkBackRecordV2.FromByteArray(dataArray, index * bytesPerSector);
-										WalkBackRecordV2.WriteLogData(v);
+										WalkBackRecordV2.WriteLogData(csv);
 									}
 									break;
 
@@ -710,13 +710,13 @@ namespace dorriFen
 										if (headerDone[(uint)header.type] == false)
 										{
 											headerDone[(uint)header.type] = true;
-											v.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
-											v.WriteField(ChangeCsvDelimiter(FeatureRecordV1.GetHeaderText(), delimiter), false);
-											v.NextRecord();
+											csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
+											csv.WriteField(ChangeCsvDelimiter(FeatureRecordV1.GetHeaderText(), delimiter), false);
+											csv.NextRecord();
 										}
-										header.WriteHeader(v, DateFormat, timeIsUTC);
+										header.WriteHeader(csv, DateFormat, timeIsUTC);
 										FeatureRecordV1 = DatalogFeatureRecordV1.FromByteArray(dataArray, index * bytesPerSector);
-										FeatureRecordV1.WriteLogData(v);
+										FeatureRecordV1.WriteLogData(csv);
 									}
 									break;
 
@@ -728,13 +728,13 @@ namespace dorriFen
 										if (headerDone[(uint)header.type] == false)
 										{
 											headerDone[(uint)header.type] = true;
-											v.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
-											v.WriteField(ChangeCsvDelimiter(LogDeletedRecordV1.GetHeaderText(), delimiter), false);
-											v.NextRecord();
+											csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
+											csv.WriteField(ChangeCsvDelimiter(LogDeletedRecordV1.GetHeaderText(), delimiter), false);
+											csv.NextRecord();
 										}
-										header.WriteHeader(v, DateFormat, timeIsUTC);
+										header.WriteHeader(csv, DateFormat, timeIsUTC);
 										LogDeletedRecordV1 = DatalogLogDeletedRecord.FromByteArray(dataArray, index * bytesPerSector);
-										LogDeletedRecordV1.WriteLogData(v);
+										LogDeletedRecordV1.WriteLogData(csv);
 									}
 									break;
 
@@ -743,13 +743,13 @@ namespace dorriFen
 										if (headerDone[(uint)header.type] == false)
 										{
 											headerDone[(uint)header.type] = true;
-											v.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
-											v.WriteField(ChangeCsvDelimiter(DftRecordV1.GetHeaderText(), delimiter), false);
-											v.NextRecord();
+											csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(header.type, GetTimeRefStr()), delimiter), false);        //Fill in header with real data
+											csv.WriteField(ChangeCsvDelimiter(DftRecordV1.GetHeaderText(), delimiter), false);
+											csv.NextRecord();
 										}
-										header.WriteHeader(v, DateFormat, timeIsUTC);
+										header.WriteHeader(csv, DateFormat, timeIsUTC);
 										DftRecordV1 = DatalogDftRecordV1.FromByteArray(dataArray, index * bytesPerSector);
-										DftRecordV1.WriteLogData(v);
+										DftRecordV1.WriteLogData(csv);
 									}
 									break;
 
@@ -757,7 +757,7 @@ namespace dorriFen
 							// This ends the row for every CRC-valid record, including the data
 							// fields written inside the switch. Removing it would join consecutive
 							// records onto one line.
-							v.NextRecord();
+							csv.NextRecord();
 						}
 					}//for
 
@@ -771,7 +771,7 @@ namespace dorriFen
 					start_sector = start_sector + recordsActuallyRead;
 				} while (sector_count > 0);
 
-				return (actualCount);
+				return (requestedCount);
 
 			}//textwrite
 

@@ -44,7 +44,7 @@ namespace dorriFen
         /// </summary>
         private int SaveXlsFormat(string fileName, int start, int count)
         {
-            int breakLimit = start;
+            int nextStart = start;
             int logsToRead = count;
             // Flags and header state are cleared at the start so that each export begins fresh.
             // Without this, a second export in the same session would write no column header rows.
@@ -107,7 +107,7 @@ namespace dorriFen
             // negative.
             do
             {
-                int numRecords = getLogs(breakLimit, logsToRead);
+                int numRecords = getLogs(nextStart, logsToRead);
 
                 for (bufferIndex = 0; bufferIndex < numRecords; bufferIndex++)
                 {
@@ -867,7 +867,7 @@ namespace dorriFen
                 // The next read starts after the records actually returned by this pass. This
                 // keeps the device position in step with what was read rather than with the buffer
                 // size.
-                breakLimit = breakLimit + numRecords;
+                nextStart = nextStart + numRecords;
 
             } while (logsToRead > 0);
 

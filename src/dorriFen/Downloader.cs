@@ -206,7 +206,7 @@ namespace dorriFen
                     if (bRetCode)
                         bRetCode = CheckFlashCrc();
                     if (bRetCode)
-                        bRetCode = ProgamPointer();
+                        bRetCode = ProgramPointer();
                 }
                 else
                 {
@@ -632,8 +632,8 @@ namespace dorriFen
         }
         #endregion
 
-        #region ProgamPointer
-        private bool ProgamPointer()
+        #region ProgramPointer
+        private bool ProgramPointer()
         {
             bool bRetCode;
 

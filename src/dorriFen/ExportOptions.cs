@@ -33,21 +33,21 @@ namespace dorriFen
 
                     try
                     {
-                        GeoTiff gt2 = new GeoTiff(advanced.localGeoTiffFilename);
+                        GeoTiff geoTiff = new GeoTiff(advanced.localGeoTiffFilename);
 
-                        float elevation = gt2.GetElevationAtLatLon(gpslog.latitude, gpslog.longitude);
+                        float modelSeparation = geoTiff.GetElevationAtLatLon(gpslog.latitude, gpslog.longitude);
 
                         // The model returns the geoid separation at this position, so MSL + old
                         // separation gives ellipsoid height, and subtracting the model value
                         // re-references the height to the new geoid. Example: 100 m MSL with a 30
                         // m separation and a model value of 28 m gives 102 m.
-                        float hEllip = hMSL + geoidSep - elevation;
+                        float newMslHeight = hMSL + geoidSep - modelSeparation;
 
-                        gpslog.altitudeMSLMetres = hEllip;
+                        gpslog.altitudeMSLMetres = newMslHeight;
                         // The model value replaces the receiver's separation so that
                         // AboveEllipsoid output (height + separation) still gives the same
                         // ellipsoid height.
-                        gpslog.geoidSeparationMetres = elevation;
+                        gpslog.geoidSeparationMetres = modelSeparation;
                     }
                     catch (System.ArgumentOutOfRangeException)
                     {
@@ -99,14 +99,14 @@ namespace dorriFen
                     // Downloaded tiles are cached under the library folder.
                     string strLocalCache = Path.Combine(LibraryFolder(), "CacheChk");
 
-                    GeoTiff gt2 = new GeoTiff(new Uri(strCdnURL), strLocalCache);
+                    GeoTiff geoTiff = new GeoTiff(new Uri(strCdnURL), strLocalCache);
 
-                    float elevation = gt2.GetElevationAtLatLon(gpslog.latitude, gpslog.longitude);
+                    float modelSeparation = geoTiff.GetElevationAtLatLon(gpslog.latitude, gpslog.longitude);
 
-                    float hEllip = hMSL + geoidSep - elevation;
+                    float newMslHeight = hMSL + geoidSep - modelSeparation;
 
-                    gpslog.altitudeMSLMetres = hEllip;
-                    gpslog.geoidSeparationMetres = elevation;
+                    gpslog.altitudeMSLMetres = newMslHeight;
+                    gpslog.geoidSeparationMetres = modelSeparation;
                 }
                 catch (System.ArgumentOutOfRangeException)
                 {
@@ -214,16 +214,16 @@ namespace dorriFen
                     decimalDegrees = Math.Abs(decimalDegrees);
                     int wholeDegrees = (int)decimalDegrees;
                     double remainderMinutes = ((decimalDegrees - wholeDegrees) * 60);
-                    float wholeMinutes = (float)remainderMinutes;
-                    float wholeSeconds = (float)((wholeMinutes - (int)wholeMinutes) * 60d);
+                    float minutes = (float)remainderMinutes;
+                    float seconds = (float)((minutes - (int)minutes) * 60d);
 
                     if (more.lat_long_fmt == DatalogLatLongFormat.DM)
                     {
-                        Result = string.Format("{0}{1}{2}'{3}", wholeDegrees, degrees, wholeMinutes.ToString("F5", f), direction);
+                        Result = string.Format("{0}{1}{2}'{3}", wholeDegrees, degrees, minutes.ToString("F5", f), direction);
                     }
                     else
                     {
-                        Result = string.Format("{0}{1}{2}'{3}\"{4}", wholeDegrees, degrees, (int)wholeMinutes, wholeSeconds.ToString("F4", f), direction);
+                        Result = string.Format("{0}{1}{2}'{3}\"{4}", wholeDegrees, degrees, (int)minutes, seconds.ToString("F4", f), direction);
                     }
                     return Result;
             }

@@ -79,7 +79,7 @@ namespace dorriFen
             // File version in which this page first appears.
             PageIntroducedAtFileVersion = 4;
             // Flash address on the device where this page is written on download.
-            locatorTargetAddres = 0x790000;  // ADDR_FLASH_CONFIG_2.  Could change in the future
+            locatorTargetAddress = 0x790000;  // ADDR_FLASH_CONFIG_2.  Could change in the future
             browseDirectory = Settings.Default.browseDirFeatureLog;
             ClearData();
             validXmlData = false;
@@ -93,11 +93,11 @@ namespace dorriFen
 
             for (int i = 0; i < featureDefinitions.Count; i++)
             {
-                var featurePair = featureDefinitions[i];
+                var feature = featureDefinitions[i];
 
-                TreeMenuItem tmiPnt = new TreeMenuItem() { Title = featurePair.Name };
+                TreeMenuItem tmiPnt = new TreeMenuItem() { Title = feature.Name };
 
-                for (int r = 0; r < featurePair.StringAttributes.Count; r++)
+                for (int r = 0; r < feature.StringAttributes.Count; r++)
                 {
                     var stringAttribute = featureDefinitions[i].StringAttributes[r];
 
@@ -110,7 +110,7 @@ namespace dorriFen
                     }
                 }
 
-                for (int r = 0; r < featurePair.ListAttributes.Count; r++)
+                for (int r = 0; r < feature.ListAttributes.Count; r++)
                 {
                     var listAttribute = featureDefinitions[i].ListAttributes[r];
 
@@ -122,7 +122,7 @@ namespace dorriFen
                     tmiPnt.Items.Add(tmiLI);
                 }
 
-                for (int r = 0; r < featurePair.StringAttributes.Count; r++)
+                for (int r = 0; r < feature.StringAttributes.Count; r++)
                 {
                     var stringAttribute = featureDefinitions[i].StringAttributes[r];
 
@@ -353,39 +353,39 @@ namespace dorriFen
 
             for (int i = 0; i < featureCount; i++)
             {
-                var featurePair = featureDefinitions[i];
+                var feature = featureDefinitions[i];
 
-                updateLongest(featurePair.Name, ref longestFeatureName, ref nameLength);
+                updateLongest(feature.Name, ref longestFeatureName, ref nameLength);
 
                 // string has been registered
-                if (featureCodes.Contains(featurePair.Code))
+                if (featureCodes.Contains(feature.Code))
                 {
                     notUnique = true;
-                    notUniqueName = featurePair.Code;
+                    notUniqueName = feature.Code;
                 }
                 else
                 {
-                    featureCodes.Add(featurePair.Code);
-                    updateLongest(featurePair.Code, ref longestFeatureCode, ref codeLength);
+                    featureCodes.Add(feature.Code);
+                    updateLongest(feature.Code, ref longestFeatureCode, ref codeLength);
                 }
 
                 // summary attributes and max
-                int tmp = featurePair.ListAttributes.Count + featurePair.StringAttributes.Count;
+                int tmp = feature.ListAttributes.Count + feature.StringAttributes.Count;
                 totalAttributes += tmp;
                 if (tmp > maxAttributes)
                 {
                     maxAttributes = tmp;
-                    maxAttributesName = featurePair.Name;
+                    maxAttributesName = feature.Name;
                 }
 
                 List<string> combinedListString = new List<string>();
-                for (int j = 0; j < featurePair.ListAttributes.Count; j++)
+                for (int j = 0; j < feature.ListAttributes.Count; j++)
                 {
-                    attributeNames.Add(featurePair.ListAttributes[j].Name);
-                    combinedListString.Add(featurePair.ListAttributes[j].Name);
+                    attributeNames.Add(feature.ListAttributes[j].Name);
+                    combinedListString.Add(feature.ListAttributes[j].Name);
 
-                    updateLongest(featurePair.ListAttributes[j].Name, ref longestListAttributeName, ref attributeNameLength);
-                    updateLongest(featurePair.ListAttributes[j].Description, ref longestListAttributeDescription, ref attribDescLength);
+                    updateLongest(feature.ListAttributes[j].Name, ref longestListAttributeName, ref attributeNameLength);
+                    updateLongest(feature.ListAttributes[j].Description, ref longestListAttributeDescription, ref attribDescLength);
 
                     ListAttribute listAttributes = featureDefinitions[i].ListAttributes[j];
 
@@ -394,7 +394,7 @@ namespace dorriFen
                     if (listAttributes.AttributeItems.Count > maxItems)
                     {
                         maxItems = listAttributes.AttributeItems.Count;
-                        maxItemsName = featurePair.Name + "/" + listAttributes.Name;
+                        maxItemsName = feature.Name + "/" + listAttributes.Name;
                     }
 
                     for (int k = 0; k < listAttributes.AttributeItems.Count; k++)
@@ -403,14 +403,14 @@ namespace dorriFen
                     }
                 }
 
-                for (int j = 0; j < featurePair.StringAttributes.Count; j++)
+                for (int j = 0; j < feature.StringAttributes.Count; j++)
                 {
-                    attributeNames.Add(featurePair.StringAttributes[j].Name);
-                    combinedListString.Add(featurePair.StringAttributes[j].Name);
+                    attributeNames.Add(feature.StringAttributes[j].Name);
+                    combinedListString.Add(feature.StringAttributes[j].Name);
 
-                    updateLongest(featurePair.StringAttributes[j].Name, ref longestStringAttributeName, ref attributeNameLength);
-                    updateLongest(featurePair.StringAttributes[j].Description, ref longestStringAttributeDescription, ref attribDescLength);
-                    updateLongest(featurePair.StringAttributes[j].Size, featurePair.StringAttributes[j].Name, ref longestStringAttributes, ref stringAttributeLength);
+                    updateLongest(feature.StringAttributes[j].Name, ref longestStringAttributeName, ref attributeNameLength);
+                    updateLongest(feature.StringAttributes[j].Description, ref longestStringAttributeDescription, ref attribDescLength);
+                    updateLongest(feature.StringAttributes[j].Size, feature.StringAttributes[j].Name, ref longestStringAttributes, ref stringAttributeLength);
                 }
 
                 // Compares every pair of attribute names within one feature. A shared prefix
@@ -424,7 +424,7 @@ namespace dorriFen
                         if (myCount > mostMatching)
                         {
                             mostMatching = myCount;
-                            mostMatchingName = featurePair.Name + "/" + combinedListString[j] + "+" + combinedListString[k];
+                            mostMatchingName = feature.Name + "/" + combinedListString[j] + "+" + combinedListString[k];
                         }
                     }
                 }
@@ -919,7 +919,7 @@ namespace dorriFen
 
                 // Bytes 6..9 hold the byte offset where the string pool starts, which is the end
                 // of the feature records. Bytes 10..11 hold the feature count.
-                UInt32 stringSizes = dataArray[6] + ((uint)dataArray[7] << 8) + ((uint)dataArray[8] << 16) + ((uint)dataArray[9] << 24);
+                UInt32 stringPoolOffset = dataArray[6] + ((uint)dataArray[7] << 8) + ((uint)dataArray[8] << 16) + ((uint)dataArray[9] << 24);
                 UInt16 numberOfFeatures = (UInt16)(dataArray[10] + (dataArray[11] << 8));
 
                 // sanity check as we know we won't have more than this
@@ -933,7 +933,7 @@ namespace dorriFen
                 // The pool is a run of NUL-terminated UTF-8 strings up to the extra zero PackData
                 // writes after the last one, the last byte of totalSizeUsed, so an empty string
                 // inside it does not end it. Strings are indexed by position, not by byte offset.
-                UInt32 pStrings = stringSizes;
+                UInt32 pStrings = stringPoolOffset;
                 while (pStrings < totalSizeUsed - 1)
                 {
                     List<byte> temp = new List<byte>();
@@ -1453,23 +1453,23 @@ namespace dorriFen
             
             foreach (FeatureDefinition fea in featureDefinitions)
             {
-                Feature featrure = new Feature();
+                Feature feature = new Feature();
 
                 index = addStringToList(fea.Name);
-                featrure.NameCharIndex = (uint)getCharIndex(index);
+                feature.NameCharIndex = (uint)getCharIndex(index);
                 index = addStringToList(fea.Code);
-                featrure.CodeCharIndex = (uint)getCharIndex(index);
+                feature.CodeCharIndex = (uint)getCharIndex(index);
 
                 int numAttrib = fea.ListAttributes.Count + fea.StringAttributes.Count;
 
-                featrure.NumberAttributes = (uint)numAttrib;
+                feature.NumberAttributes = (uint)numAttrib;
                 // Attributes for all features live in one flat list. Each feature records where
                 // its run starts and how long it is, so the add order below must match
                 // NumberAttributes.
-                featrure.FirstAttributeIndex = attribIndx;
+                feature.FirstAttributeIndex = attribIndx;
                 attribIndx += (uint)numAttrib;
 
-                cfg.FeatureLogging.Features.Add(featrure);
+                cfg.FeatureLogging.Features.Add(feature);
 
                 for (int j = 0; j < fea.StringAttributes.Count; j++)
                 {

@@ -50,7 +50,7 @@ namespace dorriFen
             // This page is only used from configuration file version 2 onwards.
             PageIntroducedAtFileVersion = 2;
             // Device address that this page is downloaded to.
-            locatorTargetAddres = 0x7FC000;
+            locatorTargetAddress = 0x7FC000;
             ConfigArea = ProtocolBufferConfig.ConfigAreaType.GeographicalOptions;
         }
 

@@ -86,23 +86,23 @@ namespace dorriFen
             }
             else
             {
-                int bitIndex = 2;
+                int byteOffset = 2;
                 for (i = 0; i < count; i++)
                 {
-                    ushort val = (ushort)(dataArray[bitIndex] + (dataArray[bitIndex + 1] << 8));
+                    ushort val = (ushort)(dataArray[byteOffset] + (dataArray[byteOffset + 1] << 8));
                     bool freqOnMenu = (val & FREQ_USER_ENABLED) == 0;
                     // A frequency can be on the key only if it is also on the menu.
                     bool freqOnKey = ((val & FREQ_USER_SELECTED) == 0) && freqOnMenu;
                     valueOptions[i].userOnMenu = freqOnMenu;
                     valueOptions[i].userOnKey = freqOnKey;
-                    bitIndex += 2;
+                    byteOffset += 2;
                 }
             }
         }
 
         public override void PackData(bool asPBformat = false)
         {
-            int i, bitIndex, count;
+            int i, byteOffset, count;
             ushort action;
             ushort checksum = 0xffff;
 
@@ -117,7 +117,7 @@ namespace dorriFen
                 ProtobufSerializer.ProtoConfigSerialize<Vloc3FrequenciesCfg>(pbCfg).CopyTo(dataArray, 0);
                 return;
             }
-            bitIndex = 2;
+            byteOffset = 2;
             for (i = 0; i < count; i++)
             {
                 action = 0x0000;
@@ -128,10 +128,10 @@ namespace dorriFen
                 // Inverting makes set flags read as zero, matching the active-low layout; e.g.
                 // menu and key both on gives 0xFFFC.
                 action = (ushort)~action;
-                dataArray[bitIndex + 0] = (byte)(action & 0xff);
-                dataArray[bitIndex + 1] = (byte)((action >> 8) & 0xff);
+                dataArray[byteOffset + 0] = (byte)(action & 0xff);
+                dataArray[byteOffset + 1] = (byte)((action >> 8) & 0xff);
                 checksum &= action;
-                bitIndex += 2;
+                byteOffset += 2;
             }
             // The AND stays 0xFFFF only when no frequency is enabled or selected; any set flag
             // writes the 0xFFFE header, otherwise the header bytes are left unchanged.

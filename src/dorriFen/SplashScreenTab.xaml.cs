@@ -273,12 +273,12 @@ namespace dorriFen
                 return;
 
             // Little-endian BMP file size from the header, e.g. bytes 36 F8 03 00 give 260150.
-            int settingsSize = dataArray[4] + (dataArray[5] << 8) + (dataArray[6] << 16) + (dataArray[7] << 24);
-            if (settingsSize > pixMaxSize)  // Limit bitmap size.
+            int bmpFileSize = dataArray[4] + (dataArray[5] << 8) + (dataArray[6] << 16) + (dataArray[7] << 24);
+            if (bmpFileSize > pixMaxSize)  // Limit bitmap size.
             {
-                settingsSize = pixMaxSize;
+                bmpFileSize = pixMaxSize;
             }
-            pixBytes = new byte[settingsSize];
+            pixBytes = new byte[bmpFileSize];
             // The BMP starts at byte 2, directly after the config word.
             Array.Copy(dataArray, 2, pixBytes, 0, pixBytes.Length);
 

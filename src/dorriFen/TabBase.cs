@@ -229,16 +229,16 @@ namespace dorriFen
     {
       bool rtnVal = true;
       // An address of 0 means there is nothing to read, so the page is assumed configured.
-      if (this.locatorTargetAddres != 0)
+      if (this.locatorTargetAddress != 0)
       {
         byte[] InputBuffer = AppManager.CallatoDeviceInstance.inputBuffer;
         AppManager.CallatoDeviceInstance.outputBuffer[0] = 0;
         byte i = 3;
         {
-          AppManager.CallatoDeviceInstance.outputBuffer[i++] = (byte)locatorTargetAddres;
-          AppManager.CallatoDeviceInstance.outputBuffer[i++] = (byte)(locatorTargetAddres >> 8);
-          AppManager.CallatoDeviceInstance.outputBuffer[i++] = (byte)(locatorTargetAddres >> 16);
-          AppManager.CallatoDeviceInstance.outputBuffer[i++] = (byte)(locatorTargetAddres >> 24);
+          AppManager.CallatoDeviceInstance.outputBuffer[i++] = (byte)locatorTargetAddress;
+          AppManager.CallatoDeviceInstance.outputBuffer[i++] = (byte)(locatorTargetAddress >> 8);
+          AppManager.CallatoDeviceInstance.outputBuffer[i++] = (byte)(locatorTargetAddress >> 16);
+          AppManager.CallatoDeviceInstance.outputBuffer[i++] = (byte)(locatorTargetAddress >> 24);
         }//opcode V5
         uint result = AppManager.CallatoDeviceInstance.HidUniversalCommand(cmdTable.command("REQ_READ_32B"), 3000);
         if (result == cmdTable.response("REQ_READ_32B"))
@@ -307,7 +307,7 @@ namespace dorriFen
       // -1 disables supervisor lock handling unless a derived page sets it to 0 or more.
       SupervisorLock = -1;
       PageIntroducedAtFileVersion = 1;
-      locatorTargetAddres = 0;
+      locatorTargetAddress = 0;
       ConfigArea = ProtocolBufferConfig.ConfigAreaType.Undefined;
 		}
 		#endregion
@@ -315,7 +315,7 @@ namespace dorriFen
 		#region Extra members that support the NeedLicense() derivative functions 
 
 		public DOWNLOAD_TARGET DownloadTarget;
-		public int locatorTargetAddres;
+		public int locatorTargetAddress;
 
     public int SupervisorLock;
 

@@ -74,8 +74,8 @@ namespace dorriFen {
             bool? result = fileDialog.ShowDialog();
             if(result == true) {
                 //save directory name 
-                FileInfo rocf = new FileInfo(fileDialog.FileName);
-                browseDirectory = rocf.DirectoryName;
+                FileInfo savedFile = new FileInfo(fileDialog.FileName);
+                browseDirectory = savedFile.DirectoryName;
                 // The chosen folder goes into settings so the next dialog opens there; this line
                 // only sets the value in memory.
                 Properties.Settings.Default.browseDirUpdateApp = browseDirectory;

@@ -31,8 +31,8 @@ namespace dorriFen
             // The download address is the documents endpoint plus the record id, e.g.
             // documents/42/download.
             string url = MyLocatorUri + "documents/";
-            string trans = (string)documentRecord["id"];
-            string remoteUri = url + trans + "/download";
+            string documentId = (string)documentRecord["id"];
+            string remoteUri = url + documentId + "/download";
 
             EPSGtable.DatumSource ss = new EPSGtable.DatumSource();
             filePath = ss.filePath;

@@ -28,8 +28,8 @@ namespace dorriFen
         public override void WebDownloadFileStart()
         {
             string url = MyLocatorUri + "documents/";
-            string trans = (string)documentRecord["id"];
-            string remoteUri = url + trans + "/download";
+            string documentId = (string)documentRecord["id"];
+            string remoteUri = url + documentId + "/download";
             
             EPSGtable.SridReader ss = new EPSGtable.SridReader();
             filePath = ss.filePath;

@@ -27,8 +27,8 @@ namespace dorriFen
         public override void WebDownloadFileStart()
         {
             string url = MyLocatorUri + "documents/";
-            string trans = (string)documentRecord["id"];
-            string remoteUri = url + trans + "/download";
+            string documentId = (string)documentRecord["id"];
+            string remoteUri = url + documentId + "/download";
             
             EPSGtable.GeoTiffTable ss = new EPSGtable.GeoTiffTable();
             // The target path comes from the table class so the download lands where the table is

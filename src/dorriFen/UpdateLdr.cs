@@ -79,8 +79,8 @@ namespace dorriFen
             else
             {
                 string url = MyLocatorUri + "documents/";
-                string trans = (string)documentRecord["id"];
-                string remoteUri = url + trans + "/download";
+                string documentId = (string)documentRecord["id"];
+                string remoteUri = url + documentId + "/download";
 
                 webClient.DownloadFileAsync(new Uri(remoteUri), filePath);
             }

@@ -183,30 +183,30 @@ namespace dorriFen
                     freqStatus += FREQ_STATUS_LO_TRACK;
                 if (this.txLinkPassive)
                     freqStatus += FREQ_STATUS_TX_LINK;
-                int index1 = Array.IndexOf<string>(bandwidthsUI, this.myBandwidth);
+                int uiIndex = Array.IndexOf<string>(bandwidthsUI, this.myBandwidth);
                 // The field holds the position in bandwidthsConfigOrder, not the display position,
                 // and an unknown or null bandwidth writes 0. For example, Wide is display index 2
                 // but config index 1, giving 0x10 before inversion; ExtraWide gives 0x40.
-                int index2 = index1 >= 0 ? Array.IndexOf<string>(bandwidthsConfigOrder, this.myBandwidth) : 0;
-                int num1 = index2 << 4;
-                int num2 = num1 & (int)FREQ_STATUS_FILTER;
-                uint num3 = freqStatus + (uint)num2;
-                int num4 = Array.IndexOf<string>(freqModes, this.myFreqMode);
-                if (num4 < 0)
-                    num4 = 0;
+                int configIndex = uiIndex >= 0 ? Array.IndexOf<string>(bandwidthsConfigOrder, this.myBandwidth) : 0;
+                int filterBits = configIndex << 4;
+                int filterField = filterBits & (int)FREQ_STATUS_FILTER;
+                uint statusWithFilter = freqStatus + (uint)filterField;
+                int modeIndex = Array.IndexOf<string>(freqModes, this.myFreqMode);
+                if (modeIndex < 0)
+                    modeIndex = 0;
                 // Radio, at index 2, gives 0x02000000 before inversion; an unknown mode writes 0.
-                int num5 = num4 << 24;
-                int num6 = num5 & (int)FREQ_STATUS_DETECTOR;
-                uint status = num3 + (uint)num6;
+                int detectorBits = modeIndex << 24;
+                int detectorField = detectorBits & (int)FREQ_STATUS_DETECTOR;
+                uint status = statusWithFilter + (uint)detectorField;
                 // Every option, filter and detector bit is stored inverted, so a chosen option is
                 // a cleared bit. The menu and key bits start set, so they come out clear here and
                 // are then set only from onMenu and onKey.
-                uint num7 = ~status;
+                uint storedStatus = ~status;
                 if (this.onMenu)
-                    num7 |= FREQ_STATUS_ENABLED;
+                    storedStatus |= FREQ_STATUS_ENABLED;
                 if (this.onKey)
-                    num7 |= FREQ_STATUS_SELECTED;
-                return num7;
+                    storedStatus |= FREQ_STATUS_SELECTED;
+                return storedStatus;
             }
             set
             {
@@ -218,33 +218,33 @@ namespace dorriFen
                 this.onKey = (freqStatus & FREQ_STATUS_SELECTED) != 0U;
                 // Invert back to match the getter, so an option reads true where its bit is
                 // cleared.
-                uint num1 = ~freqStatus;
+                uint invertedStatus = ~freqStatus;
                 // The exclusive options clear each other when set true, so if the word has several
                 // of them chosen, decoding order picks the winner: a later true flag clears
                 // earlier ones, and datasonde, decoded last of them, always wins.
-                this.sd = ((int)num1 & (int)FREQ_STATUS_SD1) != 0;
-                this.sdh = ((int)num1 & (int)FREQ_STATUS_SD2) != 0;
-                this.sis = ((int)num1 & (int)FREQ_STATUS_SSELECT) != 0;
-                this.ff8k = ((int)num1 & (int)FREQ_STATUS_8KFF) != 0;
-                this.ff = ((int)num1 & (int)FREQ_STATUS_FF_ENABLED) != 0;
-                this.lfff = ((int)num1 & (int)FREQ_STATUS_LFFF) != 0;
-                this.datasonde = ((int)num1 & (int)FREQ_STATUS_DATASONDE) != 0;
-                this.sondeOnly = ((int)num1 & (int)FREQ_STATUS_SONDE) != 0;
-                this.loTrack = ((int)num1 & (int)FREQ_STATUS_LO_TRACK) != 0;
-                this.txLinkPassive = ((int)num1 & (int)FREQ_STATUS_TX_LINK) != 0;
-                int num2 = ((int)num1 & (int)FREQ_STATUS_FILTER) >> 4;
+                this.sd = (invertedStatus & FREQ_STATUS_SD1) != 0;
+                this.sdh = (invertedStatus & FREQ_STATUS_SD2) != 0;
+                this.sis = (invertedStatus & FREQ_STATUS_SSELECT) != 0;
+                this.ff8k = (invertedStatus & FREQ_STATUS_8KFF) != 0;
+                this.ff = (invertedStatus & FREQ_STATUS_FF_ENABLED) != 0;
+                this.lfff = (invertedStatus & FREQ_STATUS_LFFF) != 0;
+                this.datasonde = (invertedStatus & FREQ_STATUS_DATASONDE) != 0;
+                this.sondeOnly = (invertedStatus & FREQ_STATUS_SONDE) != 0;
+                this.loTrack = (invertedStatus & FREQ_STATUS_LO_TRACK) != 0;
+                this.txLinkPassive = (invertedStatus & FREQ_STATUS_TX_LINK) != 0;
+                int bandwidthIndex = ((int)invertedStatus & (int)FREQ_STATUS_FILTER) >> 4;
                 // The nibble holds 0 to 15, but only 0 to 4 name a bandwidth; larger values fall
                 // back to the empty entry.
-                if ((uint)num2 >= (uint)bandwidthsConfigOrder.Length)
-                    num2 = 0;
+                if ((uint)bandwidthIndex >= (uint)bandwidthsConfigOrder.Length)
+                    bandwidthIndex = 0;
                 // Maps the configuration-order name back to its entry in BandWidths.
-                int index1 = Array.IndexOf<string>(bandwidthsUI, bandwidthsConfigOrder[num2]);
-                this.myBandwidth = bandwidthsUI[index1];
-                int num3 = ((int)num1 & (int)FREQ_STATUS_DETECTOR) >> 24;
+                int uiIndex = Array.IndexOf<string>(bandwidthsUI, bandwidthsConfigOrder[bandwidthIndex]);
+                this.myBandwidth = bandwidthsUI[uiIndex];
+                int detectorIndex = ((int)invertedStatus & (int)FREQ_STATUS_DETECTOR) >> 24;
                 // Only 0 to 3 name a mode; larger detector values fall back to the empty entry.
-                if (num3 >= this.FreqModes.Length)
-                    num3 = 0;
-                this.myFreqMode = this.FreqModes[num3];
+                if (detectorIndex >= this.FreqModes.Length)
+                    detectorIndex = 0;
+                this.myFreqMode = this.FreqModes[detectorIndex];
             }
         }
 

@@ -202,8 +202,8 @@ namespace dorriFen
                     // The array is cut or zero-padded to the typed length, so padding zeros appear
                     // as NUL characters in the string.
                     Array.Resize<byte>(ref bytesA, len);
-                    string hexString = Encoding.Default.GetString(bytesA);// inaccurate, include terminate bytes. we add a length
-                    tb_str.Text = hexString;
+                    string text = Encoding.Default.GetString(bytesA);// inaccurate, include terminate bytes. we add a length
+                    tb_str.Text = text;
                 }
                 catch (Exception ex)
                 {
