@@ -1796,7 +1796,7 @@ namespace USBLibrary
 
                     // Byte addresses from _fpgaStartAddress: the third 56-byte request asks for
                     // offset 112.
-                    getCommand.Address = _fpgaStartAddress + (UInt32)byteCount;
+                    getCommand.Address = _fpgaStartAddress + byteCount;
                     getCommand.BytesPerPacket = (byte)bPacket;
                     buffer = StructureToByteArray(getCommand);
                     _writer.Write(buffer, 0, RAW_PACKET_SIZE);

@@ -358,7 +358,7 @@ namespace dorriFen
             Ndatum_table = ds.read_Datum_file();
 
             // One extra slot: index 0 holds the RTK entry with wkid 0, ahead of the file's rows.
-            datumItems = new EPSGtable.DatumItem[Ndatum_table.Rows.Count + (int)1];
+            datumItems = new EPSGtable.DatumItem[Ndatum_table.Rows.Count + 1];
 
             datumItems[0] = new EPSGtable.DatumItem(Properties.Resources.RtkDatum, 0, "");
 
@@ -929,10 +929,10 @@ namespace dorriFen
             pb.Cloud.Datums.Clear();
             for (int i = 0; i < valueOptions[0].subMenuItems.Count; i ++)
             {
-                if ((bool)valueOptions[0].subMenuItems[i].OnMenu == true)
+                if (valueOptions[0].subMenuItems[i].OnMenu == true)
                 {
-                    uint wkid = (uint)valueOptions[0].subMenuItems[i].wkid;
-                    string title_str = (string)valueOptions[0].subMenuItems[i].subMenuItem;
+                    uint wkid = valueOptions[0].subMenuItems[i].wkid;
+                    string title_str = valueOptions[0].subMenuItems[i].subMenuItem;
 
                     DatumInfo datum = new DatumInfo()
                     {
@@ -953,7 +953,7 @@ namespace dorriFen
             if (index > 0)
                 defaultItem = (UInt16)(index - 1);          // -1 for RTK inserted item
 
-            pb.Cloud.DefaultDatum = (uint)defaultItem;
+            pb.Cloud.DefaultDatum = defaultItem;
             // Each local value maps to exactly one message value, mirroring the switch in FromPB.
             switch (settings.rat)
 			{
@@ -1250,7 +1250,7 @@ namespace dorriFen
             }
 
             // Names follow the wkid table. With two datums they start at 4096 + 4 + 8 = 4108.
-            i = DATUM_OFFSET + 4 + (int)(4 * (int)numDatums);
+            i = DATUM_OFFSET + 4 + 4 * (int)numDatums;
             int k = 0;
             // The name list ends at an empty name, which is the extra zero PackDatum writes after
             // the last name.
@@ -1321,20 +1321,20 @@ namespace dorriFen
             {
                 if (valueOptions[0].subMenuItems[l].OnMenu == true)
                 {
-                    UInt32 wkid = (UInt32)valueOptions[0].subMenuItems[l].wkid;
+                    UInt32 wkid = valueOptions[0].subMenuItems[l].wkid;
                     dataArray[i++] = (byte)(wkid & 0xff);
                     dataArray[i++] = (byte)((wkid >> 8) & 0xff);
                     dataArray[i++] = (byte)((wkid >> 16) & 0xff);
                     dataArray[i++] = (byte)((wkid >> 24) & 0xff);
 
-                    strArrayDatumNames[j] = (string)valueOptions[0].subMenuItems[l].subMenuItem;
+                    strArrayDatumNames[j] = valueOptions[0].subMenuItems[l].subMenuItem;
                     j++;
                 }
             }
 
             for (int l = 0; l < j; l++)
             {
-                string name = (string)strArrayDatumNames[l];
+                string name = strArrayDatumNames[l];
                 for (int k = 0; k < name.Length; k++)
                 {
                     char ch = name[k];
@@ -1464,7 +1464,7 @@ namespace dorriFen
 
             if (e.Row != null)
             {
-                row_index = (int)e.Row.GetIndex();
+                row_index = e.Row.GetIndex();
                 // datumItems[0] is the RTK entry, so detail row n shows the wkid of datumItems[n +
                 // 1].
                 e.Row.ToolTip = "WKID: " + datumItems[row_index + 1].wkid.ToString();

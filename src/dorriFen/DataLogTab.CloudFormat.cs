@@ -87,7 +87,7 @@ namespace dorriFen
                             // first shareable record.
                             if (surveyId == 0)
                             {
-                                logDetails = PeekLogDetails((logFiles_record_e)(header.type), log);
+                                logDetails = PeekLogDetails(header.type, log);
 
                                 //create a temporary survey
                                 surveyId = await createSurvey(serialNum, logDetails);
@@ -109,7 +109,7 @@ namespace dorriFen
                                 newSurveyNeeded = true;
                             }
 
-                            logFiles_event_e thisEvent = PeekLogEvent((logFiles_record_e)(header.type), log);
+                            logFiles_event_e thisEvent = PeekLogEvent(header.type, log);
                             // The sentinel previousEvent means the first record always counts as a
                             // new event. Either a time/date change or an event change alone is
                             // enough to close the current group.
@@ -135,7 +135,7 @@ namespace dorriFen
                                 cloudLogToEncode = PbHeader.LogType.LogUnknown;
                             }
 
-                            switch ((logFiles_record_e)(header.type))
+                            switch (header.type)
                             {
                                 // A new-survey record replaces surveyId for every record read
                                 // after it. A buffer already built keeps the SurveyId it was given

@@ -41,7 +41,7 @@ namespace dorriFen
                     if (verifyCrc(iLog))
                     {
                         header = DatalogHeader.FromByteArray(dataArray, iLog * bytesPerSector);
-                        switch ((logFiles_record_e)header.type)
+                        switch (header.type)
                         {
                             case logFiles_record_e.LOCATE_V1:
                                 LocateRecordV1 = DatalogLocateRecordV1.FromByteArray(dataArray, iLog * bytesPerSector);

@@ -105,13 +105,13 @@ namespace dorriFen
                         if (verifyCrc(idx) == true)
                         {
                             //convert data in to array structure
-                            header = DatalogHeader.FromByteArray(dataArray, (int)idx * bytesPerSector);
+                            header = DatalogHeader.FromByteArray(dataArray, idx * bytesPerSector);
                             switch (header.type)
                             {
                                 case logFiles_record_e.LOCATE_V1:
                                     {
                                         newLocateLogFound = true;
-                                        LocateRecordV1 = DatalogLocateRecordV1.FromByteArray(dataArray, (int)idx * bytesPerSector);
+                                        LocateRecordV1 = DatalogLocateRecordV1.FromByteArray(dataArray, idx * bytesPerSector);
                                         // header.timeDate counts seconds since 1970-01-01, and
                                         // DateTime ticks are 100 ns, so seconds are multiplied by
                                         // 10,000,000. For example, 86,400 s becomes
@@ -140,7 +140,7 @@ namespace dorriFen
                                 case logFiles_record_e.LOCATE_V2:
                                     {
                                         newLocateLogFound = true;
-                                        LocateRecordV2 = DatalogLocateRecordV2.FromByteArray(dataArray, (int)idx * bytesPerSector);
+                                        LocateRecordV2 = DatalogLocateRecordV2.FromByteArray(dataArray, idx * bytesPerSector);
                                         Int64 timedate = header.timeDate * 10000000L;
                                         DateTime epocDate = new DateTime(1970, 1, 1);
                                         DateTime logTime = new DateTime(timedate + epocDate.Ticks);
@@ -159,7 +159,7 @@ namespace dorriFen
                                 case logFiles_record_e.LOCATE_V3:
                                     {
                                         newLocateLogFound = true;
-                                        LocateRecordV3 = DatalogLocateRecordV3.FromByteArray(dataArray, (int)idx * bytesPerSector);
+                                        LocateRecordV3 = DatalogLocateRecordV3.FromByteArray(dataArray, idx * bytesPerSector);
                                         Int64 timedate = header.timeDate * 10000000L;
                                         DateTime epocDate = new DateTime(1970, 1, 1);
                                         DateTime logTime = new DateTime(timedate + epocDate.Ticks);
@@ -178,7 +178,7 @@ namespace dorriFen
                                 case logFiles_record_e.LOCATE_V4:
                                     {
                                         newLocateLogFound = true;
-                                        LocateRecordV4 = DatalogLocateRecordV4.FromByteArray(dataArray, (int)idx * bytesPerSector);
+                                        LocateRecordV4 = DatalogLocateRecordV4.FromByteArray(dataArray, idx * bytesPerSector);
                                         Int64 timedate = header.timeDate * 10000000L;
                                         DateTime epocDate = new DateTime(1970, 1, 1);
                                         DateTime logTime = new DateTime(timedate + epocDate.Ticks);
@@ -197,7 +197,7 @@ namespace dorriFen
                                 case logFiles_record_e.LOCATE:
                                     {
                                         newLocateLogFound = true;
-                                        LocateRecordV5 = DatalogLocateRecordV5.FromByteArray(dataArray, (int)idx * bytesPerSector);
+                                        LocateRecordV5 = DatalogLocateRecordV5.FromByteArray(dataArray, idx * bytesPerSector);
                                         Int64 timedate = header.timeDate * 10000000L;
                                         DateTime epocDate = new DateTime(1970, 1, 1);
                                         DateTime logTime = new DateTime(timedate + epocDate.Ticks);
@@ -216,7 +216,7 @@ namespace dorriFen
                                 case logFiles_record_e.GPS_V1:
                                     {
                                         newGpsLogFound = true;
-                                        GpsRecordV1 = DatalogGpsRecordV1.FromByteArray(dataArray, (int)idx * bytesPerSector);
+                                        GpsRecordV1 = DatalogGpsRecordV1.FromByteArray(dataArray, idx * bytesPerSector);
                                         // When the fix is flagged invalid, the position is set to
                                         // 0,0 rather than skipped. Readings paired with it are
                                         // still written, at longitude 0, latitude 0.
@@ -237,7 +237,7 @@ namespace dorriFen
                                 case logFiles_record_e.GPS_V2:
                                     {
                                         newGpsLogFound = true;
-                                        GpsRecordV2 = DatalogGpsRecordV2.FromByteArray(dataArray, (int)idx * bytesPerSector);
+                                        GpsRecordV2 = DatalogGpsRecordV2.FromByteArray(dataArray, idx * bytesPerSector);
                                         if (GpsRecordV2.gpsDataValid == true)
                                         {
                                             latLng.X = GpsRecordV2.longitude;
@@ -253,7 +253,7 @@ namespace dorriFen
                                 case logFiles_record_e.GPS_V3:
                                     {
                                         newGpsLogFound = true;
-                                        GpsRecordV3 = DatalogGpsRecordV3.FromByteArray(dataArray, (int)idx * bytesPerSector);
+                                        GpsRecordV3 = DatalogGpsRecordV3.FromByteArray(dataArray, idx * bytesPerSector);
                                         if (GpsRecordV3.gpsDataValid == true)
                                         {
                                             latLng.X = GpsRecordV3.longitude;
@@ -270,7 +270,7 @@ namespace dorriFen
                                 case logFiles_record_e.GPS:
                                     {
                                         newGpsLogFound = true;
-                                        GpsRecordV4 = DatalogGpsRecordV4.FromByteArray(dataArray, (int)idx * bytesPerSector);
+                                        GpsRecordV4 = DatalogGpsRecordV4.FromByteArray(dataArray, idx * bytesPerSector);
                                         if (GpsRecordV4.gpsDataValid == true)
                                         {
                                             latLng.X = GpsRecordV4.longitude;
@@ -286,7 +286,7 @@ namespace dorriFen
                                 case logFiles_record_e.A_FRAME_V1:
                                     {
                                         newAFrameLogFound = true;
-                                        AFrameRecordV1 = DatalogAFrameRecordV1.FromByteArray(dataArray, (int)idx * bytesPerSector);
+                                        AFrameRecordV1 = DatalogAFrameRecordV1.FromByteArray(dataArray, idx * bytesPerSector);
                                         Int64 timedate = header.timeDate * 10000000L;
                                         DateTime epocDate = new DateTime(1970, 1, 1);
                                         DateTime logTime = new DateTime(timedate + epocDate.Ticks);
@@ -307,7 +307,7 @@ namespace dorriFen
                                 case logFiles_record_e.A_FRAME:
                                     {
                                         newAFrameLogFound = true;
-                                        AFrameRecordV2 = DatalogAFrameRecordV2.FromByteArray(dataArray, (int)idx * bytesPerSector);
+                                        AFrameRecordV2 = DatalogAFrameRecordV2.FromByteArray(dataArray, idx * bytesPerSector);
                                         Int64 timedate = header.timeDate * 10000000L;
                                         DateTime epocDate = new DateTime(1970, 1, 1);
                                         DateTime logTime = new DateTime(timedate + epocDate.Ticks);
@@ -325,7 +325,7 @@ namespace dorriFen
                                 case logFiles_record_e.MARKER_V1:
                                     {
                                         newMarkerLogFound = true;
-                                        MarkerRecordV1 = DatalogMarkerRecordV1.FromByteArray(dataArray, (int)idx * bytesPerSector);
+                                        MarkerRecordV1 = DatalogMarkerRecordV1.FromByteArray(dataArray, idx * bytesPerSector);
                                         Int64 timedate = header.timeDate * 10000000L;
                                         DateTime epocDate = new DateTime(1970, 1, 1);
                                         DateTime logTime = new DateTime(timedate + epocDate.Ticks);
@@ -346,7 +346,7 @@ namespace dorriFen
                                 case logFiles_record_e.MARKER:
                                     {
                                         newMarkerLogFound = true;
-                                        MarkerRecordV2 = DatalogMarkerRecordV2.FromByteArray(dataArray, (int)idx * bytesPerSector);
+                                        MarkerRecordV2 = DatalogMarkerRecordV2.FromByteArray(dataArray, idx * bytesPerSector);
                                         Int64 timedate = header.timeDate * 10000000L;
                                         DateTime epocDate = new DateTime(1970, 1, 1);
                                         DateTime logTime = new DateTime(timedate + epocDate.Ticks);
@@ -363,7 +363,7 @@ namespace dorriFen
                                 case logFiles_record_e.DEFECT_MAPPER_V1:
                                     {
                                         newDmLogFound = true;
-                                        DmRecordV1 = DatalogDmRecordV1.FromByteArray(dataArray, (int)idx * bytesPerSector);
+                                        DmRecordV1 = DatalogDmRecordV1.FromByteArray(dataArray, idx * bytesPerSector);
                                         Int64 timedate = header.timeDate * 10000000L;
                                         DateTime epocDate = new DateTime(1970, 1, 1);
                                         DateTime logTime = new DateTime(timedate + epocDate.Ticks);
@@ -385,7 +385,7 @@ namespace dorriFen
                                 case logFiles_record_e.DEFECT_MAPPER:
                                     {
                                         newDmLogFound = true;
-                                        DmRecordV2 = DatalogDmRecordV2.FromByteArray(dataArray, (int)idx * bytesPerSector);
+                                        DmRecordV2 = DatalogDmRecordV2.FromByteArray(dataArray, idx * bytesPerSector);
                                         Int64 timedate = header.timeDate * 10000000L;
                                         DateTime epocDate = new DateTime(1970, 1, 1);
                                         DateTime logTime = new DateTime(timedate + epocDate.Ticks);

@@ -76,7 +76,7 @@ namespace dorriFen
                 switch (type2extract)
                 {
                     case LogTypeItem.LOG_LOCATE:
-                        recordsFound = (int)locateList.Count;
+                        recordsFound = locateList.Count;
                         if (recordsFound > 0)
                         {
                             // The header's datum and zone come from the first record only. Records
@@ -98,7 +98,7 @@ namespace dorriFen
                         break;
 
                     case LogTypeItem.LOG_MARKER:
-                        recordsFound = (int)markerList.Count;
+                        recordsFound = markerList.Count;
                         if (recordsFound > 0)
                         {
                             csv.WriteField(ChangeCsvDelimiter(GetTrlHeaderText(markerList[0].gpsLog, exportOptions), delimiter), false);
@@ -115,7 +115,7 @@ namespace dorriFen
                         break;
 
                     case LogTypeItem.LOG_A_FRAME:
-                        recordsFound = (int)aframeList.Count;
+                        recordsFound = aframeList.Count;
                         if (recordsFound > 0)
                         {
                             csv.WriteField(ChangeCsvDelimiter(GetTrlHeaderText(aframeList[0].gpsLog, exportOptions), delimiter), false);
@@ -132,7 +132,7 @@ namespace dorriFen
                         break;
 
                     case LogTypeItem.LOG_DM:
-                        recordsFound = (int)dmList.Count;
+                        recordsFound = dmList.Count;
                         if (recordsFound > 0)
                         {
                             csv.WriteField(ChangeCsvDelimiter(GetTrlHeaderText(dmList[0].gpsLog, exportOptions), delimiter), false);
@@ -147,7 +147,7 @@ namespace dorriFen
                         break;
 
                     case LogTypeItem.LOG_SELFTEST:
-                        recordsFound = (int)selftestList.Count;
+                        recordsFound = selftestList.Count;
                         if (recordsFound > 0)
                         {
                             // Header columns and record columns are written as two fields on one
@@ -168,7 +168,7 @@ namespace dorriFen
                         break;
 
                     case LogTypeItem.LOG_WARNINGS:
-                        recordsFound = (int)warningsList.Count;
+                        recordsFound = warningsList.Count;
                         if (recordsFound > 0)
                         {
                             csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(logFiles_record_e.WARNINGS, GetTimeRefStr()), delimiter), false);
@@ -185,7 +185,7 @@ namespace dorriFen
                         break;
 
                     case LogTypeItem.LOG_DFT:
-                        recordsFound = (int)dftList.Count;
+                        recordsFound = dftList.Count;
                         if (recordsFound > 0)
                         {
                             csv.WriteField(ChangeCsvDelimiter(header.GetHeaderText(logFiles_record_e.DFT, GetTimeRefStr()), delimiter), false);

@@ -79,7 +79,7 @@
 
                 // The distance units are captured once so that every record in this export uses
                 // the same units.
-                DatalogDistanceUnits distUnits = distUnits = this.DistanceUnits;
+                DatalogDistanceUnits distUnits = this.DistanceUnits;
 
                 using (TextWriter writer = File.CreateText(fileName))
                 {

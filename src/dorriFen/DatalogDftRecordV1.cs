@@ -61,7 +61,7 @@ namespace dorriFen
             // Combines header seconds with this record's milliseconds into one millisecond
             // timestamp, e.g. timeDate 100 and milliseconds 250 give 100250. The cast to ulong
             // before multiplying keeps large timeDate values from overflowing 32 bits.
-            pbDft.Created = (ulong)((ulong)header.timeDate * 1000 + v1.milliseconds);
+            pbDft.Created = (ulong)header.timeDate * 1000 + v1.milliseconds;
             pbDft.LogNumber = v1.userLogEventCount;
             pbDft.LogType = PbHeader.LogType.LogVloc3Dft;
 
@@ -88,7 +88,7 @@ namespace dorriFen
             // Results are appended only when the record's timestamp, built the same way as in
             // MakePBLog, equals pbDft.Created, so records belonging to a different log leave pbDft
             // unchanged.
-            if ((ulong)((ulong)header.timeDate * 1000 + v1.milliseconds) == pbDft.Created)
+            if ((ulong)header.timeDate * 1000 + v1.milliseconds == pbDft.Created)
             {
                 for (int i = 0; i < v1.thisLogFrequenciesReported; i++)
                 {

@@ -323,7 +323,7 @@ namespace dorriFen
 
             logData.Add(new Cell()
             {
-                CellValue = new CellValue(EnumDescription.GetDescription((logFiles_event_e)logEvent)),
+                CellValue = new CellValue(EnumDescription.GetDescription(logEvent)),
                 DataType = new EnumValue<CellValues>(CellValues.String)
             });
 
@@ -335,7 +335,7 @@ namespace dorriFen
 
             logData.Add(new Cell()
             {
-                CellValue = new CellValue(((logFiles_utility_e)utility).ToString()),
+                CellValue = new CellValue(utility.ToString()),
                 DataType = new EnumValue<CellValues>(CellValues.String)
             });
 

@@ -127,8 +127,8 @@ namespace dorriFen
                 try
                 {
                     // Sometimes an invalid GPN fix will have wildly out of range dateTime values!
-                    dt = new DateTime((int)v5.dateTime.tm_year + 1900, (int)v5.dateTime.tm_mon + 1,
-                        (int)v5.dateTime.tm_mday, (int)v5.dateTime.tm_hour, (int)v5.dateTime.tm_min, (int)v5.dateTime.tm_sec);
+                    dt = new DateTime(v5.dateTime.tm_year + 1900, v5.dateTime.tm_mon + 1,
+                        v5.dateTime.tm_mday, v5.dateTime.tm_hour, v5.dateTime.tm_min, v5.dateTime.tm_sec);
                 }
                 catch (Exception)
                 {
@@ -314,8 +314,8 @@ namespace dorriFen
                 DateTime datetime;
                 // Only the calendar date goes through DataLogDate, so the chosen date format
                 // applies to it. The time of day is built by hand below.
-                datetime = new DateTime((int)this.dateTime.tm_year + 1900, (int)this.dateTime.tm_mon + 1
-                    , (int)this.dateTime.tm_mday);
+                datetime = new DateTime(this.dateTime.tm_year + 1900, this.dateTime.tm_mon + 1
+                    , this.dateTime.tm_mday);
                 DataLogDate DateLogDate = new DataLogDate(fmt);
 
                 string time;
@@ -413,8 +413,8 @@ namespace dorriFen
             if (this.gpsDataValid)
             {
                 DateTime datetime;
-                datetime = new DateTime((int)this.dateTime.tm_year + 1900, (int)this.dateTime.tm_mon + 1
-                    , (int)this.dateTime.tm_mday);
+                datetime = new DateTime(this.dateTime.tm_year + 1900, this.dateTime.tm_mon + 1
+                    , this.dateTime.tm_mday);
                 DataLogDate DateLogDate = new DataLogDate(fmt);
 
                 string time;

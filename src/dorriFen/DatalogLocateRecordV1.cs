@@ -70,7 +70,7 @@ namespace dorriFen
             // The date comes from the header, not the record. timeIsUTC only controls how the
             // header time is interpreted.
             log.locatorDateTime = header.GetHeaderDateTime(timeIsUTC);
-            log.batteryPercent = (uint)v1.batteryPercent;
+            log.batteryPercent = v1.batteryPercent;
             log.compassRadians = v1.compassRadians;
             log.vectorSeparationMetres = v1.vectorSeparationMetres;
             log.offsetMetres = v1.offsetMetres;

@@ -123,7 +123,7 @@ namespace dorriFen
             pb.locate.View = ConvertPb.locateViewToPb(v5.locateView);
             pb.locate.BargraphMode = ConvertPb.barGraphModeToPb(v5.barGraphMode);
             pb.locate.Target = ConvertPb.locateTargetToPb(v5.locateTarget);
-            pb.locate.FrequencyHz = (uint)v5.frequencyHz;
+            pb.locate.FrequencyHz = v5.frequencyHz;
             pb.locate.DetectorMode = ConvertPb.detectorModeToPb(v5.detectorMode);
             pb.locate.FilterBandwidth = ConvertPb.filterBandwidthToPb(v5.bandwidth);
             pb.locate.DirectionMethod = ConvertPb.directionMethodToPb(v5.directionMethod);

@@ -47,13 +47,13 @@ namespace dorriFen {
 
         public static uint PeekEventCount(byte[] ba, int index = 0) {
             // Reads the same bytes as FromByteArray without decoding the whole record.
-            int i = (int)DatalogHeaderSize.Size + index;
+            int i = DatalogHeaderSize.Size + index;
             uint n = BitConverter.ToUInt32(ba, i) + 1;
             return n;
         }
         public static logFiles_event_e PeekEventType(byte[] ba, int index = 0) {
             // The event type comes right after the 4-byte event count.
-            int i = (int)DatalogHeaderSize.Size + index + 4;
+            int i = DatalogHeaderSize.Size + index + 4;
             logFiles_event_e n = (logFiles_event_e)BitConverter.ToUInt32(ba, i);
             return n;
         }
@@ -79,7 +79,7 @@ namespace dorriFen {
             var v = new DatalogLogDeletedRecord();
 
 
-            int i = (int)DatalogHeaderSize.Size + index;
+            int i = DatalogHeaderSize.Size + index;
             // The stored count is one less than the shown count, so a raw 0 becomes 1.
             // PeekEventCount applies the same +1, and the two must stay in step.
             v.userLogEventCount = BitConverter.ToUInt32(ba, i) + 1; i += 4;

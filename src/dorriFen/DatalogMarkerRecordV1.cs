@@ -88,18 +88,18 @@ namespace dorriFen
             i += 4;
             v1.markerType = (markerType_e)BitConverter.ToUInt32(ba, i);
             i += 4;
-            v1.depthMetres = (float)BitConverter.ToSingle(ba, i);
+            v1.depthMetres = BitConverter.ToSingle(ba, i);
             i += 4;
-            v1.pitchRadians = (float)BitConverter.ToSingle(ba, i);
+            v1.pitchRadians = BitConverter.ToSingle(ba, i);
             i += 4;
-            v1.rollRadians = (float)BitConverter.ToSingle(ba, i);
+            v1.rollRadians = BitConverter.ToSingle(ba, i);
             i += 4;
             v1.gainDecibel = BitConverter.ToInt32(ba, i);
             i += 4;
             // The raw bar-graph value is clamped to 0..100 before it is stored, so a reading of
             // 120.5 becomes 100 and -3 becomes 0; every export and the log record therefore only
             // ever see the clamped value.
-            v1.barGraphPercent = (float)Maths.Clamp(BitConverter.ToSingle(ba, i), 0F, 100F);
+            v1.barGraphPercent = Maths.Clamp(BitConverter.ToSingle(ba, i), 0F, 100F);
             i += 4;
             v1.batteryPercent = BitConverter.ToUInt32(ba, i);
             i += 4;

@@ -31,16 +31,16 @@ namespace dorriFen
         uint frequencyHz;
         bool hardwareGainEnabled;
 
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = (int)channels)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = channels)]
         SelftestData[] lowerLimits;
 
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = (int)channels)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = channels)]
         SelftestData[] upperLimits;
 
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = (int)channels)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = channels)]
         SelftestData[] readings;
 
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = (int)channels)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = channels)]
         bool[] passes;
 
         /// <summary>
@@ -48,7 +48,7 @@ namespace dorriFen
         /// DatalogSelftestRecordV3()` skips this one and leaves all four arrays null. Always pass a
         /// size, normally channels, before indexing the arrays.
         /// </summary>
-        public DatalogSelftestRecordV3(int size = (int)channels)
+        public DatalogSelftestRecordV3(int size = channels)
         {
             // The count defaults to 1 because stored counts are zero-based and the parsers add 1
             // on reading.

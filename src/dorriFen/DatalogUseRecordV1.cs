@@ -78,8 +78,7 @@ namespace dorriFen
             returnValue.use.View = ConvertPb.locateViewToPb(v1.locateView);
             returnValue.use.BargraphMode = ConvertPb.barGraphModeToPb(v1.barGraphMode);
             returnValue.use.Target = ConvertPb.locateTargetToPb(v1.locateTarget);
-            // frequencyHz is already a uint, so this cast changes no value.
-            returnValue.use.FrequencyHz = (uint)v1.frequencyHz;
+            returnValue.use.FrequencyHz = v1.frequencyHz;
             returnValue.use.DetectorMode = ConvertPb.detectorModeToPb(v1.detectorMode);
             returnValue.use.FilterBandwidth = ConvertPb.filterBandwidthToPb(v1.bandwidth);
             returnValue.use.DirectionMethod = ConvertPb.directionMethodToPb(v1.directionMethod);
@@ -116,7 +115,7 @@ namespace dorriFen
 
             // The +1 matches FromByteArray, so a peeked count can be compared directly with a
             // decoded one.
-            return (UInt32)(BitConverter.ToUInt32(ba, i) + 1);
+            return BitConverter.ToUInt32(ba, i) + 1;
         }
 
         /// <summary>
@@ -169,7 +168,7 @@ namespace dorriFen
             // Stored count 4 becomes 5, so a decoded count is never zero unless the stored value
             // is uint.MaxValue, which wraps to 0. PeekEventCount applies the same +1, so the two
             // always agree.
-            str.userLogEventCount = (UInt32)(BitConverter.ToUInt32(ba, i) + 1);     // Zero in a log file field is used as a marker
+            str.userLogEventCount = BitConverter.ToUInt32(ba, i) + 1;     // Zero in a log file field is used as a marker
             i += sizeof(UInt32);
             str.logEvent = (logFiles_event_e)BitConverter.ToUInt32(ba, i);              // cast to required enumeraterd type.
             i += sizeof(UInt32);
@@ -177,9 +176,9 @@ namespace dorriFen
             i += sizeof(UInt32);
             str.utility = (logFiles_utility_e)BitConverter.ToUInt32(ba, i);             // cast to required enumeraterd type.
             i += sizeof(UInt32);
-            str.surveyTimeDate = (UInt32)BitConverter.ToUInt32(ba, i);
+            str.surveyTimeDate = BitConverter.ToUInt32(ba, i);
             i += sizeof(UInt32);
-            str.surveyTicks = (Int64)BitConverter.ToInt64(ba, i);
+            str.surveyTicks = BitConverter.ToInt64(ba, i);
             i += sizeof(Int64);
             // Only the low two bytes are read, but the slot is four, so the offset below must
             // still advance by four to keep every later field aligned with the file.
@@ -191,7 +190,7 @@ namespace dorriFen
             i += sizeof(UInt32);
             str.locateTarget = (locateTarget_e)BitConverter.ToUInt32(ba, i);          // cast to required enumeraterd type.
             i += sizeof(UInt32);
-            str.frequencyHz = (UInt32)BitConverter.ToUInt32(ba, i);
+            str.frequencyHz = BitConverter.ToUInt32(ba, i);
             i += sizeof(UInt32);
             str.detectorMode = (detectorMode_e)BitConverter.ToUInt32(ba, i);          // cast to required enumeraterd type.
             i += sizeof(UInt32);
@@ -202,7 +201,7 @@ namespace dorriFen
 
             // The flags are kept both as the raw word and as the separate bools below; the CSV and
             // spreadsheet rows print the bools, not the raw word.
-            str.frequencyStatus = (UInt32)BitConverter.ToUInt32(ba, i);                   // 1 bit each for LO Track, Fault Find, NarrowBand Override,
+            str.frequencyStatus = BitConverter.ToUInt32(ba, i);                   // 1 bit each for LO Track, Fault Find, NarrowBand Override,
             i += sizeof(UInt32);         // SiS Reject, Auto Gain Switch
 
             // Example: status 0x11 sets bits 0 and 4, giving loTrack and autoGainSwitch true and
@@ -217,7 +216,7 @@ namespace dorriFen
             i += sizeof(UInt32);
             str.gpsTiltLog = (gps_tiltLog_e)BitConverter.ToUInt32(ba, i); // cast to required enumeraterd type
             i += sizeof(UInt32);
-            str.pipeDiameterMetres = (Single)BitConverter.ToSingle(ba, i);           // clamped in 0.0 to 10.0 metres
+            str.pipeDiameterMetres = BitConverter.ToSingle(ba, i);           // clamped in 0.0 to 10.0 metres
             i += sizeof(UInt32); // No sizeof(float) but is same
             str.locatorVariant = (LocatorVariant)BitConverter.ToUInt32(ba, i);   // cast to required enumeraterd type
             i += sizeof(UInt32);
@@ -225,7 +224,7 @@ namespace dorriFen
             i += sizeof(UInt32);
             // ToBoolean looks at one byte only and is true for any non-zero value there; the other
             // three bytes of the slot are skipped.
-            str.dmFootAttached = (bool)BitConverter.ToBoolean(ba, i);
+            str.dmFootAttached = BitConverter.ToBoolean(ba, i);
             i += sizeof(UInt32); // the bool field occupies 4 bytes in the file
             str.tallAdapter = (tallAdapter_e)BitConverter.ToUInt32(ba, i); // cast to required enumeraterd type
             i += sizeof(UInt32);

@@ -32,8 +32,8 @@ namespace dorriFen
     {
       userLogEventCount = 1;
       logEvent = logFiles_event_e.User_Log;
-      enabled = new bool[(int)size];
-      active = new bool[(int)size];
+      enabled = new bool[size];
+      active = new bool[size];
     }
 
     /// <summary>
@@ -91,7 +91,7 @@ namespace dorriFen
     /// </summary>
     public static DatalogWarningsRecordV3 FromByteArray(byte[] ba, int index = 0)
     {
-      DatalogWarningsRecordV3 retVal = new DatalogWarningsRecordV3((int)4);
+      DatalogWarningsRecordV3 retVal = new DatalogWarningsRecordV3(4);
 
       int thisIndex = DatalogHeaderSize.Size + index;
 

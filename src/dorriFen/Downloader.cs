@@ -597,8 +597,8 @@ namespace dorriFen
             while (--i > 0);
             if (bStatus == true)
             {
-                outChecksum = (int)(uint)AppManager.crcInstance.update_crc(0, FlashImage, (int)blockSize, 0);
-                inChecksum = (int)(uint)(inBuf[3] + (inBuf[4] << 8) + (inBuf[5] << 16) + (inBuf[6] << 24));
+                outChecksum = (int)AppManager.crcInstance.update_crc(0, FlashImage, (int)blockSize, 0);
+                inChecksum = (inBuf[3] + (inBuf[4] << 8) + (inBuf[5] << 16) + (inBuf[6] << 24));
                 bStatus = (outChecksum == inChecksum);
             }
             return bStatus;

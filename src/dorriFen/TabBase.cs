@@ -168,7 +168,7 @@ namespace dorriFen
 				// Bits can only be cleared here, since the lock is stored inverted in bits 1..2;
 				// e.g. level 2 clears bit 2.
 				byte cfg_mask = (byte)(SupervisorLock << 1);
-				dataArray[0] = (byte)((int)dataArray[0] & ~cfg_mask);
+				dataArray[0] = (byte)(dataArray[0] & ~cfg_mask);
       }
 
     }

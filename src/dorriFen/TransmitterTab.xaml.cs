@@ -104,7 +104,7 @@ namespace dorriFen
         {
             MainWindow _parent = (MainWindow)Application.Current.MainWindow;
 
-            _parent.progBar.Value = (float)e.ProgressPercentage;
+            _parent.progBar.Value = e.ProgressPercentage;
         }
         //
         // ---------------------------------------------------------- 

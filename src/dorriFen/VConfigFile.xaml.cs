@@ -25,7 +25,7 @@ namespace dorriFen
             get
             {
                 string[] objArray = new string[this._valueArray.Length];
-                System.Array.Copy((System.Array)this._valueArray, (System.Array)objArray, this._valueArray.Length);
+                System.Array.Copy(this._valueArray, objArray, this._valueArray.Length);
                 objArray[0] = dorriFen.Properties.Resources.Default;
                 return objArray;
             }
@@ -62,7 +62,7 @@ namespace dorriFen
             if (this.PropertyChanged == null)
                 return;
             AppManager.FileDirty = true;
-            this.PropertyChanged.Invoke((object)this, new PropertyChangedEventArgs(propName));
+            this.PropertyChanged.Invoke(this, new PropertyChangedEventArgs(propName));
         }
     }
 
@@ -517,7 +517,7 @@ namespace dorriFen
             if (this.PropertyChanged == null)
                 return;
             AppManager.FileDirty = true;
-            this.PropertyChanged.Invoke((object)this, new PropertyChangedEventArgs(propName));
+            this.PropertyChanged.Invoke(this, new PropertyChangedEventArgs(propName));
         }
 
         public string[] FreqModes

@@ -891,7 +891,7 @@ namespace dorriFen
                 {
                     if (valueOptions[vmIndex].subMenuItems[i].OnMenu)
                     {
-                        flag |= (uint)1U << valueOptions[vmIndex].subMenuItems[i].cfgBit;
+                        flag |= 1U << valueOptions[vmIndex].subMenuItems[i].cfgBit;
                     }
                 }
 

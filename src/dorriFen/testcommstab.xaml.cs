@@ -66,7 +66,7 @@ namespace dorriFen
             u.fval = 10.1f;
             // BitConverter uses the machine's byte order, which is little-endian on the usual x86
             // and x64 Windows targets.
-            byte[] bytes = BitConverter.GetBytes((float)1.012321f);
+            byte[] bytes = BitConverter.GetBytes(1.012321f);
             float ff = BitConverter.ToSingle(bytes, 0);
             string hexString = "41 42 43";
             // These bytes are the ANSI codes of the text "41 42 43", spaces included, not the
