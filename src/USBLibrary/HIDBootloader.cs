@@ -32,10 +32,6 @@ namespace USBLibrary
         // Memory page size
         public const UInt16 PAGE_SIZE = 256;
 
-        /// <summary>
-        /// The thread methods write several commands as numeric literals (5, 6, 9, 11 to 16) rather
-        /// than through this enum; changing a value here does not change them.
-        /// </summary>
         public enum BootloaderCommands: byte
         {
             QUERY_DEVICE = 0x02,
@@ -168,7 +164,7 @@ namespace USBLibrary
         // Structures
 
         // Commands
-        [StructLayout(LayoutKind.Sequential, Pack = 1, Size = 65)]
+        [StructLayout(LayoutKind.Sequential, Pack = 1, Size = RAW_PACKET_SIZE)]
         public struct GenericCommand
         {
             /// <summary>
@@ -187,7 +183,7 @@ namespace USBLibrary
             public UInt32 Size;
         };
 
-        [StructLayout(LayoutKind.Sequential, Pack = 1, Size = 65)]
+        [StructLayout(LayoutKind.Sequential, Pack = 1, Size = RAW_PACKET_SIZE)]
         public struct QueryResults
         {
             public byte WindowsReserved;
@@ -199,12 +195,12 @@ namespace USBLibrary
             /// entry lie inside this span, so they are read from the raw buffer and not from the
             /// struct.
             /// </summary>
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 6)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = MAX_DATA_REGIONS)]
             public MemoryRegion[] MemoryRegions;
         };
 
         // Program/Verify
-        [StructLayout(LayoutKind.Sequential, Pack = 1, Size = 65)]
+        [StructLayout(LayoutKind.Sequential, Pack = 1, Size = RAW_PACKET_SIZE)]
         public struct ProgramDevice
         {
             public byte WindowsReserved;
@@ -218,7 +214,7 @@ namespace USBLibrary
             public byte[] Data;
         };
 
-        [StructLayout(LayoutKind.Sequential, Pack = 1, Size = 65)]
+        [StructLayout(LayoutKind.Sequential, Pack = 1, Size = RAW_PACKET_SIZE)]
         public struct GetData
         {
             public byte WindowsReserved;
@@ -227,7 +223,7 @@ namespace USBLibrary
             public byte BytesPerPacket;
         };
 
-        [StructLayout(LayoutKind.Sequential, Pack = 1, Size = 65)]
+        [StructLayout(LayoutKind.Sequential, Pack = 1, Size = RAW_PACKET_SIZE)]
         public struct GetDataResults
         {
             public byte WindowsReserved;
@@ -1180,7 +1176,7 @@ namespace USBLibrary
                 ProgramDevice programCommand = new ProgramDevice();
                 programCommand.WindowsReserved = 0;
                 // 15 is PROGRAM_START.
-                programCommand.Command = 15;
+                programCommand.Command = (byte)BootloaderCommands.PROGRAM_START;
 
                 // On recovering from ERASE, the host still holds the last known 
                 // non-zero valid address. You cannot return this address, since 
@@ -1206,7 +1202,7 @@ namespace USBLibrary
 
                 // From here packets use PROGRAM_DEVICE (5) until the one that ends the image
                 // switches to PROGRAM_COMPLETE (6).
-                programCommand.Command = 5;
+                programCommand.Command = (byte)BootloaderCommands.PROGRAM_DEVICE;
                 programCommand.Data = new byte[_bytesPerPacket];
 
                 Stopwatch sw = new Stopwatch();
@@ -1218,16 +1214,16 @@ namespace USBLibrary
                     else
                     {
                         bPacket = (uint)(_armFlashData.Count - byteCount);
-                        programCommand.Command = 6; // Last command
+                        programCommand.Command = (byte)BootloaderCommands.PROGRAM_COMPLETE; // Last command
                     }
 
 
                     // Example with 56 bytes per packet: a page goes out as 56, 56, 56, 56 and a
                     // trimmed 32, so every page ends on exactly 256 bytes.
-                    if (pageBytes + bPacket > 256) // Page boundaries cannot be crossed during a programming command
+                    if (pageBytes + bPacket > PAGE_SIZE) // Page boundaries cannot be crossed during a programming command
                     {
-                        bPacket = 256 - pageBytes;
-                        programCommand.Command = 5; // Not the last packet
+                        bPacket = PAGE_SIZE - pageBytes;
+                        programCommand.Command = (byte)BootloaderCommands.PROGRAM_DEVICE; // Not the last packet
                     }
 
 
@@ -1235,7 +1231,7 @@ namespace USBLibrary
                     // so PROGRAM_COMPLETE (6) is set here for whichever packet carries the last
                     // byte.
                     if (byteCount + bPacket == _armFlashData.Count) // End of file
-                        programCommand.Command = 6;
+                        programCommand.Command = (byte)BootloaderCommands.PROGRAM_COMPLETE;
                     // Data is reused between packets. Bytes past bPacket keep the previous
                     // packet's values, and BytesPerPacket tells the device how many are valid.
                     for (int i = 0; i < bPacket; i++)
@@ -1469,7 +1465,7 @@ namespace USBLibrary
                     // command with blank data and that last address. PIC did
                     // not update address since no data was received i.e. address 
                     // remains same
-                    programCommand.Command = 15;
+                    programCommand.Command = (byte)BootloaderCommands.PROGRAM_START;
                     programCommand.Data = new byte[_bytesPerPacket];
                     // Packet count of the data, rounded down: 12 serial bytes at 56 bytes per
                     // packet give 0.
@@ -1485,9 +1481,9 @@ namespace USBLibrary
                 // It picks WRITE_SERNUM (16) or WRITE_SMEM (9).
                 if (State == EnumBootloaderStates.WRITE_SERIALNUMBER)
                 {
-                    programCommand.Command = 16;
+                    programCommand.Command = (byte)BootloaderCommands.WRITE_SERNUM;
                 }
-                else programCommand.Command = 9;
+                else programCommand.Command = (byte)BootloaderCommands.WRITE_SMEM;
 
                 programCommand.Data = new byte[_bytesPerPacket];
 
@@ -1591,7 +1587,7 @@ namespace USBLibrary
                 ProgramDevice programCommand = new ProgramDevice();
                 programCommand.WindowsReserved = 0;
 
-                programCommand.Command = 15;
+                programCommand.Command = (byte)BootloaderCommands.PROGRAM_START;
 
                 // On recovering from ERASE, the host still holds the last known 
                 // non-zero valid address. You cannot return this address, since 
@@ -1612,14 +1608,14 @@ namespace USBLibrary
 
                 // WRITE_FPGAMEM (11) for data packets; COMPLETE_FPGAMEM (14) is set on the packet
                 // that ends the image.
-                programCommand.Command = 11;
+                programCommand.Command = (byte)BootloaderCommands.WRITE_FPGAMEM;
                 programCommand.Data = new byte[_bytesPerPacket];
 
                 GetData readCommand = new GetData();
                 readCommand.WindowsReserved = 0;
                 // VERIFY_FPGAMEM (12) is sent with Address and BytesPerPacket left at 0.
                 // Successive replies are appended in order to rebuild the page just written.
-                readCommand.Command = 12;
+                readCommand.Command = (byte)BootloaderCommands.VERIFY_FPGAMEM;
 
                 Stopwatch sw = new Stopwatch();
                 sw.Start();
@@ -1630,18 +1626,18 @@ namespace USBLibrary
                     else
                     {
                         bPacket = (uint)(_fpgaMemoryData.Count - byteCount);
-                        programCommand.Command = 14; // Last command
+                        programCommand.Command = (byte)BootloaderCommands.COMPLETE_FPGAMEM; // Last command
                     }
 
 
-                    if (pageBytes + bPacket > 256) // Page boundaries cannot be crossed during a programming command
+                    if (pageBytes + bPacket > PAGE_SIZE) // Page boundaries cannot be crossed during a programming command
                     {
-                        bPacket = 256 - pageBytes;
-                        programCommand.Command = 11; // Not the last packet
+                        bPacket = PAGE_SIZE - pageBytes;
+                        programCommand.Command = (byte)BootloaderCommands.WRITE_FPGAMEM; // Not the last packet
                     }
 
                     if (byteCount + bPacket == _fpgaMemoryData.Count) // End of file
-                        programCommand.Command = 14;
+                        programCommand.Command = (byte)BootloaderCommands.COMPLETE_FPGAMEM;
 
                     for (int i = 0; i < bPacket; i++)
                     {
@@ -1669,7 +1665,7 @@ namespace USBLibrary
                         uint index = 0;
                         // One page of read-back; index is capped at PAGE_SIZE so the buffer cannot
                         // be overrun.
-                        byte[] readBuffer = new byte[256];
+                        byte[] readBuffer = new byte[PAGE_SIZE];
                         // Requests read-back replies until pageBytes bytes are gathered, then
                         // compares the page.
                         while (index < pageBytes)
@@ -1781,7 +1777,7 @@ namespace USBLibrary
                 GetData getCommand = new GetData();
                 getCommand.WindowsReserved = 0;
                 // READ_FPGAMEM.
-                getCommand.Command = 13;
+                getCommand.Command = (byte)BootloaderCommands.READ_FPGAMEM;
 
                 Stopwatch sw = new Stopwatch();
                 sw.Start();

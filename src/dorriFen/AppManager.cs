@@ -58,10 +58,10 @@ namespace dorriFen
         };
 
         /// <summary> device portal to locator instance, for communication with the locator (locator != tx) </summary>
-        private static usbCallatoDevice _theLocatorUsbDevice = new usbCallatoDevice(0x1e84, locatorPIDs); // USB communications, VID=7812
+        private static usbCallatoDevice _theLocatorUsbDevice = new usbCallatoDevice(Locator.CALLATO_ZENNOTIA_USB_VID, locatorPIDs); // USB communications, VID=7812
 
         /// <summary> device portal to transmitter instance, for communication with the transmitter (transmitter != locator) </summary>
-        private static usbCallatoDevice _theTransmitterUsbDevice = new usbCallatoDevice(0x1e84, transmitterPIDs); // USB communications, VID=7812
+        private static usbCallatoDevice _theTransmitterUsbDevice = new usbCallatoDevice(Locator.CALLATO_ZENNOTIA_USB_VID, transmitterPIDs); // USB communications, VID=7812
 
         /// <summary> crc class instance for checking configuration data and firmware blocks are correct or typical... </summary>
         private static crc _myCrc = new crc();

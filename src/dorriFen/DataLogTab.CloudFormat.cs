@@ -666,7 +666,7 @@ namespace dorriFen
                 gpsLog.datumWkid = 0;
                 // Without a valid fix, the antenna height falls back to 0.77 m instead of 0,
                 // unlike every other field.
-                gpsLog.gpsAntennaHeightMetres = 0.77f;  // default to Hawkeye height
+                gpsLog.gpsAntennaHeightMetres = DatalogGpsRecordV4.defaultAntennaHeight;  // default to Hawkeye height
                 gpsLog._2drms = 0;
             }
         }
@@ -729,7 +729,7 @@ namespace dorriFen
                 gpsLog.sdAltitudeMetres = 0;
                 gpsLog.datumWkid = 0;
                 // The same 0.77 m fallback applies as for V4 when the fix is not valid.
-                gpsLog.gpsAntennaHeightMetres = 0.77f;  // default to Hawkeye height
+                gpsLog.gpsAntennaHeightMetres = DatalogGpsRecordV5.defaultAntennaHeight;  // default to Hawkeye height
                 gpsLog._2drms = 0;
             }
         }

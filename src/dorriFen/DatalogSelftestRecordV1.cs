@@ -40,7 +40,7 @@ namespace dorriFen
     /// The default size matches `channels`. A smaller size makes MakePBLog and the export loops
     /// throw IndexOutOfRangeException, and extra entries are never read or written.
     /// </summary>
-    public DatalogSelftestRecordV1 (int size = 6)
+    public DatalogSelftestRecordV1 (int size = channels)
     {
       frequencyHz = 0;
       hardwareGainEnabled = false;

@@ -200,7 +200,7 @@ namespace dorriFen
             uint mask = 1;
             // Bit i of the bitfield sets area i, for the ten areas Hardware through PaidFor. For
             // example, 0x5 enables Hardware and FrequencyTable and clears the rest.
-            for(int i = 0; i < 10; ++i )
+            for(int i = 0; i < (int)ConfigAreaType.NumConfigAreas; ++i )
             {
                 if ((bitfield & mask) == mask)
                 {
