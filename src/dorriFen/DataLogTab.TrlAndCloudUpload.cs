@@ -1069,36 +1069,34 @@ namespace dorriFen
                 survey.UtilityType = ConvertPb.utilityToUtilType(log.utility);
                 survey.TicketType = log.ticketType;
                 survey.TicketId = log.ticketId;
-                // ticketNumber is a fixed char buffer that may be NUL-terminated. With no NUL, 31
-                // characters are taken, so the array must hold at least 31 chars or the string
-                // constructor throws.
+                // ticketNumber is a fixed char buffer that may be NUL-terminated. With no NUL, the
+                // whole decoded buffer is taken; two-byte characters make it shorter than 31.
                 var len = Array.IndexOf(log.ticketNumber, '\0');
                 if (len < 0)
                 {
-                    len = 31;
+                    len = log.ticketNumber.Length;
                 }
                 survey.TicketNumber = new string(log.ticketNumber, 0, len);
-                // With no NUL in employeeId, 11 characters are taken, so the buffer must hold at
-                // least that many.
+                // With no NUL in employeeId, the whole buffer is taken.
                 len = Array.IndexOf(log.employeeId, '\0');
                 if (len < 0)
                 {
-                    len = 11;
+                    len = log.employeeId.Length;
                 }
                 survey.EmployeeId = new string(log.employeeId, 0, len);
                 survey.LocateId = log.locateId;
-                // With no NUL in locateName, 61 characters are taken.
+                // With no NUL in locateName, the whole buffer is taken.
                 len = Array.IndexOf(log.locateName, '\0');
                 if (len < 0)
                 {
-                    len = 61;
+                    len = log.locateName.Length;
                 }
                 survey.LocateName = new string(log.locateName, 0, len);
-                // With no NUL in customerCode, 51 characters are taken.
+                // With no NUL in customerCode, the whole buffer is taken.
                 len = Array.IndexOf(log.customerCode, '\0');
                 if (len < 0)
                 {
-                    len = 51;
+                    len = log.customerCode.Length;
                 }
                 survey.CustomerCode = new string(log.customerCode, 0, len);
                 string surveyNoHex = ((UInt16)log.survey).ToString("X4");
