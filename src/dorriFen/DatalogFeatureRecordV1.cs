@@ -278,12 +278,12 @@ namespace dorriFen
 			
       int lenTrim = Array.IndexOf(featureCode, '\0');
 			if (lenTrim < 0)
-				lenTrim = LOGFILES_NUM_CHARS_FEATURE_CODE;
+				lenTrim = featureCode.Length;
 			csv.WriteField(new string(featureCode, 0, lenTrim));
 			
       lenTrim = Array.IndexOf(featureName, '\0');
 			if (lenTrim < 0)
-				lenTrim = LOGFILES_NUM_CHARS_FEATURE_NAME;
+				lenTrim = featureName.Length;
             csv.WriteField(new string(featureName, 0, lenTrim));
 
             csv.WriteField(attributesThisFeature.ToString(provider));
@@ -296,12 +296,12 @@ namespace dorriFen
 				
             lenTrim = Array.IndexOf(attributes[i].name, '\0');
 				if (lenTrim < 0)
-					lenTrim = LOGFILES_NUM_CHARS_FEATURE_NAME;
+					lenTrim = attributes[i].name.Length;
                 csv.WriteField(new string(attributes[i].name, 0, lenTrim));
 				
             lenTrim = Array.IndexOf(attributes[i].value, '\0');
 				if (lenTrim < 0)
-					lenTrim = 64;
+					lenTrim = attributes[i].value.Length;
                 csv.WriteField(new string(attributes[i].value, 0, lenTrim));
             }
         }
@@ -371,7 +371,7 @@ namespace dorriFen
 			
       int lenTrim = Array.IndexOf(featureCode, '\0');
 			if (lenTrim < 0)
-				lenTrim = LOGFILES_NUM_CHARS_FEATURE_CODE;
+				lenTrim = featureCode.Length;
             logData.Add(new Cell()
             {
                 CellValue = new CellValue(new string(featureCode, 0, lenTrim)),
@@ -380,7 +380,7 @@ namespace dorriFen
 			
       lenTrim = Array.IndexOf(featureName, '\0');
 			if (lenTrim < 0)
-				lenTrim = LOGFILES_NUM_CHARS_FEATURE_NAME;
+				lenTrim = featureName.Length;
             logData.Add(new Cell()
             {
                 CellValue = new CellValue(new string(featureName, 0, lenTrim)),
@@ -411,7 +411,7 @@ namespace dorriFen
 
                 lenTrim = Array.IndexOf(attributes[i].name, '\0');
 				if (lenTrim < 0)
-					lenTrim = LOGFILES_NUM_CHARS_FEATURE_NAME;
+					lenTrim = attributes[i].name.Length;
                 logData.Add(new Cell()
                 {
                     CellValue = new CellValue(new string(attributes[i].name, 0, lenTrim)),
@@ -420,7 +420,7 @@ namespace dorriFen
 
                 lenTrim = Array.IndexOf(attributes[i].value, '\0');
 				if (lenTrim < 0)
-					lenTrim = 64;
+					lenTrim = attributes[i].value.Length;
                 logData.Add(new Cell()
                 {
                     CellValue = new CellValue(new string(attributes[i].value, 0, lenTrim)),
