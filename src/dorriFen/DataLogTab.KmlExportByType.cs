@@ -435,8 +435,8 @@ namespace dorriFen
 
             Kml kml = new Kml();
             // These declare the gx and atom namespace prefixes on the root kml element.
-            kml.AddNamespacePrefix("gx", "http://www.google.com/kml/ext/2.2");
-            kml.AddNamespacePrefix("atom", "http://www.w3.org/2005/Atom");
+            kml.AddNamespacePrefix("gx", SharpKml.Base.KmlNamespaces.GX22Namespace);
+            kml.AddNamespacePrefix("atom", SharpKml.Base.KmlNamespaces.AtomNamespace);
             kml.Feature = kmlDocument;
 
             // The false argument keeps the element ids exactly as they are. The "#colour" style

@@ -218,13 +218,9 @@ namespace dorriFen
 			// start is treated as a sector index: each log record occupies one 512-byte sector, so
 			// a record number and a sector number are the same here.
 			int start_sector = start;
-			// Dividing by one leaves count unchanged; sector_count is the number of sectors still
-			// to be read and is decremented per buffer pass below.
-			int sector_count = count/1;
-			// Records are fetched in batches of at most 128 sectors per getLogs call; this must
-			// match the batch size getLogs fills into dataArray, or the countdown below will skip
-			// or repeat sectors.
-			const int maxRecordInBuffer = 128;
+			// sector_count is the number of sectors still to be read and is decremented by a
+			// whole buffer of maxLogsInBuffer sectors, the batch getLogs fills, per pass below.
+			int sector_count = count;
 			// The return value is the count requested, not the number of records actually written;
 			// records that fail the CRC check or have an unhandled type are still counted.
 			int requestedCount = count;
@@ -764,7 +760,7 @@ namespace dorriFen
 					// The countdown assumes each pass consumed a full batch of 128. If count is
 					// not a multiple of 128, the final pass requests the remainder, because
 					// sector_count then holds less than 128.
-					sector_count = sector_count - maxRecordInBuffer;
+					sector_count = sector_count - maxLogsInBuffer;
 					// The next read starts after the records actually returned, so a short read
 					// does not skip sectors. For example, start 0 with 128 returned makes the next
 					// start 128.

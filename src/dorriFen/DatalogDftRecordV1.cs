@@ -29,7 +29,7 @@ namespace dorriFen
         private uint frequenciesTested;
         private uint thisLogFrequenciesReported;
 
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 45)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = max_results_per_dft_log)]
         private DftData[] dftData;
 
         private const int max_results_per_dft_log = 45;

@@ -209,7 +209,7 @@ namespace dorriFen
           // The second attribute starts at 94 + 114 = 208.
           v1.attributes[i].attributeIndex = BitConverter.ToUInt16(ba, pos);                                                     pos+=2;
           v1.attributes[i].name = System.Text.Encoding.UTF8.GetString(ba, pos, LOGFILES_NUM_CHARS_FEATURE_NAME).ToCharArray(); pos+=LOGFILES_NUM_CHARS_FEATURE_NAME;
-          v1.attributes[i].value = System.Text.Encoding.UTF8.GetString(ba, pos, 64).ToCharArray();                     pos+=64;  
+          v1.attributes[i].value = System.Text.Encoding.UTF8.GetString(ba, pos, logFiles_featureAttr_t.LOGFILES_NUM_CHARS_ATTR_VALUE).ToCharArray();                     pos+=logFiles_featureAttr_t.LOGFILES_NUM_CHARS_ATTR_VALUE;  
         }       
         return v1;
       }     

@@ -27,7 +27,7 @@ namespace dorriFen
         public gps_fixIndicator_e fix;          ///< The fix type, @ref gps_fixIndicator_e
         public UInt32 satellitesUsed;           ///< How many satellites were used in the fix
         const int MAX_SATELLITE_CHANNELS = 12;  ///< How many satellite channels the GPS supports
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 12)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = MAX_SATELLITE_CHANNELS)]
         int[] satellites;                       ///< For each of the 12 channels, the PRN being tracked, -1 if this channel is not in use
         uint satellitesInView;                  ///< How many satellites are visible
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = MAX_SATELLITE_CHANNELS)]

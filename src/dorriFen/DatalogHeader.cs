@@ -143,7 +143,7 @@ namespace dorriFen
         {
             // The stored value is whole seconds since 1970-01-01. One second is 10,000,000 ticks,
             // so timeDate 86400 decodes to 1970-01-02 00:00:00.
-            Int64 rawHeaderTimeDate = ((Int64)timeDate * 10000000);
+            Int64 rawHeaderTimeDate = ((Int64)timeDate * TimeSpan.TicksPerSecond);
             DateTime unixEpoch = new DateTime(1970, 1, 1);
             // The result has Kind Unspecified. ToLocalTime treats Unspecified as UTC, so the
             // non-utc branch shifts from UTC to local time.

@@ -28,11 +28,7 @@ namespace dorriFen
         private Int64 surveyTicks;                       // survey time in Ticks (100 nanosec) from DateTime(1, 1, 1)
         private UInt16 milliseconds;                      // milliseconds in this second
         private uint id;                              // the walk back ID
-        /// <summary>
-        /// SizeConst must stay equal to logfiles_num_chars_walk_back_descrptn so the marshalled
-        /// size matches the 32 bytes read from the log.
-        /// </summary>
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 32)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = logfiles_num_chars_walk_back_descrptn)]
         private char[] description;                   
         private double latitude;
         private double longitude;

@@ -222,7 +222,7 @@ namespace dorriFen
 
             // A tick is 100 ns, so dividing by 10,000,000 gives seconds and drops the fraction.
             // The uint cast holds counts up to 4,294,967,295 s.
-            uint tmptime = (uint)(nowSeconds.Ticks / 10000000);
+            uint tmptime = (uint)(nowSeconds.Ticks / TimeSpan.TicksPerSecond);
 
             AppManager.CallatoDeviceInstance.outputBuffer[0] = 0x00;
             byte cmdByte = 3;

@@ -35,7 +35,7 @@ namespace dorriFen
             // Tick difference since the Unix epoch, divided by 10,000,000 ticks per second, gives
             // whole seconds; the cast to uint truncates the fraction.
             DateTime diff = new DateTime(utcNow.Ticks - dt1970.Ticks);
-            uint UTCtime = (uint)(diff.Ticks / 10000000); 
+            uint UTCtime = (uint)(diff.Ticks / TimeSpan.TicksPerSecond); 
             // Byte 0 is zeroed here and payload bytes start at offset 3, the same offset
             // writeClick uses for typed bytes.
             AppManager.CallatoDeviceInstance.outputBuffer[0] = 0;
