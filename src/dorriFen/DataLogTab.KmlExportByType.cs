@@ -27,9 +27,6 @@ namespace dorriFen
         /// </summary>
         private datalogMapping SaveKmlFormat(string fileName, int start, int count, LogTypeItem type2extract)
         {
-            int _start = start;
-            int _count = count;
-
             int logsFound = 0;
 
             datalogMapping kml_kmzMapping = new datalogMapping();
@@ -74,7 +71,7 @@ namespace dorriFen
 
             // ParseDatalog has to run before the switch. The switch reads whichever list it fills
             // (locateList, markerList, aframeList or dmList) for the chosen type.
-            ParseDatalog(_start, _count, type2extract);
+            ParseDatalog(start, count, type2extract);
 
             switch (type2extract)
             {

@@ -49,10 +49,7 @@ namespace dorriFen
         /// </summary>
         private datalogMapping SaveTrlFormat(string fileName, int start, int count, LogTypeItem type2extract, char delimiter)
         {
-            var index = start;
-            var length = count;
             var recordsFound = 0;
-            var dispUnits = DistanceUnits;
 
             datalogMapping mapping = new datalogMapping();
             
@@ -69,7 +66,7 @@ namespace dorriFen
 
                 // ParseDatalog fills the per-type lists that the switch below reads, so it must
                 // run before the switch.
-                ParseDatalog(index, length, type2extract);
+                ParseDatalog(start, count, type2extract);
 
                 ExportOptions exportOptions = GetExportOptions();
                 int trlLogNum = 1;

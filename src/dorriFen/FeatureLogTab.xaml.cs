@@ -534,8 +534,7 @@ namespace dorriFen
                     {
                         foreach (var childNode2 in ((XmlNode)childNode1).ChildNodes)
                         {
-                            string bar = ((XmlNode)childNode2).InnerText;
-                            listItems.Add(bar);
+                            listItems.Add(((XmlNode)childNode2).InnerText);
                         }
                     }
 

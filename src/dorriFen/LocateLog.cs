@@ -213,13 +213,12 @@ namespace dorriFen {
                     } catch (Exception) {
                         dt2 = new DateTime(2000, 1, 1);
                     }
-                    DataLogDate dataLogDate2 = new DataLogDate(options.basic.date_fmt);
                     // These parts are not zero-padded, so 9 h 5 min 3 s prints as "9:5:3.000". The
                     // milliseconds are always ".000".
                     string time = gpsLog.dateTime.tm_hour.ToString() + ":";
                     time += gpsLog.dateTime.tm_min.ToString() + ":";
                     time += gpsLog.dateTime.tm_sec.ToString() + ".000";
-                    csv.WriteField(dataLogDate2.getDateStr(dt2) + " " + time);
+                    csv.WriteField(dataLogDate.getDateStr(dt2) + " " + time);
                     csv.WriteField(gpsLog.fix.ToString());
                     csv.WriteField(gpsLog.satellitesUsed.ToString(culture));
                     csv.WriteField(gpsLog.PDOP.ToString(culture));
@@ -624,14 +623,13 @@ namespace dorriFen {
                     } catch (Exception) {
                         dt2 = new DateTime(2000, 1, 1);
                     }
-                    DataLogDate dataLogDate2 = new DataLogDate(options.basic.date_fmt);
                     // The time parts are not zero-padded here either, for example "9:5:3.000".
                     string time = gpsLog.dateTime.tm_hour.ToString() + ":";
                     time += gpsLog.dateTime.tm_min.ToString() + ":";
                     time += gpsLog.dateTime.tm_sec.ToString() + ".000";
                     row.Append(new OpenXmlElement[] { // GPS Date and Time
                         new Cell() {
-                            CellValue = new CellValue(dataLogDate2.getDateStr(dt2) + " " + time),
+                            CellValue = new CellValue(dataLogDate.getDateStr(dt2) + " " + time),
                             DataType = new EnumValue<CellValues>(CellValues.String)
                         }
                     });

@@ -227,8 +227,7 @@ namespace dorriFen
         {
             // Works only for images built from a MemoryStream, as bufferToImage does.
             MemoryStream stream = (MemoryStream)imageSource.StreamSource;
-            byte[] buffer = stream.ToArray();
-            return buffer;
+            return stream.ToArray();
         }
 
         public void ClearAllItems()

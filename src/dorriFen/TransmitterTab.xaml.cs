@@ -545,8 +545,7 @@ namespace dorriFen
 
                     _lastLoadedVmpfFile = FileName;
 
-                    string msg = string.Format("\n{0} read successfully.", Path.GetFileName(FileName));
-                    ShowMessage(msg);
+                    ShowMessage(string.Format("\n{0} read successfully.", Path.GetFileName(FileName)));
 
                     _btnDownloadRestore = true;
                     EnableButtons();
@@ -592,8 +591,7 @@ namespace dorriFen
 
                     _lastLoadedFdfFile = FileName;
 
-                    string msg = string.Format("\n{0} read successfully.", Path.GetFileName(FileName));
-                    ShowMessage(msg);
+                    ShowMessage(string.Format("\n{0} read successfully.", Path.GetFileName(FileName)));
 
                     _btnDownloadRestore = true;
                     EnableButtons();

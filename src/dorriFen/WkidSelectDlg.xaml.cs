@@ -67,9 +67,7 @@ namespace dorriFen
         {
             // An empty filter matches every entry, restoring the full list; replacing ItemsSource
             // clears the selection.
-            var filtered = wkidFullList.Where(m =>m.CaseInsensitiveContains(tbWkidFilter.Text)).ToList();
-
-            WkidCodes = filtered.ToArray();
+            WkidCodes = wkidFullList.Where(m =>m.CaseInsensitiveContains(tbWkidFilter.Text)).ToArray();
             lbWkid.ItemsSource = WkidCodes;
         }
 
