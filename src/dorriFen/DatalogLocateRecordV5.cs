@@ -294,28 +294,22 @@ namespace dorriFen
             tmpStruct.userLogEventCount = BitConverter.ToUInt32(ba, offset) + 1;
             offset += 4;
 
-            logFiles_event_e logEvent = (logFiles_event_e)BitConverter.ToUInt32(ba, offset);
-            tmpStruct.logEvent = logEvent;
+            tmpStruct.logEvent = (logFiles_event_e)BitConverter.ToUInt32(ba, offset);
             offset += 4;
 
-            uint survey = BitConverter.ToUInt32(ba, offset);
-            tmpStruct.survey = survey;
+            tmpStruct.survey = BitConverter.ToUInt32(ba, offset);
             offset += 4;
 
-            logFiles_utility_e logUtility = (logFiles_utility_e)BitConverter.ToUInt32(ba, offset);
-            tmpStruct.utility = logUtility;
+            tmpStruct.utility = (logFiles_utility_e)BitConverter.ToUInt32(ba, offset);
             offset += 4;
 
-            uint surveyTimeDate = BitConverter.ToUInt32(ba, offset);
-            tmpStruct.surveyTimeDate = surveyTimeDate;
+            tmpStruct.surveyTimeDate = BitConverter.ToUInt32(ba, offset);
             offset += 4;
 
-            Int64 surveyTicks = BitConverter.ToInt64(ba, offset);
-            tmpStruct.surveyTicks = surveyTicks;
+            tmpStruct.surveyTicks = BitConverter.ToInt64(ba, offset);
             offset += 8;
 
-            UInt16 milliSecs = BitConverter.ToUInt16(ba, offset);
-            tmpStruct.milliseconds = milliSecs;
+            tmpStruct.milliseconds = BitConverter.ToUInt16(ba, offset);
             // The 2-byte milliseconds value is followed by 2 bytes of padding, so the next field
             // starts on a 4-byte boundary at offset 32.
             offset += 4; // UInt16 offset plus 2 bytes (2 byte) padding.
@@ -329,8 +323,7 @@ namespace dorriFen
             tmpStruct.locateTarget = (locateTarget_e)BitConverter.ToUInt32(ba, offset);
             offset += 4;
 
-            uint frequencyHz = BitConverter.ToUInt32(ba, offset);
-            tmpStruct.frequencyHz = frequencyHz;
+            tmpStruct.frequencyHz = BitConverter.ToUInt32(ba, offset);
             offset += 4;
 
             tmpStruct.detectorMode = (detectorMode_e)BitConverter.ToUInt32(ba, offset);
@@ -368,35 +361,28 @@ namespace dorriFen
             tmpStruct.depthOverRange = (tmpStruct.depthStatus & 2) == 2;
             tmpStruct.centrelineError = (tmpStruct.depthStatus & 4) == 4;
 
-            float depthMetres = BitConverter.ToSingle(ba, offset);
-            tmpStruct.depthMetres = depthMetres;
+            tmpStruct.depthMetres = BitConverter.ToSingle(ba, offset);
             offset += 4;
 
-            float offsetMetres = BitConverter.ToSingle(ba, offset);
-            tmpStruct.offsetMetres = offsetMetres;
+            tmpStruct.offsetMetres = BitConverter.ToSingle(ba, offset);
             offset += 4;
 
-            float currentAmperes = BitConverter.ToSingle(ba, offset);
-            tmpStruct.currentAmperes = currentAmperes;
+            tmpStruct.currentAmperes = BitConverter.ToSingle(ba, offset);
             offset += 4;
 
-            float pitchRadians = BitConverter.ToSingle(ba, offset);
-            tmpStruct.pitchRadians = pitchRadians;
+            tmpStruct.pitchRadians = BitConverter.ToSingle(ba, offset);
             offset += 4;
 
-            float rollRadians = BitConverter.ToSingle(ba, offset);
-            tmpStruct.rollRadians = rollRadians;
+            tmpStruct.rollRadians = BitConverter.ToSingle(ba, offset);
             offset += 4;
 
-            float compassRadians = BitConverter.ToSingle(ba, offset);
-            tmpStruct.compassRadians = compassRadians;
+            tmpStruct.compassRadians = BitConverter.ToSingle(ba, offset);
             offset += 4;
 
             tmpStruct.direction = (direction_e)BitConverter.ToUInt32(ba, offset);
             offset += 4;
 
-            Int32 gainDecibel = BitConverter.ToInt32(ba, offset);
-            tmpStruct.gainDecibel = gainDecibel;
+            tmpStruct.gainDecibel = BitConverter.ToInt32(ba, offset);
             offset += 4;
 
             // The bar graph value is clamped to 0 to 100 on read. For example, a stored 112.5
@@ -458,8 +444,7 @@ namespace dorriFen
                 offset += 4;
             }
 
-            float leftRightPercent = BitConverter.ToSingle(ba, offset);
-            tmpStruct.leftRightPercent = leftRightPercent;
+            tmpStruct.leftRightPercent = BitConverter.ToSingle(ba, offset);
             offset += 4;
 
             tmpStruct.accelXMetresPerSecPerSec = BitConverter.ToSingle(ba, offset);
