@@ -40,21 +40,21 @@ public static class CamelSpaceExtensions
     {
         List<string> uniqueDupeFreeList = new List<string>();
 
-        Boolean found;
+        Boolean isLastOccurrence;
         // Keeps only the last occurrence of each value, compared case-insensitively, and
         // lowercases the result. For example ["A","b","a"] gives ["b","a"]. A null list throws.
         for (var i = 0; i < inputList.Count; i++)
         {
-            found = true;
+            isLastOccurrence = true;
             for (var x = i + 1; x < inputList.Count; x++)
             {
                 // Equals on two nulls is true, so only the last null survives the scan, and
                 // ToLower then throws on it.
                 bool strnEqual = String.Equals(inputList[i], inputList[x], StringComparison.OrdinalIgnoreCase);
-                found = found && !strnEqual;
+                isLastOccurrence = isLastOccurrence && !strnEqual;
             }
 
-            if (found == true)
+            if (isLastOccurrence == true)
             {
                 uniqueDupeFreeList.Add(inputList[i].ToLower());
             }

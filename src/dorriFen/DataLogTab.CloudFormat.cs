@@ -22,7 +22,7 @@ namespace dorriFen
             int logsToGet = count;
             int logsFound = 0;
 
-            // Clear flags which check whether an asn header has been done
+            // Clear the flags of logs still waiting for their GPS record
             clearAllFlags();
 
             // distanceScale is 100 for metres and 10 for either foot unit. Any unlisted unit falls
@@ -47,7 +47,7 @@ namespace dorriFen
 
             try
             {
-                string serialNum = ((MainWindow)Application.Current.MainWindow).txtSerial;
+                string serialNum = ((MainWindow)Application.Current.MainWindow).locatorSerial;
                 // When authentication fails, no logs are read and no survey is created. Only a
                 // warning is shown.
                 bool authenticated = await authenticate(serialNum);
@@ -415,13 +415,13 @@ namespace dorriFen
         }
 
         /// <summary>
-        /// The Optimus info is output at the start of the logs in a new location file. 
-        /// This resets so it will be output again.
+        /// Each record type's column header is written before its first row in a new file.
+        /// This resets the flags so the headers are written again.
         /// </summary>
         private void ResetHeaders()
         {
             // be sure to clear the flags that signify if a line is complete
-            for (int i = 0; i < 33; i++)
+            for (int i = 0; i < headerDone.Length; i++)
                 headerDone[i] = false;
         }
 
@@ -572,8 +572,8 @@ namespace dorriFen
                 yMetres = gpsLog.sdLongitudeMetres;
                 // Example: sdLatitude 3 m and sdLongitude 4 m give sqrt(9 + 16) = 5, so 2DRMS is
                 // 10 m.
-                double metres = xMetres * xMetres + yMetres * yMetres;
-                gpsLog._2drms = (float)(Math.Sqrt(metres) * 2.0);
+                double sumOfSquares = xMetres * xMetres + yMetres * yMetres;
+                gpsLog._2drms = (float)(Math.Sqrt(sumOfSquares) * 2.0);
             }
             else
             {
@@ -640,8 +640,8 @@ namespace dorriFen
                 yMetres = gpsLog.sdLongitudeMetres;
                 // Example: sdLatitude 0.6 m and sdLongitude 0.8 m give sqrt(0.36 + 0.64) = 1, so
                 // 2DRMS is 2 m.
-                double metres = xMetres * xMetres + yMetres * yMetres;
-                gpsLog._2drms = (float)(Math.Sqrt(metres) * 2.0);
+                double sumOfSquares = xMetres * xMetres + yMetres * yMetres;
+                gpsLog._2drms = (float)(Math.Sqrt(sumOfSquares) * 2.0);
             }
             else
             {

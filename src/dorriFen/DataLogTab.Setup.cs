@@ -169,7 +169,7 @@ namespace dorriFen
         /// <summary>Exports the chosen logs, unless the cloud holds this locator locked.</summary>
         private async void btnSave_Click(object sender, RoutedEventArgs e)
         {
-            if (await isLocatorLocked(((MainWindow)Application.Current.MainWindow).txtSerial))
+            if (await isLocatorLocked(((MainWindow)Application.Current.MainWindow).locatorSerial))
             {
                 MessageBox.Show(authLockedMessage, Properties.Resources.UploadDatalog, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;

@@ -269,7 +269,7 @@ namespace dorriFen
                     // Only in bootloader mode, and only for bootloader version 0.16, files over
                     // 4,596,040 bytes are refused. Version equality compares all four parts, so a
                     // version carrying a build or revision number does not match 0.16.
-                    if ((mw.txtLDR == testVersion) && (file.Length > 4096000 + 500040))
+                    if ((mw.locatorVersion == testVersion) && (file.Length > 4096000 + 500040))
                     {
                         MessageBox.Show("File too big for this bootloader version.\nV1.6 is suitable.",
                         dorriFen.Properties.Resources.FileError,
@@ -399,9 +399,9 @@ namespace dorriFen
             MainWindow mw = Application.Current.MainWindow as MainWindow;
             // The serial is sent to the device only when the text differs from the stored value.
             // The stored value is updated first, so ending the edit again sends nothing.
-            if (mw.txtSerial != serialBox.Text)
+            if (mw.locatorSerial != serialBox.Text)
             {
-                mw.txtSerial = serialBox.Text;
+                mw.locatorSerial = serialBox.Text;
                 mw.SetSerialNumber(serialBox.Text);
             }
         }

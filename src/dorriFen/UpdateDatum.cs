@@ -46,10 +46,10 @@ namespace dorriFen
                     string ext = fi.Extension;
                     // Strips the extension so the version tag goes before it, e.g. datum.csv with
                     // version 3 becomes datum_v3.csv.
-                    string FileNameOnly = fi.FullName.Remove(fi.FullName.Length - ext.Length);
+                    string pathWithoutExtension = fi.FullName.Remove(fi.FullName.Length - ext.Length);
                     // An existing backup of the same version is overwritten; a failed backup is
                     // ignored and does not stop the download.
-                    File.Copy(filePath, FileNameOnly + "_v" + currentVersion.ToString() + ext , true);
+                    File.Copy(filePath, pathWithoutExtension + "_v" + currentVersion.ToString() + ext , true);
                 }
                 catch (Exception)
                 {

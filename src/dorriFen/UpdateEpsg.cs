@@ -41,10 +41,10 @@ namespace dorriFen
                 {
                     FileInfo fi = new FileInfo(filePath);
                     string ext = fi.Extension;
-                    string FileNameOnly = fi.FullName.Remove(fi.FullName.Length - ext.Length);
+                    string pathWithoutExtension = fi.FullName.Remove(fi.FullName.Length - ext.Length);
                     // Backup name keeps the extension after the version tag, e.g. srid_v3.csv;
                     // errors while backing up are swallowed.
-                    File.Copy(filePath, FileNameOnly + "_v" + currentVersion.ToString() + ext , true);
+                    File.Copy(filePath, pathWithoutExtension + "_v" + currentVersion.ToString() + ext , true);
                 }
                 catch (Exception)
                 {

@@ -42,10 +42,10 @@ namespace dorriFen
                 {
                     FileInfo fi = new FileInfo(filePath);
                     string ext = fi.Extension;
-                    string FileNameOnly = fi.FullName.Remove(fi.FullName.Length - ext.Length);
+                    string pathWithoutExtension = fi.FullName.Remove(fi.FullName.Length - ext.Length);
                     // Backup keeps the old table as name_vN.ext for the version read at
                     // construction; copy failures are ignored.
-                    File.Copy(filePath, FileNameOnly + "_v" + currentVersion.ToString() + ext , true);
+                    File.Copy(filePath, pathWithoutExtension + "_v" + currentVersion.ToString() + ext , true);
                 }
                 catch (Exception)
                 {

@@ -23,7 +23,7 @@ namespace dorriFen
             //Read locator version.
             MainWindow mw = System.Windows.Application.Current.MainWindow as MainWindow;
             mw.GetLocatorVersion();
-            if (mw.txtLDR == null)
+            if (mw.locatorVersion == null)
             {
                 // Without a readable locator version there is nothing to compare against, so the
                 // update stops here.
@@ -34,7 +34,7 @@ namespace dorriFen
             {
                 if (!AppManager.locatorInstance.IsBootloader)
                 {
-                    currentVersion = mw.txtLDR;
+                    currentVersion = mw.locatorVersion;
                 }
                 else
                 {

@@ -31,10 +31,10 @@ namespace dorriFen
         public HIDBootloader txBootloader;
 
         /// <summary>Firmware version of the attached locator; null when unknown.</summary>
-        public Version txtLDR;
+        public Version locatorVersion;
 
         /// <summary>Serial number of the attached locator.</summary>
-        public string txtSerial;
+        public string locatorSerial;
 
         /// <summary>Locator clock less the PC's UTC clock, read by GetLocatorRTC.</summary>
         public TimeSpan rtcDelta;
@@ -121,12 +121,12 @@ namespace dorriFen
 
         private void Settings_Click(object sender, RoutedEventArgs e)
         {
-            SettingsDlg dlg = new SettingsDlg(dongleLevel, txtSerial) { Owner = this };
-            if (dlg.ShowDialog() == true && dlg.Serial != (txtSerial ?? "") && AppManager.CallatoDeviceInstance.isDeviceAttached)
+            SettingsDlg dlg = new SettingsDlg(dongleLevel, locatorSerial) { Owner = this };
+            if (dlg.ShowDialog() == true && dlg.Serial != (locatorSerial ?? "") && AppManager.CallatoDeviceInstance.isDeviceAttached)
             {
-                txtSerial = dlg.Serial;
-                dlTab.serialBox.Text = txtSerial;
-                SetSerialNumber(txtSerial);
+                locatorSerial = dlg.Serial;
+                dlTab.serialBox.Text = locatorSerial;
+                SetSerialNumber(locatorSerial);
             }
         }
 
@@ -168,17 +168,17 @@ namespace dorriFen
                 AppManager.locatorInstance.Variant = LocatorVariant.Unknown;
                 AppManager.protocolBufferConfig.SetLocatorPBstatus(0);
                 if (device.HidUniversalCommand(cmdTable.command("REQ_READ_SERIALNO"), 3000) == cmdTable.response("REQ_READ_SERIALNO"))
-                    txtSerial = ReplyText();
+                    locatorSerial = ReplyText();
                 if (device.HidUniversalCommand(cmdTable.command("REQ_READ_VARIANT_TYPE"), 3000) == cmdTable.response("REQ_READ_VARIANT_TYPE"))
                     AppManager.locatorInstance.Variant = (LocatorVariant)device.inputBuffer[3];
                 if (device.HidUniversalCommand(cmdTable.command("REQ_GET_CFG_PB_STATUS"), 3000) == cmdTable.response("REQ_GET_CFG_PB_STATUS"))
                     AppManager.protocolBufferConfig.SetLocatorPBstatus(BitConverter.ToUInt32(device.inputBuffer, 3));
                 GetLocatorRTC();
-                statusText.Text = AppManager.locatorInstance.VariantName + "  " + txtSerial + "  " + txtLDR;
+                statusText.Text = AppManager.locatorInstance.VariantName + "  " + locatorSerial + "  " + locatorVersion;
                 dlTab.browseAvailable = true;
                 dlTab.label_title_variant.Content = AppManager.locatorInstance.VariantName;
-                dlTab.label_version_loc.Content = Properties.Resources.Version + " " + txtLDR;
-                dlTab.serialBox.Text = txtSerial;
+                dlTab.label_version_loc.Content = Properties.Resources.Version + " " + locatorVersion;
+                dlTab.serialBox.Text = locatorSerial;
                 dlTab.stackpanelLoadConfig.IsEnabled = AppManager.locatorInstance.IsConfigurable;
                 dlTab.enableButtons(true);
                 dlTab.ldrUpdate.WebLdrUpdateStart();
@@ -189,8 +189,8 @@ namespace dorriFen
             {
                 AppManager.locatorInstance.Disconnect();
                 AppLogger.LogInfo("Locator removed");
-                txtLDR = null;
-                txtSerial = null;
+                locatorVersion = null;
+                locatorSerial = null;
                 statusText.Text = Properties.Resources.NotAttached;
                 dlTab.browseAvailable = false;
                 dlTab.label_title_variant.Content = dlTab.label_version_loc.Content = dlTab.serialBox.Text = null;
@@ -206,13 +206,13 @@ namespace dorriFen
             return Encoding.ASCII.GetString(reply, 3, reply.Length - 3).Split('\0')[0];
         }
 
-        /// <summary>Reads the locator's firmware version into txtLDR (null when it can't be read).</summary>
+        /// <summary>Reads the locator's firmware version into locatorVersion (null when it can't be read).</summary>
         public void GetLocatorVersion()
         {
             Version version = null;
             if (AppManager.CallatoDeviceInstance.HidUniversalCommand(cmdTable.command("REQ_SOFTWARE_VER"), 3000) == cmdTable.response("REQ_SOFTWARE_VER"))
                 Version.TryParse(ReplyText(), out version);
-            txtLDR = version;
+            locatorVersion = version;
         }
 
         /// <summary>Reads the locator's clock (Unix seconds, bytes 3 to 6) into rtcDelta.</summary>
