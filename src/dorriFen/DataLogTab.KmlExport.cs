@@ -107,7 +107,7 @@ namespace dorriFen
                                 // to ticks and added to the ticks of that epoch. For example,
                                 // 86400 seconds gives 2 January 1970 at 00:00:00. No time zone
                                 // conversion is applied.
-                                long dateTicks = header.timeDate * TimeSpan.TicksPerSecond; // dateTicks is time in seconds
+                                long dateTicks = header.timeDate * TimeSpan.TicksPerSecond;
                                 DateTime initializeDateTimeTo = new DateTime(1970, 1, 1, 0, 0, 0, 0);
                                 DateTime date = new DateTime(dateTicks + initializeDateTimeTo.Ticks);
 
@@ -143,7 +143,7 @@ namespace dorriFen
 
                                 LocateRecordV2 = DatalogLocateRecordV2.FromByteArray(dataArray, i * bytesPerSector);
 
-                                long dateTicks2 = header.timeDate * TimeSpan.TicksPerSecond; // dateTicks is time in seconds
+                                long dateTicks2 = header.timeDate * TimeSpan.TicksPerSecond;
                                 DateTime initializeDateTimeTo2 = new DateTime(1970, 1, 1, 0, 0, 0, 0);
                                 DateTime date2 = new DateTime(dateTicks2 + initializeDateTimeTo2.Ticks);
 
@@ -175,7 +175,7 @@ namespace dorriFen
 
                                 LocateRecordV3 = DatalogLocateRecordV3.FromByteArray(dataArray, i * bytesPerSector);
 
-                                long dateTicks3 = header.timeDate * TimeSpan.TicksPerSecond; // dateTicks is time in seconds
+                                long dateTicks3 = header.timeDate * TimeSpan.TicksPerSecond;
                                 DateTime initializeDateTimeTo3 = new DateTime(1970, 1, 1, 0, 0, 0, 0);
                                 DateTime date3 = new DateTime(dateTicks3 + initializeDateTimeTo3.Ticks);
 
@@ -207,7 +207,7 @@ namespace dorriFen
 
                                 LocateRecordV4 = DatalogLocateRecordV4.FromByteArray(dataArray, i * bytesPerSector);
 
-                                long dateTicks4 = header.timeDate * TimeSpan.TicksPerSecond; // dateTicks is time in seconds
+                                long dateTicks4 = header.timeDate * TimeSpan.TicksPerSecond;
                                 DateTime initializeDateTimeTo4 = new DateTime(1970, 1, 1, 0, 0, 0, 0);
                                 DateTime date4 = new DateTime(dateTicks4 + initializeDateTimeTo4.Ticks);
 
@@ -242,7 +242,7 @@ namespace dorriFen
                                 // readers.
                                 LocateRecordV5 = DatalogLocateRecordV5.FromByteArray (dataArray, i * bytesPerSector);
 
-                                long dateTicks5 = header.timeDate * TimeSpan.TicksPerSecond; // dateTicks is time in seconds
+                                long dateTicks5 = header.timeDate * TimeSpan.TicksPerSecond;
                                 DateTime initializeDateTimeTo5 = new DateTime (1970, 1, 1, 0, 0, 0, 0);
                                 DateTime date5 = new DateTime (dateTicks5 + initializeDateTimeTo5.Ticks);
 
@@ -294,7 +294,7 @@ namespace dorriFen
 
                                 AFrameRecordV1 = DatalogAFrameRecordV1.FromByteArray(dataArray, i * bytesPerSector);
 
-                                long dateTicks2A = header.timeDate * TimeSpan.TicksPerSecond; // dateTicks is time in seconds
+                                long dateTicks2A = header.timeDate * TimeSpan.TicksPerSecond;
                                 DateTime initializeDateTimeTo2A = new DateTime(1970, 1, 1, 0, 0, 0, 0);
                                 DateTime date2A = new DateTime(dateTicks2A + initializeDateTimeTo2A.Ticks);
 
@@ -325,7 +325,7 @@ namespace dorriFen
 
                                 AFrameRecordV2 = DatalogAFrameRecordV2.FromByteArray(dataArray, i * bytesPerSector);
 
-                                long dateTicks2B = header.timeDate * TimeSpan.TicksPerSecond; // dateTicks is time in seconds
+                                long dateTicks2B = header.timeDate * TimeSpan.TicksPerSecond;
                                 DateTime initializeDateTimeTo2B = new DateTime(1970, 1, 1, 0, 0, 0, 0);
                                 DateTime date2B = new DateTime(dateTicks2B + initializeDateTimeTo2B.Ticks);
 
@@ -356,7 +356,7 @@ namespace dorriFen
 
                                 MarkerRecordV1 = DatalogMarkerRecordV1.FromByteArray(dataArray, i * bytesPerSector);
 
-                                long dateTicks3A = header.timeDate * TimeSpan.TicksPerSecond; // dateTicks is time in seconds
+                                long dateTicks3A = header.timeDate * TimeSpan.TicksPerSecond;
                                 DateTime initializeDateTimeTo3A = new DateTime(1970, 1, 1, 0, 0, 0, 0);
                                 DateTime date3A = new DateTime(dateTicks3A + initializeDateTimeTo3A.Ticks);
 
@@ -406,7 +406,7 @@ namespace dorriFen
 
                                 MarkerRecordV2 = DatalogMarkerRecordV2.FromByteArray(dataArray, i * bytesPerSector);
 
-                                long dateTicks3B = header.timeDate * TimeSpan.TicksPerSecond; // dateTicks is time in seconds
+                                long dateTicks3B = header.timeDate * TimeSpan.TicksPerSecond;
                                 DateTime initializeDateTimeTo3B = new DateTime(1970, 1, 1, 0, 0, 0, 0);
                                 DateTime date3B = new DateTime(dateTicks3B + initializeDateTimeTo3B.Ticks);
 
@@ -456,7 +456,7 @@ namespace dorriFen
 
                                 DmRecordV1 = DatalogDmRecordV1.FromByteArray(dataArray, i * bytesPerSector);
 
-                                long dateTicks4B = header.timeDate * TimeSpan.TicksPerSecond; // dateTicks is time in seconds
+                                long dateTicks4B = header.timeDate * TimeSpan.TicksPerSecond;
                                 DateTime initializeDateTimeTo4B = new DateTime(1970, 1, 1, 0, 0, 0, 0);
                                 DateTime date4B = new DateTime(dateTicks4B + initializeDateTimeTo4B.Ticks);
 
@@ -492,7 +492,7 @@ namespace dorriFen
 
                                 DmRecordV2 = DatalogDmRecordV2.FromByteArray(dataArray, i * bytesPerSector);
 
-                                long dateTicks4C = header.timeDate * TimeSpan.TicksPerSecond; // dateTicks is time in seconds
+                                long dateTicks4C = header.timeDate * TimeSpan.TicksPerSecond;
                                 DateTime initializeDateTimeTo4C = new DateTime(1970, 1, 1, 0, 0, 0, 0);
                                 DateTime date4C = new DateTime(dateTicks4C + initializeDateTimeTo4C.Ticks);
 

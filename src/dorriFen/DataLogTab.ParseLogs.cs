@@ -23,7 +23,7 @@ namespace dorriFen
 		// #########################################################
 		private LogDetails PeekLogDetails(logFiles_record_e logType, int log)
 		{
-			LogDetails pldRes = new LogDetails();
+			LogDetails details = new LogDetails();
 
 			// Reads only the summary details of a record at sector offset log*bytesPerSector.
 			// Types with no reader, including LOCATE_V1, UNKNOWN and any unlisted type, return an
@@ -31,69 +31,69 @@ namespace dorriFen
 			switch (logType)
 			{
 				case logFiles_record_e.LOCATE_V3:
-					pldRes = DatalogLocateRecordV3.PeekLogDetails(dataArray, log * bytesPerSector);
+					details = DatalogLocateRecordV3.PeekLogDetails(dataArray, log * bytesPerSector);
 					break;
 				case logFiles_record_e.LOCATE_V4:
-					pldRes = DatalogLocateRecordV4.PeekLogDetails(dataArray, log * bytesPerSector);
+					details = DatalogLocateRecordV4.PeekLogDetails(dataArray, log * bytesPerSector);
 					break;
 				case logFiles_record_e.LOCATE:
-					pldRes = DatalogLocateRecordV5.PeekLogDetails(dataArray, log * bytesPerSector);
+					details = DatalogLocateRecordV5.PeekLogDetails(dataArray, log * bytesPerSector);
 					break;
 
 				case logFiles_record_e.SELFTEST:
-					pldRes = DatalogSelftestRecordV3.PeekLogDetails(dataArray, log * bytesPerSector);
+					details = DatalogSelftestRecordV3.PeekLogDetails(dataArray, log * bytesPerSector);
 					break;
 				case logFiles_record_e.WARNINGS:
-					pldRes = DatalogWarningsRecordV4.PeekLogDetails(dataArray, log * bytesPerSector);
+					details = DatalogWarningsRecordV4.PeekLogDetails(dataArray, log * bytesPerSector);
 					break;
 				case logFiles_record_e.GPS_V3:
-					pldRes = DatalogGpsRecordV3.PeekLogDetails(dataArray, log * bytesPerSector);
+					details = DatalogGpsRecordV3.PeekLogDetails(dataArray, log * bytesPerSector);
 					break;
 				case logFiles_record_e.GPS_V4:
-					pldRes = DatalogGpsRecordV4.PeekLogDetails(dataArray, log * bytesPerSector);
+					details = DatalogGpsRecordV4.PeekLogDetails(dataArray, log * bytesPerSector);
 					break;
 				case logFiles_record_e.GPS:
-					pldRes = DatalogGpsRecordV5.PeekLogDetails(dataArray, log * bytesPerSector);
+					details = DatalogGpsRecordV5.PeekLogDetails(dataArray, log * bytesPerSector);
 					break;
 				case logFiles_record_e.A_FRAME:
-					pldRes = DatalogAFrameRecordV2.PeekLogDetails(dataArray, log * bytesPerSector);
+					details = DatalogAFrameRecordV2.PeekLogDetails(dataArray, log * bytesPerSector);
 					break;
 				case logFiles_record_e.MARKER:
-					pldRes = DatalogMarkerRecordV2.PeekLogDetails(dataArray, log * bytesPerSector);
+					details = DatalogMarkerRecordV2.PeekLogDetails(dataArray, log * bytesPerSector);
 					break;
 				case logFiles_record_e.DEFECT_MAPPER:
-					pldRes = DatalogDmRecordV2.PeekLogDetails(dataArray, log * bytesPerSector);
+					details = DatalogDmRecordV2.PeekLogDetails(dataArray, log * bytesPerSector);
 					break;
 				case logFiles_record_e.FEATURE:
-					pldRes = DatalogFeatureRecordV1.PeekLogDetails(dataArray, log * bytesPerSector);
+					details = DatalogFeatureRecordV1.PeekLogDetails(dataArray, log * bytesPerSector);
 					break;
 				case logFiles_record_e.USE:
-					pldRes = DatalogUseRecordV1.PeekLogDetails(dataArray, log * bytesPerSector);
+					details = DatalogUseRecordV1.PeekLogDetails(dataArray, log * bytesPerSector);
 					break;
 				case logFiles_record_e.DELETED:
-					pldRes = DatalogLogDeletedRecord.PeekLogDetails(dataArray, log * bytesPerSector);
+					details = DatalogLogDeletedRecord.PeekLogDetails(dataArray, log * bytesPerSector);
 					break;
 				case logFiles_record_e.DFT:
-					pldRes = DatalogDftRecordV1.PeekLogDetails(dataArray, log * bytesPerSector);
+					details = DatalogDftRecordV1.PeekLogDetails(dataArray, log * bytesPerSector);
 					break;
 				case logFiles_record_e.WALK_BACK_V1:
-					pldRes = DatalogWalkBackRecordV1.PeekLogDetails(dataArray, log * bytesPerSector);
+					details = DatalogWalkBackRecordV1.PeekLogDetails(dataArray, log * bytesPerSector);
 					break;
 				case logFiles_record_e.WALK_BACK:
-					pldRes = DatalogWalkBackRecordV2.PeekLogDetails(dataArray, log * bytesPerSector);
+					details = DatalogWalkBackRecordV2.PeekLogDetails(dataArray, log * bytesPerSector);
 					break;
 				case logFiles_record_e.VBAR:
-					pldRes = DatalogVBarRecordV1.PeekLogDetails(dataArray, log * bytesPerSector);
+					details = DatalogVBarRecordV1.PeekLogDetails(dataArray, log * bytesPerSector);
 					break;
 
 				case logFiles_record_e.LOCATE_V1:
 				case logFiles_record_e.UNKNOWN:
 				default:
-					pldRes = new LogDetails();
+					details = new LogDetails();
 					break;
 			}
 
-			return pldRes;
+			return details;
 		}
 
 		// #########################################################

@@ -161,104 +161,104 @@ namespace dorriFen
         /// </summary>
         public static DatalogDmRecordV2 FromByteArray(byte[] ba, int index=0)
         {
-            DatalogDmRecordV2 aStructure = new DatalogDmRecordV2();
+            DatalogDmRecordV2 record = new DatalogDmRecordV2();
             // The offset into ba is the caller's index plus the fixed header size, so index points
             // at the header and not at the record body.
             var bytePos = DatalogHeaderSize.Size + index;
             // The stored count is zero-based and is shown one-based, so a stored 0 reads as 1.
             // PeekEventCount applies the same +1, so the two must change together. A stored
             // 0xFFFFFFFF wraps to 0 in the default unchecked context.
-            aStructure.userLogEventCount = BitConverter.ToUInt32(ba, bytePos) + 1;
+            record.userLogEventCount = BitConverter.ToUInt32(ba, bytePos) + 1;
             bytePos += 4;
             // Enum fields are cast straight from the stored uint. A value with no named member is
             // kept as its number, and ToString later prints it as digits.
-            aStructure.logEvent = (logFiles_event_e)BitConverter.ToUInt32(ba, bytePos);
+            record.logEvent = (logFiles_event_e)BitConverter.ToUInt32(ba, bytePos);
             bytePos += 4;
-            aStructure.survey = BitConverter.ToUInt32(ba, bytePos);
+            record.survey = BitConverter.ToUInt32(ba, bytePos);
             bytePos += 4;
-            aStructure.utility = (logFiles_utility_e)BitConverter.ToUInt32(ba, bytePos);
+            record.utility = (logFiles_utility_e)BitConverter.ToUInt32(ba, bytePos);
             bytePos += 4;
-            aStructure.surveyTimeDate = BitConverter.ToUInt32(ba, bytePos);
+            record.surveyTimeDate = BitConverter.ToUInt32(ba, bytePos);
             bytePos += 4;
             // surveyTicks is the only 8-byte field, so the index advances by 8 here and by 4
             // everywhere else.
-            aStructure.surveyTicks = BitConverter.ToInt64(ba, bytePos);
+            record.surveyTicks = BitConverter.ToInt64(ba, bytePos);
             bytePos += 8;
-            aStructure.locateView = (locateView_e)BitConverter.ToUInt32(ba, bytePos);
+            record.locateView = (locateView_e)BitConverter.ToUInt32(ba, bytePos);
             bytePos += 4;
-            aStructure.barGraphMode = (barGraphMode_e)BitConverter.ToUInt32(ba, bytePos);
+            record.barGraphMode = (barGraphMode_e)BitConverter.ToUInt32(ba, bytePos);
             bytePos += 4;
-            aStructure.frequencyHz = BitConverter.ToUInt32(ba, bytePos);
+            record.frequencyHz = BitConverter.ToUInt32(ba, bytePos);
             bytePos += 4;
-            aStructure.detectorMode = (detectorMode_e)BitConverter.ToUInt32(ba, bytePos);
+            record.detectorMode = (detectorMode_e)BitConverter.ToUInt32(ba, bytePos);
             bytePos += 4;
-            aStructure.bandwidth = (filterBandwidth_e)BitConverter.ToUInt32(ba, bytePos);
+            record.bandwidth = (filterBandwidth_e)BitConverter.ToUInt32(ba, bytePos);
             bytePos += 4;
-            aStructure.directionMethod = (directionMethod_e)BitConverter.ToUInt32(ba, bytePos);
+            record.directionMethod = (directionMethod_e)BitConverter.ToUInt32(ba, bytePos);
             bytePos += 4;
-            aStructure.angleCompensation = (locateAngleCompType_e)BitConverter.ToUInt32(ba, bytePos);
+            record.angleCompensation = (locateAngleCompType_e)BitConverter.ToUInt32(ba, bytePos);
             bytePos += 4;
-            aStructure.frequencyStatus = BitConverter.ToUInt32(ba, bytePos);
+            record.frequencyStatus = BitConverter.ToUInt32(ba, bytePos);
             bytePos += 4;
             // frequencyStatus is a bit set. Bit 0x01 is LO track, 0x02 fault find, 0x04 narrowband
             // override, 0x08 SiS reject and 0x10 auto gain switch. For example, a status of 0x05
             // sets loTrack and narrowbandOverride only, and any higher bits are ignored.
-            aStructure.loTrack = (aStructure.frequencyStatus & 0x01) == 0x01;
-            aStructure.faultFind = (aStructure.frequencyStatus & 0x02) == 0x02;
-            aStructure.narrowbandOverride = (aStructure.frequencyStatus & 0x04) == 0x04;
-            aStructure.sisReject = (aStructure.frequencyStatus & 0x08) == 0x08;
-            aStructure.autoGainSwitch = (aStructure.frequencyStatus & 0x10) == 0x10;
-            aStructure.depthStatus = BitConverter.ToUInt32(ba, bytePos);
+            record.loTrack = (record.frequencyStatus & 0x01) == 0x01;
+            record.faultFind = (record.frequencyStatus & 0x02) == 0x02;
+            record.narrowbandOverride = (record.frequencyStatus & 0x04) == 0x04;
+            record.sisReject = (record.frequencyStatus & 0x08) == 0x08;
+            record.autoGainSwitch = (record.frequencyStatus & 0x10) == 0x10;
+            record.depthStatus = BitConverter.ToUInt32(ba, bytePos);
             bytePos += 4;
             // depthStatus uses bit 0x01 for noisy, 0x02 for over range and 0x04 for centreline
             // error. For example, 0x06 sets depthOverRange and centrelineError.
-            aStructure.depthNoisy = (aStructure.depthStatus & 0x01) == 0x01;
-            aStructure.depthOverRange = (aStructure.depthStatus & 0x02) == 0x02;
-            aStructure.centrelineError = (aStructure.depthStatus & 0x04) == 0x04;
+            record.depthNoisy = (record.depthStatus & 0x01) == 0x01;
+            record.depthOverRange = (record.depthStatus & 0x02) == 0x02;
+            record.centrelineError = (record.depthStatus & 0x04) == 0x04;
             // Only the first byte of this 4-byte slot is read, and any non-zero value gives true.
             // The index still moves by 4 to keep every later field aligned.
-            aStructure.dmFootAttached = BitConverter.ToBoolean(ba, bytePos);
+            record.dmFootAttached = BitConverter.ToBoolean(ba, bytePos);
             bytePos += 4;
             // From here to the end of the record, each 4-byte slot is a float, an int or a uint
             // read with the machine's byte order, in the fixed sequence the writers expect.
-            aStructure.depthMetres = BitConverter.ToSingle(ba, bytePos);
+            record.depthMetres = BitConverter.ToSingle(ba, bytePos);
             bytePos += 4;
-            aStructure.offsetMetres = BitConverter.ToSingle(ba, bytePos);
+            record.offsetMetres = BitConverter.ToSingle(ba, bytePos);
             bytePos += 4;
-            aStructure.currentAmperes = BitConverter.ToSingle(ba, bytePos);
+            record.currentAmperes = BitConverter.ToSingle(ba, bytePos);
             bytePos += 4;
-            aStructure.dmCurrent = BitConverter.ToSingle(ba, bytePos);
+            record.dmCurrent = BitConverter.ToSingle(ba, bytePos);
             bytePos += 4;
-            aStructure.dmDirection = (direction_e)BitConverter.ToUInt32(ba, bytePos);
+            record.dmDirection = (direction_e)BitConverter.ToUInt32(ba, bytePos);
             bytePos += 4;
-            aStructure.dmFrequency = (dmFrequency_e)BitConverter.ToUInt32(ba, bytePos);
+            record.dmFrequency = (dmFrequency_e)BitConverter.ToUInt32(ba, bytePos);
             bytePos += 4;
-            aStructure.dmDistanceTotal = BitConverter.ToSingle(ba, bytePos);
+            record.dmDistanceTotal = BitConverter.ToSingle(ba, bytePos);
             bytePos += 4;
-            aStructure.dmDistanceDelta = BitConverter.ToSingle(ba, bytePos);
+            record.dmDistanceDelta = BitConverter.ToSingle(ba, bytePos);
             bytePos += 4;
-            aStructure.pitchRadians = BitConverter.ToSingle(ba, bytePos);
+            record.pitchRadians = BitConverter.ToSingle(ba, bytePos);
             bytePos += 4;
-            aStructure.rollRadians = BitConverter.ToSingle(ba, bytePos);
+            record.rollRadians = BitConverter.ToSingle(ba, bytePos);
             bytePos += 4;
-            aStructure.compassRadians = BitConverter.ToSingle(ba, bytePos);
+            record.compassRadians = BitConverter.ToSingle(ba, bytePos);
             bytePos += 4;
-            aStructure.direction = (direction_e)BitConverter.ToUInt32(ba, bytePos);
+            record.direction = (direction_e)BitConverter.ToUInt32(ba, bytePos);
             bytePos += 4;
-            aStructure.gainDecibel = BitConverter.ToInt32(ba, bytePos);
+            record.gainDecibel = BitConverter.ToInt32(ba, bytePos);
             bytePos += 4;
             // The bargraph value is held within 0 to 100 whatever the device stored. For example,
             // a stored 112.5 becomes 100 and a stored -3 becomes 0.
-            aStructure.barGraphPercent = Maths.Clamp(BitConverter.ToSingle(ba, bytePos), 0.0f, 100.0f);
+            record.barGraphPercent = Maths.Clamp(BitConverter.ToSingle(ba, bytePos), 0.0f, 100.0f);
             bytePos += 4;
-            aStructure.batteryPercent = BitConverter.ToUInt32(ba, bytePos);
+            record.batteryPercent = BitConverter.ToUInt32(ba, bytePos);
             bytePos += 4;
-            aStructure.vectorSeparationMetres = BitConverter.ToSingle(ba, bytePos);
+            record.vectorSeparationMetres = BitConverter.ToSingle(ba, bytePos);
             bytePos += 4;
-            aStructure.pipeDiameterMetres = BitConverter.ToSingle(ba, bytePos);
+            record.pipeDiameterMetres = BitConverter.ToSingle(ba, bytePos);
             bytePos += 4;
 
-            return aStructure;
+            return record;
         }
 
         /// <summary>

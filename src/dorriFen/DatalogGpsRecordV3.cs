@@ -93,24 +93,24 @@ namespace dorriFen
             // The tm fields follow C struct tm conventions: years count from 1900 and months from
             // 0. They are converted to a DateTime and then to milliseconds since the Unix epoch.
             DateTime startOfUnixTime = new DateTime(1970, 1, 1, 0, 0, 0);
-            DateTime llDateTime;
+            DateTime gpsTime;
             try
             {
                 // Zeroed or corrupt tm fields make the DateTime constructor throw. For example,
                 // tm_mday of 0 is out of range. Such records fall back to midnight on 1 January
                 // 2000 instead of aborting the conversion.
-                llDateTime = new DateTime(v3.dateTime.tm_year + 1900, v3.dateTime.tm_mon + 1,
+                gpsTime = new DateTime(v3.dateTime.tm_year + 1900, v3.dateTime.tm_mon + 1,
                 v3.dateTime.tm_mday, v3.dateTime.tm_hour, v3.dateTime.tm_min, v3.dateTime.tm_sec);
             }
             catch(Exception)
             {
-                llDateTime = new DateTime(2000, 1,1, 0, 0, 0);
+                gpsTime = new DateTime(2000, 1,1, 0, 0, 0);
             }
 
-            TimeSpan llTimeSpan = llDateTime - startOfUnixTime;
+            TimeSpan sinceEpoch = gpsTime - startOfUnixTime;
             // The cast to ulong truncates to whole seconds before the millisecond part is added.
             // For example, 1,000,000,000 s with 250 ms gives 1,000,000,000,250.
-            gps.Time = (ulong)llTimeSpan.TotalSeconds * 1000 + v3.milliseconds;
+            gps.Time = (ulong)sinceEpoch.TotalSeconds * 1000 + v3.milliseconds;
             gps.Latitude = v3.latitude;
             gps.Longitude = v3.longitude;
             gps.Fix = ConvertPb.gpsFixToPb(v3.fix);
@@ -282,15 +282,15 @@ namespace dorriFen
             {
                 // Only the date part goes into the DateTime, so a zero day or month throws here
                 // even though MakePBLog tolerates it. The time is built separately as text.
-                var surDateTime = new DateTime(dateTime.tm_year + 1900, dateTime.tm_mon + 1, dateTime.tm_mday);
+                var gpsDate = new DateTime(dateTime.tm_year + 1900, dateTime.tm_mon + 1, dateTime.tm_mday);
                 var dateFmt = new DataLogDate(fmt);
-                var surTimeStr = dateTime.tm_hour.ToString() + ":";
-                surTimeStr += dateTime.tm_min.ToString() + ":";
-                surTimeStr += dateTime.tm_sec.ToString() + ".";
+                var gpsTimeStr = dateTime.tm_hour.ToString() + ":";
+                gpsTimeStr += dateTime.tm_min.ToString() + ":";
+                gpsTimeStr += dateTime.tm_sec.ToString() + ".";
                 // Milliseconds are padded to three digits, so 5 ms prints as ".005" rather than
                 // ".5". Hours, minutes and seconds are not padded, as in "9:4:7.005".
-                surTimeStr += milliseconds.ToString("D3");
-                csv.WriteField(dateFmt.getDateStr(surDateTime) + " " + surTimeStr);
+                gpsTimeStr += milliseconds.ToString("D3");
+                csv.WriteField(dateFmt.getDateStr(gpsDate) + " " + gpsTimeStr);
                 // Seven decimal places keep the coordinates at the full precision the exports
                 // show.
                 csv.WriteField(latitude.ToString("F7", ci));
@@ -336,13 +336,13 @@ namespace dorriFen
             list.Add(new Cell() { CellValue = new CellValue(gpsDataValid.ToString()), DataType = new EnumValue<CellValues>(CellValues.String) });
             if (gpsDataValid)
             {
-                var surDateTime = new DateTime(dateTime.tm_year + 1900, dateTime.tm_mon + 1, dateTime.tm_mday);
+                var gpsDate = new DateTime(dateTime.tm_year + 1900, dateTime.tm_mon + 1, dateTime.tm_mday);
                 var dateFmt = new DataLogDate(fmt);
-                var surTimeStr = dateTime.tm_hour.ToString() + ":";
-                surTimeStr += dateTime.tm_min.ToString() + ":";
-                surTimeStr += dateTime.tm_sec.ToString() + ".";
-                surTimeStr += milliseconds.ToString("D3");
-                list.Add(new Cell() { CellValue = new CellValue(dateFmt.getDateStr(surDateTime) + " " + surTimeStr), DataType = new EnumValue<CellValues>(CellValues.String) });
+                var gpsTimeStr = dateTime.tm_hour.ToString() + ":";
+                gpsTimeStr += dateTime.tm_min.ToString() + ":";
+                gpsTimeStr += dateTime.tm_sec.ToString() + ".";
+                gpsTimeStr += milliseconds.ToString("D3");
+                list.Add(new Cell() { CellValue = new CellValue(dateFmt.getDateStr(gpsDate) + " " + gpsTimeStr), DataType = new EnumValue<CellValues>(CellValues.String) });
                 list.Add(new Cell() { CellValue = new CellValue(latitude.ToString("F7", ci)), DataType = new EnumValue<CellValues>(CellValues.Number) });
                 list.Add(new Cell() { CellValue = new CellValue(longitude.ToString("F7", ci)), DataType = new EnumValue<CellValues>(CellValues.Number) });
                 list.Add(new Cell() { CellValue = new CellValue(fix.ToString()), DataType = new EnumValue<CellValues>(CellValues.String) });

@@ -316,7 +316,7 @@ namespace dorriFen
                 // applies to it. The time of day is built by hand below.
                 datetime = new DateTime(this.dateTime.tm_year + 1900, this.dateTime.tm_mon + 1
                     , this.dateTime.tm_mday);
-                DataLogDate DateLogDate = new DataLogDate(fmt);
+                DataLogDate dateFormatter = new DataLogDate(fmt);
 
                 string time;
                 // Hours, minutes and seconds are not zero-padded. For example, 9 h 5 m 7 s with 42
@@ -326,7 +326,7 @@ namespace dorriFen
                 time += this.dateTime.tm_sec.ToString() + ".";
                 time += this.milliseconds.ToString("D3");
 
-                csv.WriteField(DateLogDate.getDateStr(datetime) + " " + time);
+                csv.WriteField(dateFormatter.getDateStr(datetime) + " " + time);
                 // Latitude and longitude are printed with seven decimal places.
                 csv.WriteField(this.latitude.ToString("F7", culture));
                 csv.WriteField(this.longitude.ToString("F7", culture));
@@ -415,7 +415,7 @@ namespace dorriFen
                 DateTime datetime;
                 datetime = new DateTime(this.dateTime.tm_year + 1900, this.dateTime.tm_mon + 1
                     , this.dateTime.tm_mday);
-                DataLogDate DateLogDate = new DataLogDate(fmt);
+                DataLogDate dateFormatter = new DataLogDate(fmt);
 
                 string time;
                 time = this.dateTime.tm_hour.ToString() + ":";
@@ -427,7 +427,7 @@ namespace dorriFen
                 // cell.
                 cells.Add(new Cell()
                 {
-                    CellValue = new CellValue(DateLogDate.getDateStr(datetime) + " " + time),
+                    CellValue = new CellValue(dateFormatter.getDateStr(datetime) + " " + time),
                     DataType = new EnumValue<CellValues>(CellValues.String)
                 });
                 // Latitude and longitude keep seven decimal places, the same as in the CSV output.

@@ -102,8 +102,8 @@ namespace dorriFen
         //---------------
         public static DatalogMarkerRecordV2 FromByteArray(byte[] ba, int index = 0)
         {
-            DatalogMarkerRecordV2 event1;
-            event1 = new DatalogMarkerRecordV2();
+            DatalogMarkerRecordV2 record;
+            record = new DatalogMarkerRecordV2();
             // Records are read after a DatalogHeaderSize.Size prefix; index is the offset of the
             // header, not of the record fields. Fields are read in declaration order and each
             // offset step must match the field's byte width.
@@ -111,44 +111,44 @@ namespace dorriFen
 
             // The stored count is zero-based; +1 makes it one-based, matching PeekEventCount so
             // both readers agree.
-            event1.userLogEventCount = BitConverter.ToUInt32(ba, indexInc) + 1;
+            record.userLogEventCount = BitConverter.ToUInt32(ba, indexInc) + 1;
             indexInc += 4;
-            event1.logEvent = (logFiles_event_e)BitConverter.ToUInt32(ba, indexInc);
+            record.logEvent = (logFiles_event_e)BitConverter.ToUInt32(ba, indexInc);
             indexInc += 4;
-            event1.survey = BitConverter.ToUInt32(ba, indexInc);
+            record.survey = BitConverter.ToUInt32(ba, indexInc);
             indexInc += 4;
-            event1.utility = (logFiles_utility_e)BitConverter.ToUInt32(ba, indexInc);
+            record.utility = (logFiles_utility_e)BitConverter.ToUInt32(ba, indexInc);
             indexInc += 4;
-            event1.surveyTimeDate = BitConverter.ToUInt32(ba, indexInc);
+            record.surveyTimeDate = BitConverter.ToUInt32(ba, indexInc);
             indexInc += 4;
             // surveyTicks is the only 8-byte field; every later offset shifts by 8 here, so a
             // record is 72 bytes after the header (16 four-byte fields plus this one).
-            event1.surveyTicks = BitConverter.ToInt64(ba, indexInc);
+            record.surveyTicks = BitConverter.ToInt64(ba, indexInc);
             indexInc += 8;
-            event1.locateView = (locateView_e)BitConverter.ToUInt32(ba, indexInc);
+            record.locateView = (locateView_e)BitConverter.ToUInt32(ba, indexInc);
             indexInc += 4;
-            event1.markerMode = (markerMode_e)BitConverter.ToUInt32(ba, indexInc);
+            record.markerMode = (markerMode_e)BitConverter.ToUInt32(ba, indexInc);
             indexInc += 4;
-            event1.markerType = (markerType_e)BitConverter.ToUInt32(ba, indexInc);
+            record.markerType = (markerType_e)BitConverter.ToUInt32(ba, indexInc);
             indexInc += 4;
-            event1.depthMetres = BitConverter.ToSingle(ba, indexInc);
+            record.depthMetres = BitConverter.ToSingle(ba, indexInc);
             indexInc += 4;
-            event1.pitchRadians = BitConverter.ToSingle(ba, indexInc);
+            record.pitchRadians = BitConverter.ToSingle(ba, indexInc);
             indexInc += 4;
-            event1.rollRadians = BitConverter.ToSingle(ba, indexInc);
+            record.rollRadians = BitConverter.ToSingle(ba, indexInc);
             indexInc += 4;
-            event1.gainDecibel = BitConverter.ToInt32(ba, indexInc);
+            record.gainDecibel = BitConverter.ToInt32(ba, indexInc);
             indexInc += 4;
             // The bargraph value is clamped to 0..100 on read, so a stored 120.5 becomes 100 and
             // -3 becomes 0; other fields are taken as stored.
-            event1.barGraphPercent = Maths.Clamp(BitConverter.ToSingle(ba, indexInc), 0f, 100f);
+            record.barGraphPercent = Maths.Clamp(BitConverter.ToSingle(ba, indexInc), 0f, 100f);
             indexInc += 4;
-            event1.batteryPercent = BitConverter.ToUInt32(ba, indexInc);
+            record.batteryPercent = BitConverter.ToUInt32(ba, indexInc);
             // This last increment leaves indexInc at the end of the record; nothing reads it
             // afterwards.
             indexInc += 4;
 
-            return event1;
+            return record;
         }
 
         //---------------
@@ -213,14 +213,14 @@ namespace dorriFen
         /// </summary>
         public string GetHeaderText(string units)
         {
-            string fileOut;
-            fileOut = "Event Count,Event,";
-            fileOut += "Survey Number,Utility,Survey Time Date,Survey Ticks,";
-            fileOut += "Locate View,Marker Mode,Marker Type,";
-            fileOut += String.Format("Depth({0}),", units);
-            fileOut += "Pitch(Rads),Roll(Rads),";
-            fileOut += "Gain(dB),Bargraph(%),Battery(%)";
-            return fileOut;
+            string header;
+            header = "Event Count,Event,";
+            header += "Survey Number,Utility,Survey Time Date,Survey Ticks,";
+            header += "Locate View,Marker Mode,Marker Type,";
+            header += String.Format("Depth({0}),", units);
+            header += "Pitch(Rads),Roll(Rads),";
+            header += "Gain(dB),Bargraph(%),Battery(%)";
+            return header;
         }
 
         /// <summary>

@@ -27,17 +27,17 @@ namespace dorriFen
         /// </summary>
         public static UInt32 PeekEventCount(byte[] ba, int index = 0)
         {
-            int NEXT_INDEX = DatalogHeaderSize.Size + index;
+            int offset = DatalogHeaderSize.Size + index;
 
             // This field is indexed +1, as the first event has a field of 0 and we need to reflect that as event #1
-            return BitConverter.ToUInt32(ba, NEXT_INDEX) + 1;
+            return BitConverter.ToUInt32(ba, offset) + 1;
         }
 
         public static logFiles_event_e PeekEventType(byte[] ba, int index = 0)
         {
             // The event type is the second field, 4 bytes after the event count.
-            int NEXT_INDEX = DatalogHeaderSize.Size + index + sizeof(UInt32);
-            return (logFiles_event_e)BitConverter.ToUInt32(ba, NEXT_INDEX);
+            int offset = DatalogHeaderSize.Size + index + sizeof(UInt32);
+            return (logFiles_event_e)BitConverter.ToUInt32(ba, offset);
         }
 
         /// <summary>
@@ -47,27 +47,27 @@ namespace dorriFen
         public static DatalogNewSurveyRecordV1 FromByteArray(byte[] ba, int index = 0)
         {
             DatalogNewSurveyRecordV1 recordRead = new DatalogNewSurveyRecordV1();
-            int NEXT_INDEX = DatalogHeaderSize.Size + index;
+            int offset = DatalogHeaderSize.Size + index;
 
             // This field is indexed +1, as the first event has a field of 0 and we need to reflect that as event #1
-            recordRead.userLogEventCount = BitConverter.ToUInt32(ba, NEXT_INDEX) + 1;
-            NEXT_INDEX += sizeof(UInt32);
+            recordRead.userLogEventCount = BitConverter.ToUInt32(ba, offset) + 1;
+            offset += sizeof(UInt32);
 
-            recordRead.logEvent = (logFiles_event_e)BitConverter.ToUInt32(ba, NEXT_INDEX);
-            NEXT_INDEX += sizeof(UInt32);
+            recordRead.logEvent = (logFiles_event_e)BitConverter.ToUInt32(ba, offset);
+            offset += sizeof(UInt32);
 
-            recordRead.survey = BitConverter.ToUInt32(ba, NEXT_INDEX);
-            NEXT_INDEX += sizeof(UInt32);
+            recordRead.survey = BitConverter.ToUInt32(ba, offset);
+            offset += sizeof(UInt32);
 
-            recordRead.utility = (logFiles_utility_e)BitConverter.ToUInt32(ba, NEXT_INDEX);
-            NEXT_INDEX += sizeof(UInt32);
+            recordRead.utility = (logFiles_utility_e)BitConverter.ToUInt32(ba, offset);
+            offset += sizeof(UInt32);
 
-            recordRead.surveyTimeDate = BitConverter.ToUInt32(ba, NEXT_INDEX);
-            NEXT_INDEX += sizeof(UInt32);
+            recordRead.surveyTimeDate = BitConverter.ToUInt32(ba, offset);
+            offset += sizeof(UInt32);
 
-            recordRead.surveyTicks = BitConverter.ToInt64(ba, NEXT_INDEX);
+            recordRead.surveyTicks = BitConverter.ToInt64(ba, offset);
             // This advance has no effect, since the index is not returned.
-            NEXT_INDEX += sizeof(Int64);
+            offset += sizeof(Int64);
 
             return recordRead;
         }

@@ -345,14 +345,14 @@ namespace dorriFen
         public static logFiles_event_e PeekEventType(byte[] ba, Int32 index = 0)
         {
 
-            int userCountOffset =
+            int offset =
 
                 DatalogHeaderSize.Size +
                 index;
 
-            userCountOffset += 4;
+            offset += 4;
 
-            return (logFiles_event_e)BitConverter.ToUInt32(ba, userCountOffset);
+            return (logFiles_event_e)BitConverter.ToUInt32(ba, offset);
         }
 
         /// <summary>

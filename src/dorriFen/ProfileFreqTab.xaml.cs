@@ -103,8 +103,8 @@ namespace dorriFen
         public override void PackData(bool asPBformat = false)
         {
             int i, byteOffset, count;
-            ushort action;
-            ushort checksum = 0xffff;
+            ushort flags;
+            ushort allWords = 0xffff;
 
             count = _valueOptions.Count;
             if (count == 0)
@@ -120,22 +120,22 @@ namespace dorriFen
             byteOffset = 2;
             for (i = 0; i < count; i++)
             {
-                action = 0x0000;
+                flags = 0x0000;
                 if (valueOptions[i].userOnMenu)
-                    action |= FREQ_USER_ENABLED;
+                    flags |= FREQ_USER_ENABLED;
                 if (valueOptions[i].userOnKey)
-                    action |= FREQ_USER_SELECTED;
+                    flags |= FREQ_USER_SELECTED;
                 // Inverting makes set flags read as zero, matching the active-low layout; e.g.
                 // menu and key both on gives 0xFFFC.
-                action = (ushort)~action;
-                dataArray[byteOffset + 0] = (byte)(action & 0xff);
-                dataArray[byteOffset + 1] = (byte)((action >> 8) & 0xff);
-                checksum &= action;
+                flags = (ushort)~flags;
+                dataArray[byteOffset + 0] = (byte)(flags & 0xff);
+                dataArray[byteOffset + 1] = (byte)((flags >> 8) & 0xff);
+                allWords &= flags;
                 byteOffset += 2;
             }
             // The AND stays 0xFFFF only when no frequency is enabled or selected; any set flag
             // writes the 0xFFFE header, otherwise the header bytes are left unchanged.
-            if (checksum != 0xffff)
+            if (allWords != 0xffff)
             {
                 dataArray[0] = 0xfe;
                 dataArray[1] = 0xff;
