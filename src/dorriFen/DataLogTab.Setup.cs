@@ -71,7 +71,7 @@ namespace dorriFen
             InitializeComponent();
             SecurityLevelEdit = 0;
             dataArray = new byte[maxLogsInBuffer * bytesPerSector];
-            headerDone = new bool[33];
+            headerDone = new bool[(int)logFiles_record_e.UNKNOWN];
             locateList = new List<LocateLog>();
             aframeList = new List<AFrameLog>();
             markerList = new List<MarkerLog>();
