@@ -878,7 +878,6 @@ namespace USBLibrary
             if (_threadVerify != null && _threadVerify.IsAlive)
                 return;
 
-            VerifyThreadResults = EnumVerifyResults.RUNNING;
             _threadVerify = new Thread(VerifyThreadStart);
             _threadVerify.Start();
         }

@@ -55,8 +55,7 @@ namespace dorriFen
                         mask = mask << 1;
                     }
                     strarray = strarray2.ToArray();
-                    if (strarray.Length > 0)
-                        strarray[0] = "";
+                    strarray[0] = "";
                 }
                 return strarray;
             }
