@@ -195,9 +195,10 @@ namespace dorriFen
                 index_end = UpDownTo.Value.Value;
             }
 
-            // In case RadioButtons both failed to make current selection
-            if (index_end > logNewest || index_end < logOldest) index_end = logNewest;
-            if (index_start > logNewest || index_start < logOldest) index_start = logOldest;
+            // In case RadioButtons both failed to make current selection. A date range with no log
+            // in it stays empty, so nothing is exported.
+            if (rbDate.IsChecked != true && (index_end > logNewest || index_end < logOldest)) index_end = logNewest;
+            if (rbDate.IsChecked != true && (index_start > logNewest || index_start < logOldest)) index_start = logOldest;
 
             // Inclusive count. For example, indexes 5 through 9 give 5 logs.
             int logs_requested = index_end - index_start + 1;
