@@ -164,6 +164,15 @@ namespace MyLocator3.Tests
         }
 
         [TestMethod]
+        public void OnlineGeoidModel_ThatCannotBeRead_FailsTheExport()
+        {
+            var options = new ExportOptions();
+            options.advanced.cdnOnline = true;
+            var gps = new GpsLog { gpsDataValid = true, latitude = 51.2, longitude = 7.5, altitudeMSLMetres = 100 };
+            Assert.ThrowsException<FileLoadException>(() => options.exportAltitudeMetres(gps));
+        }
+
+        [TestMethod]
         public void GPSConverter_ConvertsToUtmAndToWkid()
         {
             var gps = new GpsLog { gpsDataValid = true, latitude = 51.2, longitude = 7.5 };

@@ -120,6 +120,9 @@ namespace dorriFen
                     // put the original back
                     gpslog.altitudeMSLMetres = hMSL;
                     gpslog.geoidSeparationMetres = geoidSep;
+                    // A model that cannot be fetched or read is reported as a load failure, as
+                    // for a local file.
+                    throw new System.IO.FileLoadException();
                 }
             }
 
