@@ -254,7 +254,8 @@ namespace dorriFen
                 // This page has been re-configured with protocol buffer data.
                 // The data can contain multiple config pages or a special page using fields specific to a datatype.
                 Vloc3SplashScreenCfg pb = ProtobufSerializer.ProtoConfigDeserialize<Vloc3SplashScreenCfg>(dataArray);
-                if (pb != null)
+                // A page without a bitmap stays cleared and not valid.
+                if (pb != null && pb.Bitmap != null)
                 {
                     FromPB(pb);
 
