@@ -184,7 +184,7 @@ namespace dorriFen
 
             // The wait cursor and the indeterminate bar are cleared in finishUp (the cursor in
             // notAvailable when the download fails). The bar also becomes determinate at the
-            // first parsed progress line.
+            // first block that the tool reports done.
             Mouse.OverrideCursor = Cursors.Wait;
 
             progBar.IsIndeterminate = true;
@@ -299,7 +299,8 @@ namespace dorriFen
             if (!String.IsNullOrEmpty(outLine.Data))
             {
                 progress = ParseOutput(outLine.Data);
-                System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() => { updateProgress(progress); }));
+                if (progress >= 0)
+                    System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() => { updateProgress(progress); }));
             }
         }
 
@@ -315,11 +316,12 @@ namespace dorriFen
         /// <summary>
         /// Reads one stderr line of the flashing tool. The state is static, so it is shared by
         /// every instance of this dialog. It moves from image size, to the "downloading to flash"
-        /// message, to per-block progress.
+        /// message, to per-block progress. Lines that close no block give -1, which leaves the bar
+        /// as it is.
         /// </summary>
         private int ParseOutput(string str)
         {
-            int progress = 0;
+            int progress = -1;
 
             switch (ubx_state)
             {
