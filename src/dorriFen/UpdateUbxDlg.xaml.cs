@@ -111,6 +111,12 @@ namespace dorriFen
             // ComPortsChoice raises no change notification, so the new list is pushed to the combo
             // box directly.
             cboxPorts.ItemsSource = comPortsChoice;
+            // With no port chosen yet, the first one found is chosen, as at start.
+            if (comPortsChoice.Length > 0 && myComPortChoice == null)
+            {
+                myComPortChoice = comPortsChoice[0];
+                btnCheck_ver.IsEnabled = true;
+            }
         }
 
         private void btnCheckGps_Click(object sender, RoutedEventArgs e)
